@@ -1,0 +1,63 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Web.UI;
+
+namespace Privobex.Web.ClientResources
+{
+    /// <summary>
+    /// Abstract class representing a client file resource
+    /// </summary>
+    public abstract class ClientFileResource : IClientResource
+    {
+        /// <summary>
+        /// Constructs a new ClientFileResource instance
+        /// </summary>
+        internal ClientFileResource()
+        {
+            this.Dependencies = new List<IClientResource>();
+        }
+
+        /// <summary>
+        /// Gets or sets the path to the file resource
+        /// </summary>
+        public string ResourcePath { get; set; }
+        /// <summary>
+        /// Gets a list of dependencies. Be sure to add them here; do not use field initializers or code in the
+        /// constructor as it might not run in the correct order.
+        /// </summary>
+        public IList<IClientResource> Dependencies { get; private set; }
+
+        public override string ToString()
+        {
+            return this.ResourcePath;
+        }
+        public override int GetHashCode()
+        {
+            // A null path hashes like an empty string.
+            return (this.ResourcePath ?? "").GetHashCode();
+        }
+        public override bool Equals(object obj)
+        {
+            var cfr = obj as ClientFileResource;
+            if (cfr == null)
+                return false;
+
+            return this.ResourcePath == cfr.ResourcePath;
+        }
+
+        string IClientResource.GetKey(IClientResourceManager resourceManager)
+        {
+            return this.ResourcePath;
+        }
+        IEnumerable<IClientResource> IClientResource.GetDependencies(IClientResourceManager resourceManager)
+        {
+            // A read-only snapshot, so changes made during a walk do not affect it.
+            return this.Dependencies.ToList().AsReadOnly();
+        }
+        void IClientResource.Render(HtmlTextWriter writer, IClientResourceManager resourceManager)
+        {
+            this.Render(writer, resourceManager);
+        }
+        protected abstract void Render(HtmlTextWriter writer, IClientResourceManager resourceManager);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Privobex.Otter.Web
+{
+    /// <summary>
+    /// Full is the default value, since it is zero.
+    /// </summary>
+    public enum DateTimeFormat
+    {
+        Full,
+        Short,
+        Relative
+    }
+}
