@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Threading.Tasks;
-using PrivobexLib;
+using static Privobex.PrivobexLib;
 
 namespace Privobex.WindowsServices
 {
