@@ -220,7 +220,7 @@ namespace Privobex.Agents
                     // file throws without it.
                     if (!entry.FullName.EndsWith("/"))
                     {
-                        string filePath = PathEx.Combine(targetPath, entry.FullName.Replace('/', '\\'));
+                        string filePath = PathEx.Combine(targetPath, entry.FullName.Replace('/', Path.DirectorySeparatorChar));
                         // Rejects entry names that resolve outside the target, such as "../x",
                         // before any file is opened.
                         EnsureWithinDirectory(rootPath, filePath, entry.FullName);
@@ -236,7 +236,7 @@ namespace Privobex.Agents
                     }
                     else
                     {
-                        string dir = PathEx.Combine(targetPath, entry.FullName.Replace('/', '\\').TrimEnd('\\'));
+                        string dir = PathEx.Combine(targetPath, entry.FullName.Replace('/', Path.DirectorySeparatorChar).TrimEnd(Path.DirectorySeparatorChar));
                         EnsureWithinDirectory(rootPath, dir, entry.FullName);
                         CreateDirectory(dir);
                     }

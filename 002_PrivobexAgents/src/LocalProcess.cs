@@ -7,7 +7,7 @@ namespace Privobex.Agents
     using System.Threading.Tasks;
     using Privobex.IO;
 
-    public sealed class LocalProcess : IRemoteProcess, IDisposable
+    public sealed partial class LocalProcess : IRemoteProcess, IDisposable
     {
         private Process process;
         private bool started;

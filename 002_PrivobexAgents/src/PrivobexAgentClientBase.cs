@@ -9,7 +9,7 @@ namespace Privobex.Agents
     using System.Runtime.Serialization.Formatters.Binary;
     using System.Text;
     using System.Threading.Tasks;
-    using Privobex.Serialization;
+    using Inedo.Serialization;
 
     [Undisclosed]
     public abstract class PrivobexAgentClientBase : IDisposable

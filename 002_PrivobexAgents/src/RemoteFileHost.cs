@@ -2,7 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
-using Privobex.Serialization;
+using Inedo.Serialization;
 
 namespace Privobex.Agents
 {

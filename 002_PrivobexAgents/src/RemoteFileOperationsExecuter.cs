@@ -1,5 +1,5 @@
 using Privobex.Agents.Commands;
-using Privobex.Diagnostics;
+using Inedo.Diagnostics;
 using Privobex.IO;
 using System;
 using System.Collections.Generic;
@@ -28,14 +28,16 @@ namespace Privobex.Agents
         }
 
         /// <summary>
-        /// The separator and newline are those of the local process, not the agent's.
+        /// The separator and newline are the agent's, asked for once.
         /// </summary>
-        public char DirectorySeparator => Path.DirectorySeparatorChar;
-        public string NewLine => Environment.NewLine;
+        public char DirectorySeparator => (this.directorySeparator ?? (this.directorySeparator = RemoteMethodExecuter.InvokeFuncAsync<char>(this.remoteMethod, GetDirectorySeparator).WaitAndUnwrapExceptions())).Value;
+        public string NewLine => this.newLine ?? (this.newLine = RemoteMethodExecuter.InvokeFuncAsync<string>(this.remoteMethod, GetNewLine).WaitAndUnwrapExceptions());
+        private char? directorySeparator;
+        private string newLine;
 
         public string CombinePath(string path1, string path2)
         {
-            return PathEx.Combine(path1, path2);
+            return PathEx.Combine(this.DirectorySeparator, path1, path2);
         }
         public Task ClearDirectoryAsync(string path)
         {
@@ -161,6 +163,8 @@ namespace Privobex.Agents
             }
         }
 
+        private static char GetDirectorySeparator() => Path.DirectorySeparatorChar;
+        private static string GetNewLine() => Environment.NewLine;
         private static void CreateRemoteZipFile(string sourcePath, string targetFileName)
         {
             new LocalFileOperationsExecuter().CreateZipFile(sourcePath, targetFileName);

@@ -20,8 +20,8 @@ namespace Privobex.Agents
         private long currentBufferOffset;
         private byte[] currentBuffer = new byte[65536];
         /// <summary>
-        /// True while the window holds only written bytes; a flush then sends just the bytes up to
-        /// the current position instead of the whole fetched window.
+        /// True while the window holds only written bytes; a flush then sends just the bytes
+        /// written instead of the whole window.
         /// </summary>
         private bool writeOnlyBuffer = true;
 
@@ -110,8 +110,9 @@ namespace Privobex.Agents
 
                 if (totalBytesRead < count && this.currentPosition < this.fileLength)
                 {
-                    // The window restarts at the current position. FetchBufferAsync flushes dirty
-                    // data first, so pending writes still go out at the old offset.
+                    // The window restarts at the current position; dirty data is flushed first,
+                    // so pending writes still go out at the old offset.
+                    await this.FlushBufferAsync();
                     this.currentBufferOffset = this.currentPosition;
                     await FetchBufferAsync();
                 }
@@ -136,8 +137,8 @@ namespace Privobex.Agents
         }
 
         /// <summary>
-        /// Seek only moves currentPosition. It checks no range and does not flush or refetch the
-        /// window, so later reads and writes still work relative to currentBufferOffset.
+        /// A position inside the window (or just past its data) keeps the window; any other
+        /// position flushes it and starts an empty window there.
         /// </summary>
         public override long Seek(long offset, SeekOrigin origin)
         {
@@ -155,6 +156,13 @@ namespace Privobex.Agents
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
+            }
+
+            if (value < this.currentBufferOffset || value > this.currentBufferOffset + this.currentBufferLength)
+            {
+                this.FlushBufferAsync().WaitAndUnwrapExceptions();
+                this.currentBufferOffset = value;
+                this.currentBufferLength = 0;
             }
 
             this.currentPosition = value;
@@ -198,12 +206,16 @@ namespace Privobex.Agents
                     totalBytesWritten += bytesToCopy;
                     readIndex += bytesToCopy;
                     this.currentPosition += bytesToCopy;
+                    this.currentBufferLength = Math.Max(this.currentBufferLength, (int)(this.currentPosition - this.currentBufferOffset));
+                    if (this.currentPosition > this.fileLength)
+                        this.fileLength = this.currentPosition;
                 }
 
                 if (totalBytesWritten < count)
                 {
                     await this.FlushBufferAsync();
                     this.currentBufferOffset = this.currentPosition;
+                    this.currentBufferLength = 0;
                 }
             }
         }
@@ -262,9 +274,9 @@ namespace Privobex.Agents
                 var data = this.currentBuffer;
                 if (this.writeOnlyBuffer)
                 {
-                    var length = (int)(this.currentPosition - this.currentBufferOffset);
-                    // Trims the window to the bytes written so far; for example, position 100 with
-                    // offset 0 sends 100 bytes instead of 65536.
+                    var length = this.currentBufferLength;
+                    // Trims the window to the bytes written so far; for example, 100 bytes written
+                    // at offset 0 send 100 bytes instead of 65536.
                     if (length < data.Length)
                     {
                         data = new byte[length];

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Threading.Tasks;
 using System.Threading;
-using Privobex.Diagnostics;
+using Inedo.Diagnostics;
 using System.Text;
 
 namespace Privobex.Agents
