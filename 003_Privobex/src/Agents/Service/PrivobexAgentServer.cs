@@ -95,7 +95,9 @@ namespace Privobex.Agents.Service
                 if (message == null)
                     return;
 
-                await this.ProcessReceivedMessageInternal(sessionId, channel, message);
+                // Not awaited: a long command (a job) must not hold up the messages that reach it
+                // while it runs (its data, its cancellation).
+                var processing = this.ProcessReceivedMessageInternal(sessionId, channel, message);
             }
         }
 
@@ -106,6 +108,7 @@ namespace Privobex.Agents.Service
             {
                 if (message.AgentType == AgentType.Privobex)
                 {
+                    AgentCommandSession.Post = (code, data) => this.PostMessage(sessionId, new OutgoingMessage(code, data));
                     responseStream = await CommandDispatcher.Value.ExecuteCommandAsync(message.MessageTypeCode, message.MessageData);
                 }
                 else
