@@ -1,0 +1,133 @@
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Privobex.Agents;
+using Privobex.IO;
+using Xunit;
+
+namespace Privobex.Tests.AgentJobs
+{
+    /// <summary>
+    /// RemoteFileOperationsExecuter against the agent: every call runs there.
+    /// </summary>
+    [Collection("Agent jobs")]
+    public sealed class RemoteFileOperationsTests
+    {
+        private readonly AgentFixture fixture;
+        private readonly RemoteFileOperationsExecuter fileOps;
+
+        public RemoteFileOperationsTests(AgentFixture fixture)
+        {
+            this.fixture = fixture;
+            this.fileOps = new RemoteFileOperationsExecuter(fixture.Client);
+        }
+
+        [Fact]
+        public async Task DirectoriesFilesAndListing()
+        {
+            var root = this.fixture.NewFolder();
+            Assert.Equal('/', this.fileOps.DirectorySeparator);
+            Assert.Equal("\n", this.fileOps.NewLine);
+            var sub = this.fileOps.CombinePath(root, "a/b");
+            Assert.Equal(root + "/a/b", sub);
+
+            await this.fileOps.CreateDirectoryAsync(sub);
+            Assert.True(await this.fileOps.DirectoryExistsAsync(sub));
+            File.WriteAllText(Path.Combine(root, "top.txt"), "top");
+            File.WriteAllText(Path.Combine(sub, "deep.txt"), "deep!");
+            File.WriteAllText(Path.Combine(sub, "deep.log"), "x");
+
+            var all = await this.fileOps.GetFileSystemInfosAsync(root, new MaskingContext(new[] { "**" }, null));
+            Assert.Equal(new[] { "a", "a/b", "a/b/deep.log", "a/b/deep.txt", "top.txt" }, all.Select(i => i.FullName.Substring(root.Length + 1)).OrderBy(n => n, StringComparer.Ordinal));
+            var txt = await this.fileOps.GetFileSystemInfosAsync(root, new MaskingContext(new[] { "**.txt" }, new[] { "top*" }));
+            var deep = Assert.IsType<SlimFileInfo>(Assert.Single(txt));
+            Assert.Equal("deep.txt", deep.Name);
+            Assert.Equal(5, deep.Size);
+            var top = await this.fileOps.GetFileSystemInfosAsync(root, new MaskingContext(new[] { "*" }, null));
+            Assert.Equal(new[] { "a", "top.txt" }, top.Select(i => i.Name).OrderBy(n => n));
+
+            var dirInfo = await this.fileOps.GetDirectoryInfoAsync(sub);
+            Assert.Equal("b", dirInfo.Name);
+            Assert.True(await this.fileOps.FileExistsAsync(Path.Combine(sub, "deep.txt")));
+            Assert.False(await this.fileOps.FileExistsAsync(Path.Combine(sub, "none.txt")));
+
+            await this.fileOps.DeleteFilesAsync(Enumerable.Range(0, 12).Select(i => Path.Combine(sub, i + ".none")).Append(Path.Combine(sub, "deep.log")).ToArray());
+            Assert.False(File.Exists(Path.Combine(sub, "deep.log")));
+
+            await this.fileOps.MoveDirectoryAsync(Path.Combine(root, "a"), Path.Combine(root, "moved"));
+            Assert.Equal("deep!", File.ReadAllText(Path.Combine(root, "moved/b/deep.txt")));
+
+            // A directory that is not empty stays (the error comes back); cleared, it goes.
+            await Assert.ThrowsAsync<IOException>(() => this.fileOps.DeleteDirectoriesAsync(new[] { Path.Combine(root, "moved") }));
+            await this.fileOps.ClearDirectoryAsync(Path.Combine(root, "moved"));
+            Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(root, "moved")));
+            await this.fileOps.DeleteDirectoriesAsync(new[] { Path.Combine(root, "moved") });
+            Assert.False(Directory.Exists(Path.Combine(root, "moved")));
+        }
+
+        [Fact]
+        public async Task CopyMoveAndAttributes()
+        {
+            var root = this.fixture.NewFolder();
+            var source = Path.Combine(root, "source.txt");
+            File.WriteAllText(source, "one");
+
+            await this.fileOps.CopyFileAsync(source, Path.Combine(root, "copy.txt"), false);
+            Assert.Equal("one", File.ReadAllText(Path.Combine(root, "copy.txt")));
+            await Assert.ThrowsAsync<IOException>(() => this.fileOps.CopyFileAsync(source, Path.Combine(root, "copy.txt"), false));
+
+            File.WriteAllText(Path.Combine(root, "target.txt"), "old");
+            await this.fileOps.MoveFileAsync(Path.Combine(root, "copy.txt"), Path.Combine(root, "target.txt"), true);
+            Assert.Equal("one", File.ReadAllText(Path.Combine(root, "target.txt")));
+            Assert.False(File.Exists(Path.Combine(root, "copy.txt")));
+
+            var time = new DateTime(2020, 5, 6, 7, 8, 9, DateTimeKind.Utc);
+            await this.fileOps.SetLastWriteTimeAsync(source, time);
+            Assert.Equal(time, (await this.fileOps.GetFileInfoAsync(source)).LastWriteTimeUtc);
+            await this.fileOps.SetAttributesAsync(source, FileAttributes.ReadOnly);
+            Assert.True((await this.fileOps.GetAttributesAsync(source)).HasFlag(FileAttributes.ReadOnly));
+
+            // The batch creates the target folders; a read-only target is overwritten.
+            await this.fileOps.FileCopyBatchAsync(root, new[] { "source.txt", "target.txt" }, Path.Combine(root, "batch"), new[] { "x/s.txt", "t.txt" }, true, true);
+            await this.fileOps.FileCopyBatchAsync(root, new[] { "target.txt" }, Path.Combine(root, "batch"), new[] { "x/s.txt" }, true, true);
+            Assert.Equal("one", File.ReadAllText(Path.Combine(root, "batch/x/s.txt")));
+            Assert.Equal("one", File.ReadAllText(Path.Combine(root, "batch/t.txt")));
+        }
+
+        [Fact]
+        public async Task ZipRoundTripKeepsFolders()
+        {
+            var root = this.fixture.NewFolder();
+            Directory.CreateDirectory(Path.Combine(root, "in/sub/empty"));
+            File.WriteAllText(Path.Combine(root, "in/sub/file.txt"), "zipped");
+
+            await this.fileOps.CreateZipFileAsync(Path.Combine(root, "in"), Path.Combine(root, "a.zip"));
+            await this.fileOps.ExtractZipFileAsync(Path.Combine(root, "a.zip"), Path.Combine(root, "out"), false);
+
+            Assert.Equal("zipped", File.ReadAllText(Path.Combine(root, "out/sub/file.txt")));
+            Assert.True(Directory.Exists(Path.Combine(root, "out/sub/empty")));
+            // Extracting again without overwrite fails on the existing file.
+            await Assert.ThrowsAsync<IOException>(() => this.fileOps.ExtractZipFileAsync(Path.Combine(root, "a.zip"), Path.Combine(root, "out"), false));
+        }
+
+        [Fact]
+        public async Task ErrorsComeBackFromTheAgent()
+        {
+            var root = this.fixture.NewFolder();
+            await Assert.ThrowsAsync<FileNotFoundException>(() => this.fileOps.GetFileInfoAsync(Path.Combine(root, "none.txt")));
+            await Assert.ThrowsAsync<DirectoryNotFoundException>(() => this.fileOps.GetFileSystemInfosAsync(Path.Combine(root, "none"), MaskingContext.IncludeAll));
+            await Assert.ThrowsAsync<FileNotFoundException>(() => this.fileOps.OpenFileAsync(Path.Combine(root, "none.txt"), FileMode.Open, FileAccess.Read));
+
+            // An entry that leads out of the target folder is refused before anything is written.
+            var zip = Path.Combine(root, "evil.zip");
+            using (var archive = ZipFile.Open(zip, ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(archive.CreateEntry("../escaped.txt").Open()))
+                writer.Write("x");
+            await Assert.ThrowsAsync<InvalidDataException>(() => this.fileOps.ExtractZipFileAsync(zip, Path.Combine(root, "out"), true));
+            Assert.False(File.Exists(Path.Combine(root, "escaped.txt")));
+        }
+    }
+}
