@@ -16,6 +16,7 @@ namespace Privobex.Tests.AgentJobs
         private AgentProcess agent;
 
         public PrivobexAgentClient Client { get; private set; }
+        public RemoteFileOperationsExecuter FileOps { get; private set; }
         public string AgentFolder => this.agent.Folder;
         public string TempFolder { get; } = Path.Combine(Path.GetTempPath(), "privobex-jobs-" + Guid.NewGuid().ToString("N"));
 
@@ -28,6 +29,7 @@ namespace Privobex.Tests.AgentJobs
             this.agent.StartInTerminal();
             this.Client = new PrivobexAgentClient(this.agent.Endpoint());
             await this.agent.ConnectAsync(this.Client);
+            this.FileOps = new RemoteFileOperationsExecuter(this.Client);
         }
         public Task ConnectAsync(PrivobexAgentClientBase client) => this.agent.ConnectAsync(client);
 
