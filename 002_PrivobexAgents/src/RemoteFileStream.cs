@@ -171,10 +171,13 @@ namespace Privobex.Agents
 
         public override void SetLength(long value)
         {
-            // SetLength sends FileSetLengthCommand only when the length actually changes, and it
-            // does not flush or trim the current window.
+            // SetLength sends FileSetLengthCommand only when the length actually changes. Pending
+            // writes go first, and the window is cut to the new length, so a later flush does not
+            // grow the file again.
             if (value != this.fileLength)
             {
+                this.FlushBufferAsync().WaitAndUnwrapExceptions();
+                this.currentBufferLength = (int)Math.Min(this.currentBufferLength, Math.Max(0, value - this.currentBufferOffset));
                 this.agent.ExecuteCommandAsync(new FileSetLengthCommand { FileId = this.fileId, Length = value }).WaitAndUnwrapExceptions();
                 this.fileLength = value;
             }

@@ -180,11 +180,21 @@ namespace Privobex.Tests.AgentJobs
 
                 stream.Position = 100;
                 stream.Write(new byte[] { 9, 9 }, 0, 2);
-                stream.SetLength(original.Length + 1);
+                stream.Position = original.Length - 1;
+                var end = new byte[4];
+                Assert.Equal(4, stream.Read(end, 0, 4));
+                Assert.Equal(new byte[] { 1, 2, 3, 4 }, end);
+
+                // Cut inside what is written but not yet sent: the file ends at the cut.
+                stream.Position = 1000;
+                stream.Write(new byte[50], 0, 50);
+                stream.SetLength(1010);
+                Assert.Equal(1010, stream.Length);
             }
 
-            var expected = original.Take(original.Length - 1).Concat(new byte[] { 1, 2 }).ToArray();
+            var expected = original.Take(1010).ToArray();
             expected[100] = expected[101] = 9;
+            Array.Clear(expected, 1000, 10);
             Assert.Equal(expected, File.ReadAllBytes(path));
         }
     }

@@ -17,6 +17,7 @@ namespace Privobex.Tests.AgentJobs
     public sealed class EchoJob : RemoteJob
     {
         private readonly TaskCompletionSource<string> answer = new TaskCompletionSource<string>();
+        private readonly TaskCompletionSource<string> clientLog = new TaskCompletionSource<string>();
 
         public string Greeting { get; set; }
         /// <summary>
@@ -27,10 +28,11 @@ namespace Privobex.Tests.AgentJobs
 
         public override async Task<object> ExecuteAsync(CancellationToken cancellationToken)
         {
+            this.MessageLogged += (s, e) => this.clientLog.TrySetResult(e.Level + " " + e.Message);
             this.Log(MessageLevel.Warning, "started with " + this.Greeting);
             this.Post(Encoding.UTF8.GetBytes("question"));
             using (cancellationToken.Register(() => this.answer.TrySetCanceled()))
-                return "answer: " + await this.answer.Task;
+                return "answer: " + await this.answer.Task + "; " + await this.clientLog.Task;
         }
 
         protected override void DataReceived(byte[] data)
@@ -65,13 +67,18 @@ namespace Privobex.Tests.AgentJobs
             var job = new EchoJob { Greeting = "hi" };
             var logged = new List<LogMessageEventArgs>();
             job.MessageLogged += (s, e) => logged.Add(e);
-            job.Reply = text => "re: " + text;
+            job.Reply =
+                text =>
+                {
+                    job.Log(MessageLevel.Error, "logged by the client");
+                    return "re: " + text;
+                };
 
             var run = this.fixture.Client.ExecuteJobAsync(job);
             await AgentFixture.Within(run);
             var result = await run;
 
-            Assert.Equal("answer: re: question", result);
+            Assert.Equal("answer: re: question; Error logged by the client", result);
             var log = Assert.Single(logged);
             Assert.Equal(MessageLevel.Warning, log.Level);
             Assert.Equal("started with hi", log.Message);
