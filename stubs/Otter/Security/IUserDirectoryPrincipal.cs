@@ -1,0 +1,23 @@
+// Replaces the outside SDK's principal interfaces (Inedo Extensibility.UserDirectories.IUserDirectoryUser/Group/Principal).
+using System;
+
+namespace Privobex.Extensibility.UserDirectories
+{
+    public interface IUserDirectoryPrincipal : IEquatable<IUserDirectoryPrincipal>
+    {
+        /// <summary>The name privileges and settings are stored under.</summary>
+        string Name { get; }
+        string DisplayName { get; }
+    }
+
+    public interface IUserDirectoryUser : IUserDirectoryPrincipal, IEquatable<IUserDirectoryUser>
+    {
+        string EmailAddress { get; }
+        bool IsMemberOfGroup(string groupName);
+    }
+
+    public interface IUserDirectoryGroup : IUserDirectoryPrincipal, IEquatable<IUserDirectoryGroup>
+    {
+        bool IsMemberOfGroup(string groupName);
+    }
+}
