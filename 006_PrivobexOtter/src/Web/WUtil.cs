@@ -37,7 +37,7 @@ namespace Privobex.Otter.Web
                 // same year shows "yesterday". Anything else shows the date. For example, 13 March
                 // viewed on 14 March gives "yesterday", but 31 December viewed on 1 January shows
                 // the date.
-                var now = DateTime.Now;
+                var now = tz != null ? TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, tz) : DateTime.Now;
 
                 if (localTime.Year == now.Year)
                 {

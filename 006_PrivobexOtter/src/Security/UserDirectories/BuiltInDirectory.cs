@@ -52,7 +52,7 @@ namespace Privobex.Otter.Security.UserDirectories
         public override RichDescription GetDescription()
         {
             return new RichDescription(
-                new Documentation.UnprocessedText("Built-In")
+                new UnprocessedText("Built-In")
             );
         }
         public override IUserDirectoryUser TryGetUser(string userName)
@@ -173,7 +173,7 @@ namespace Privobex.Otter.Security.UserDirectories
         {
             private readonly Lazy<HashSet<string>> lazyGroups;
 
-            public BuiltInUser(Users user, IEnumerable<UserGroups> groups)
+            public BuiltInUser(Data.Tables.Users user, IEnumerable<UserGroups> groups)
                 : base(string.Intern(user.User_Name), user.Display_Name, user.Email_Address, groups.Select(g => string.Intern(g.Group_Name)))
             {
             }

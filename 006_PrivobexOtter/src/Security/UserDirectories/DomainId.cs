@@ -125,7 +125,7 @@ namespace Privobex.Otter.Security.UserDirectories
         {
             // Hashes with the same case-insensitive comparer as Equals so equal ids land in the
             // same bucket.
-            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.Domain)
+            return (this.Domain == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(this.Domain))
                 ^ StringComparer.OrdinalIgnoreCase.GetHashCode(this.Id);
         }
         public override string ToString()

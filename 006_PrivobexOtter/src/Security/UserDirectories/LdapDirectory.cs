@@ -7,6 +7,8 @@ using Inedo.Core;
 using Inedo.Documentation;
 using Privobex.Extensibility.UserDirectories;
 using Inedo.Serialization;
+using DirectoryEntry = MonoDirectoryServices.DirectoryEntry;
+using DirectorySearcher = MonoDirectoryServices.DirectorySearcher;
 
 namespace Privobex.Otter.Security.UserDirectories
 {
@@ -38,7 +40,7 @@ namespace Privobex.Otter.Security.UserDirectories
         public override RichDescription GetDescription()
         {
             return new RichDescription(
-                new Documentation.UnprocessedText("LDAP")
+                new UnprocessedText("LDAP")
             );
         }
 
@@ -79,7 +81,7 @@ namespace Privobex.Otter.Security.UserDirectories
 
                     return this.CreateUserFromSearchResult(directoryEntry);
                 }
-                catch (DirectoryServicesCOMException)
+                catch (Exception ex) when (ex is DirectoryServicesCOMException || ex.GetType().FullName == "Novell.Directory.Ldap.LdapException")
                 {
                     // invalid credentials
                     return null;
@@ -124,8 +126,8 @@ namespace Privobex.Otter.Security.UserDirectories
             // Builds a prefix match on user name, display name or email, e.g. term "jo" matches
             // "(mail=jo*)" OR "(displayName=jo*)" OR "(sAMAccountName=jo*)".
             var filter = string.Format("({0}={1}*)", this.UserNamePropertyName, searchTerm);
-            filter = string.Format("|({0}={1}*)({2})", this.DisplayNamePropertyName, searchTerm, filter);
-            filter = string.Format("|({0}={1}*)({2})", this.EmailAddressPropertyName, searchTerm, filter);
+            filter = string.Format("(|({0}={1}*){2})", this.DisplayNamePropertyName, searchTerm, filter);
+            filter = string.Format("(|({0}={1}*){2})", this.EmailAddressPropertyName, searchTerm, filter);
             var results = new List<LdapUser>();
             using (var search = this.CreateUserSearcher(filter))
             {
@@ -319,7 +321,7 @@ namespace Privobex.Otter.Security.UserDirectories
             }
             else
             {
-                filter = string.Format("(&({0})({1}))", filter, this.UsersFilterBase);
+                filter = string.Format("(&{0}{1})", filter, this.UsersFilterBase);
             }
 
             var search = this.CreateSearcher();
@@ -330,12 +332,11 @@ namespace Privobex.Otter.Security.UserDirectories
         {
             if (string.IsNullOrEmpty(filter))
             {
-                // With no filter this falls back to the users filter, not the groups filter.
-                filter = this.UsersFilterBase;
+                filter = this.GroupsFilterBase;
             }
             else
             {
-                filter = string.Format("(&({0})({1}))", filter, this.GroupsFilterBase);
+                filter = string.Format("(&{0}{1})", filter, this.GroupsFilterBase);
             }
 
             var search = this.CreateSearcher();

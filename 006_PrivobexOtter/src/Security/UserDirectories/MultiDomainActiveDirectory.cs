@@ -9,6 +9,10 @@ using Inedo.Diagnostics;
 using Inedo.Documentation;
 using Privobex.Extensibility.UserDirectories;
 using Inedo.Serialization;
+using DirectoryEntry = MonoDirectoryServices.DirectoryEntry;
+using Forest = MonoDirectoryServices.Forest;
+using Domain = MonoDirectoryServices.Domain;
+using TrustRelationshipInformation = MonoDirectoryServices.TrustRelationshipInformation;
 
 namespace Privobex.Otter.Security.UserDirectories
 {

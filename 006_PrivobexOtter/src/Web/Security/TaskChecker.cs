@@ -156,7 +156,7 @@ namespace Privobex.Otter.Web.Security
         {
             if (!this.scopingRules.TryGetValue(task, out var scopingRule))
             {
-                Diagnostics.Logger.Log(Diagnostics.MessageLevel.Error, "Invalid task evaluation attempted: " + task.ToString());
+                Inedo.Diagnostics.Logger.Log(Inedo.Diagnostics.MessageLevel.Error, "Invalid task evaluation attempted: " + task.ToString());
                 return default;
             }
 
