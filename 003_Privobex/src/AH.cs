@@ -462,5 +462,65 @@ namespace Privobex
                     userAccount = @"NT AUTHORITY\NetworkService";
             }
         }
+
+        /// <summary>
+        /// Returns the first argument that is neither null nor empty, or null if none is.
+        /// </summary>
+        public static string CoalesceString(params string[] args) => CoalesceStr(args);
+        /// <summary>
+        /// Reverses data protection (DPAPI, machine scope) of a base64 value. A value that is not
+        /// protected data is returned unchanged, so a plain-text value also works.
+        /// </summary>
+        public static string Unprotect(string value)
+        {
+            if (string.IsNullOrEmpty(value))
+                return value;
+            try
+            {
+                var bytes = System.Security.Cryptography.ProtectedData.Unprotect(Convert.FromBase64String(value), null, System.Security.Cryptography.DataProtectionScope.LocalMachine);
+                return new System.Text.UTF8Encoding(false).GetString(bytes);
+            }
+            catch (Exception ex) when (ex is FormatException || ex is System.Security.Cryptography.CryptographicException)
+            {
+                return value;
+            }
+        }
+        public static string Unprotect(System.Security.SecureString value)
+        {
+            if (value == null)
+                return null;
+            var ptr = System.Runtime.InteropServices.Marshal.SecureStringToGlobalAllocUnicode(value);
+            try
+            {
+                return System.Runtime.InteropServices.Marshal.PtrToStringUni(ptr);
+            }
+            finally
+            {
+                System.Runtime.InteropServices.Marshal.ZeroFreeGlobalAllocUnicode(ptr);
+            }
+        }
+        /// <summary>
+        /// Parses a string of hexadecimal digit pairs into bytes.
+        /// </summary>
+        public static byte[] ParseHex(string hex)
+        {
+            if (hex == null)
+                throw new ArgumentNullException(nameof(hex));
+            if (hex.Length % 2 != 0)
+                throw new FormatException("A hex string must have an even number of digits.");
+            var bytes = new byte[hex.Length / 2];
+            for (int i = 0; i < bytes.Length; i++)
+                bytes[i] = byte.Parse(hex.Substring(i * 2, 2), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture);
+            return bytes;
+        }
+        /// <summary>
+        /// True when both arrays are null, or both hold the same bytes in the same order.
+        /// </summary>
+        public static bool Equals(byte[] a, byte[] b)
+        {
+            if (a == null || b == null)
+                return a == b;
+            return a.Length == b.Length && a.SequenceEqual(b);
+        }
     }
 }

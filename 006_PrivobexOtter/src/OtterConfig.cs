@@ -1,8 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Privobex.Diagnostics;
-using Privobex.ExecutionEngine.Executer;
+using Inedo.Diagnostics;
 using Privobex.IO;
 
 namespace Privobex.Otter

@@ -1,6 +1,5 @@
 using Privobex.Extensibility.RaftRepositories;
 using Privobex.Otter.Data;
-using Privobex.Otter.Rafts;
 
 namespace Privobex.Otter
 {

@@ -149,5 +149,5 @@ public static class SharedConfig
         return null;
     }
 
-    private static string GetSharedConfigFolderPath() => InedoLib.IsLinux ? "/etc/inedo" : Path.Combine(GetFolderPath(SpecialFolder.CommonApplicationData), "Inedo", "SharedConfig");
+    private static string GetSharedConfigFolderPath() => PrivobexLib.IsLinux ? "/etc/inedo" : Path.Combine(GetFolderPath(SpecialFolder.CommonApplicationData), "Inedo", "SharedConfig");
 }

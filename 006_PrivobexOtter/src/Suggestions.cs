@@ -3,7 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 using Privobex.Extensibility;
 using Privobex.Otter.Data;
-using Privobex.Web;
 
 namespace Privobex.Otter
 {

@@ -129,7 +129,7 @@ namespace Privobex.Otter.ClusterManagement
                 // Depends on the ASP.NET machine key; another node can unprotect this only if it
                 // shares that key.
                 config.MachineProtectedValue = MachineKey.Protect(magicValue);
-                config.ApplicationVersion = InedoLib.ApplicationVersion.ToString();
+                config.ApplicationVersion = PrivobexLib.ApplicationVersion.ToString();
                 // The Encrypted persistence attribute on EncryptedValue makes this XML hold the
                 // marker in encrypted form.
                 config.AesEncryptedValue = Persistence.SerializeToPersistedObjectXml(new EncryptedValue { Value = magicValue });

@@ -52,7 +52,7 @@ namespace Privobex.Otter.Data
                 /// </summary>
                 public static Privobex.Data.GenericDbParameter[] Security_GetTasks()
                 {
-                    return InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>
                 /// User_Name is declared as String here, while GroupNames_Csv is declared as
@@ -190,7 +190,7 @@ namespace Privobex.Otter.Data
                 }
                 public static Privobex.Data.GenericDbParameter[] ServerRoles_GetAllServerRoleServers()
                 {
-                    return InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 public static Privobex.Data.GenericDbParameter[] ServerRoles_GetServerRole(int? ServerRole_Id = null, string ServerRole_Name = null)
                 {
@@ -209,7 +209,7 @@ namespace Privobex.Otter.Data
                 }
                 public static Privobex.Data.GenericDbParameter[] ServerRoles_GetServerRoles()
                 {
-                    return InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 public static Privobex.Data.GenericDbParameter[] ServerRoles_GetServerRolesEnvironments(int? Environment_Id = null, int? ServerRole_Id = null)
                 {
@@ -232,7 +232,7 @@ namespace Privobex.Otter.Data
                 }
                 public static Privobex.Data.GenericDbParameter[] ServerRoles_GetServerRolesSlim()
                 {
-                    return InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 public static Privobex.Data.GenericDbParameter[] ServerRoles_SearchServerRoles(int? Environment_Id = null)
                 {
@@ -360,7 +360,7 @@ namespace Privobex.Otter.Data
                 }
                 public static Privobex.Data.GenericDbParameter[] System_GetIndexStatistics()
                 {
-                    return InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>
                 /// File_Name is declared as AnsiString here but as String in
@@ -376,7 +376,7 @@ namespace Privobex.Otter.Data
                 }
                 public static Privobex.Data.GenericDbParameter[] TemporaryFiles_GetFiles()
                 {
-                    return InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>
                 /// Content_Bytes is sent as Binary with size -1. The array is handed over as is,
@@ -446,7 +446,7 @@ namespace Privobex.Otter.Data
                 }
                 public static Privobex.Data.GenericDbParameter[] UserDirectories_GetDirectories()
                 {
-                    return InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>
                 /// Users_Xml carries the group's members as one XML document rather than as
@@ -498,7 +498,7 @@ namespace Privobex.Otter.Data
                 }
                 public static Privobex.Data.GenericDbParameter[] Users_GetGroups()
                 {
-                    return InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 public static Privobex.Data.GenericDbParameter[] Users_GetUser(string User_Name)
                 {
@@ -509,7 +509,7 @@ namespace Privobex.Otter.Data
                 }
                 public static Privobex.Data.GenericDbParameter[] Users_GetUsers()
                 {
-                    return InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 public static Privobex.Data.GenericDbParameter[] Users_GetUsersInGroup(string Group_Name)
                 {

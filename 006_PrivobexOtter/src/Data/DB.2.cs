@@ -6,9 +6,6 @@ namespace Privobex.Otter.Data
     using System.Linq;
     using System.Threading.Tasks;
     using Privobex.Data;
-    using Inedo.ExecutionEngine;
-    using Privobex.Otter.Data.Extensions;
-    using Tables = Privobex.Otter.Data.Tables;
     using Inedo.Serialization;
 
     public static partial class DB

@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using System.Threading.Tasks;
 using Privobex.Data;
 using Privobex.Otter.Data.Tables;
-using Privobex.Otter.Data.TableTypes;
+using static Privobex.Otter.Data.TableTypes;
 
 namespace Privobex.Otter.Data
 {
@@ -284,14 +284,14 @@ namespace Privobex.Otter.Data
                 return base.ExecuteTableAsync<DiscoveredRaftItems_Extended>("Rafts_GetDiscoveredItems", ArgFactory.Rafts_GetDiscoveredItems());
             }
 
-            public Rafts Rafts_GetRaft(Int32? Raft_Id)
+            public Tables.Rafts Rafts_GetRaft(Int32? Raft_Id)
             {
-                return base.ExecuteRow<Rafts>("Rafts_GetRaft", ArgFactory.Rafts_GetRaft(Raft_Id));
+                return base.ExecuteRow<Tables.Rafts>("Rafts_GetRaft", ArgFactory.Rafts_GetRaft(Raft_Id));
             }
 
-            public Task<Rafts> Rafts_GetRaftAsync(Int32? Raft_Id)
+            public Task<Tables.Rafts> Rafts_GetRaftAsync(Int32? Raft_Id)
             {
-                return base.ExecuteRowAsync<Rafts>("Rafts_GetRaft", ArgFactory.Rafts_GetRaft(Raft_Id));
+                return base.ExecuteRowAsync<Tables.Rafts>("Rafts_GetRaft", ArgFactory.Rafts_GetRaft(Raft_Id));
             }
 
             /// <summary>
@@ -318,14 +318,14 @@ namespace Privobex.Otter.Data
                 return base.ExecuteTableAsync<RaftItemVersions>("Rafts_GetRaftItemVersions", ArgFactory.Rafts_GetRaftItemVersions(RaftItem_Id));
             }
 
-            public IEnumerable<Rafts> Rafts_GetRafts()
+            public IEnumerable<Tables.Rafts> Rafts_GetRafts()
             {
-                return base.EnumerateTable<Rafts>("Rafts_GetRafts", ArgFactory.Rafts_GetRafts());
+                return base.EnumerateTable<Tables.Rafts>("Rafts_GetRafts", ArgFactory.Rafts_GetRafts());
             }
 
-            public Task<IList<Rafts>> Rafts_GetRaftsAsync()
+            public Task<IList<Tables.Rafts>> Rafts_GetRaftsAsync()
             {
-                return base.ExecuteTableAsync<Rafts>("Rafts_GetRafts", ArgFactory.Rafts_GetRafts());
+                return base.ExecuteTableAsync<Tables.Rafts>("Rafts_GetRafts", ArgFactory.Rafts_GetRafts());
             }
 
             public IEnumerable<RaftVariables> Rafts_GetRaftVariables(Int32? Raft_Id)

@@ -457,7 +457,7 @@ namespace Privobex.Otter.Data
                 /// </summary>
                 public static GenericDbParameter[] AgentConnections_DeactivateAll()
                 {
-                    return InedoLib.EmptyArray<GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<GenericDbParameter>();
                 }
 
                 public static GenericDbParameter[] AgentConnections_DeleteConnection(Int32? AgentConnection_Id)

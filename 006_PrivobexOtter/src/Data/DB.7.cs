@@ -56,7 +56,7 @@ namespace Privobex.Otter.Data
                 {
                     // This procedure takes no parameters, so a shared empty array is returned
                     // instead of allocating a new one.
-                    return global::Privobex.InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return global::Privobex.PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>Logs an API request.</summary>
                 public static Privobex.Data.GenericDbParameter[] ApiKeys_LogRequest(
@@ -131,12 +131,12 @@ namespace Privobex.Otter.Data
                 public static Privobex.Data.GenericDbParameter[] ClusterNodes_GetNodes()
                 {
                     // This procedure takes no parameters, so an empty array is returned.
-                    return global::Privobex.InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return global::Privobex.PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 public static Privobex.Data.GenericDbParameter[] ClusterNodes_ReassignStaleJobs()
                 {
                     // This procedure takes no parameters, so an empty array is returned.
-                    return global::Privobex.InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return global::Privobex.PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>
                 /// OldestLiveTime_Date is passed through as a DateTime without any time-zone
@@ -171,7 +171,7 @@ namespace Privobex.Otter.Data
                 public static Privobex.Data.GenericDbParameter[] Configuration_GetValues()
                 {
                     // This procedure takes no parameters, so an empty array is returned.
-                    return global::Privobex.InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return global::Privobex.PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>Sets the value for a configuration key.</summary>
                 public static Privobex.Data.GenericDbParameter[] Configuration_SetValue(string Key_Name, string Value_Text)
@@ -231,7 +231,7 @@ namespace Privobex.Otter.Data
                 public static Privobex.Data.GenericDbParameter[] Credentials_GetCredentials()
                 {
                     // This procedure takes no parameters, so an empty array is returned.
-                    return global::Privobex.InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return global::Privobex.PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>If server_name, serverconfigurationtype_name, and/or serverconfigurationkey_name are not specified (null), all applicable values are deleted. e.g., if all null/unspecified, all keys will be deleted. If only the server_name is specified, all keys on that server would be deleted. If server_name and serverconfigurationtype_name and serverconfigurationkey are specified, only that key (if it exists) would be deleted.</summary>
                 public static Privobex.Data.GenericDbParameter[] DemoServerConfigurations_DeleteConfigurations(string Server_Name = default, string ServerConfigurationType_Name = default, string ServerConfigurationKey_Name = default)
@@ -299,7 +299,7 @@ namespace Privobex.Otter.Data
                 public static Privobex.Data.GenericDbParameter[] Environments_GetEnvironments()
                 {
                     // This procedure takes no parameters, so an empty array is returned.
-                    return global::Privobex.InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return global::Privobex.PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>
                 /// Both filters are optional and are sent as null when omitted.
@@ -318,7 +318,7 @@ namespace Privobex.Otter.Data
                 public static Privobex.Data.GenericDbParameter[] EnvironmentServers_GetEnvironmentServers()
                 {
                     // This procedure takes no parameters, so an empty array is returned.
-                    return global::Privobex.InedoLib.EmptyArray<Privobex.Data.GenericDbParameter>();
+                    return global::Privobex.PrivobexLib.EmptyArray<Privobex.Data.GenericDbParameter>();
                 }
                 /// <summary>Enters an exclusive lock on the specified token.</summary>
                 public static Privobex.Data.GenericDbParameter[] ExclusiveLocks_EnterLock(string Token_Name, int? Execution_Id, int? Lock_Sequence = default)

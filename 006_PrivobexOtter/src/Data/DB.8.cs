@@ -171,7 +171,7 @@ namespace Privobex.Otter.Data
                 /// </summary>
                 public static GenericDbParameter[] Variables_GetVariables()
                 {
-                    return InedoLib.EmptyArray<GenericDbParameter>();
+                    return PrivobexLib.EmptyArray<GenericDbParameter>();
                 }
                 /// <summary>
                 /// Every filter is optional. Null means that filter is not applied, and the two

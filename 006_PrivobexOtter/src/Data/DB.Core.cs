@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Privobex.Data;
-using Privobex.Extensions;
 
 namespace Privobex.Otter.Data
 {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Privobex.Data;
 using Privobex.Otter.Data.Tables;
-using Privobex.Otter.Data.TableTypes;
+using static Privobex.Otter.Data.TableTypes;
 
 namespace Privobex.Otter.Data
 {
@@ -136,29 +136,29 @@ namespace Privobex.Otter.Data
             return DB.Context.Default.ApiKeys_GetAccessLogsAsync(ApiKey_Id, Log_Count);
         }
 
-        public static ApiKeys ApiKeys_GetApiKey(int? ApiKey_Id)
+        public static Tables.ApiKeys ApiKeys_GetApiKey(int? ApiKey_Id)
         {
             return DB.Context.Default.ApiKeys_GetApiKey(ApiKey_Id);
         }
-        public static Task<ApiKeys> ApiKeys_GetApiKeyAsync(int? ApiKey_Id)
+        public static Task<Tables.ApiKeys> ApiKeys_GetApiKeyAsync(int? ApiKey_Id)
         {
             return DB.Context.Default.ApiKeys_GetApiKeyAsync(ApiKey_Id);
         }
 
-        public static ApiKeys ApiKeys_GetApiKeyByName(string ApiKey_Text)
+        public static Tables.ApiKeys ApiKeys_GetApiKeyByName(string ApiKey_Text)
         {
             return DB.Context.Default.ApiKeys_GetApiKeyByName(ApiKey_Text);
         }
-        public static Task<ApiKeys> ApiKeys_GetApiKeyByNameAsync(string ApiKey_Text)
+        public static Task<Tables.ApiKeys> ApiKeys_GetApiKeyByNameAsync(string ApiKey_Text)
         {
             return DB.Context.Default.ApiKeys_GetApiKeyByNameAsync(ApiKey_Text);
         }
 
-        public static IList<ApiKeys> ApiKeys_GetApiKeys()
+        public static IList<Tables.ApiKeys> ApiKeys_GetApiKeys()
         {
             return DB.Context.Default.ApiKeys_GetApiKeys().ToList();
         }
-        public static Task<IList<ApiKeys>> ApiKeys_GetApiKeysAsync()
+        public static Task<IList<Tables.ApiKeys>> ApiKeys_GetApiKeysAsync()
         {
             return DB.Context.Default.ApiKeys_GetApiKeysAsync();
         }

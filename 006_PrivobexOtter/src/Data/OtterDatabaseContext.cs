@@ -1,12 +1,6 @@
 using System.ComponentModel;
-using Privobex.Agents;
 using Privobex.Data;
-using Privobex.Otter.Extensions;
-using Privobex.Otter.Extensions.Agents;
-using Privobex.Otter.Extensions.Operations.Conductor;
-using Privobex.Otter.Extensions.Operations.Hosting;
-using Privobex.Security;
-using Privobex.Web;
+using Inedo.Security;
 using DBT = Privobex.Otter.Data.Tables;
 
 namespace Privobex.Otter.Data

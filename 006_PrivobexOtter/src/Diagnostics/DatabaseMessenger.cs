@@ -1,5 +1,5 @@
 using System.Text;
-using Privobex.Diagnostics;
+using Inedo.Diagnostics;
 using Privobex.Otter.Data;
 
 namespace Privobex.Otter.Diagnostics
@@ -61,14 +61,14 @@ namespace Privobex.Otter.Diagnostics
                 // null when empty. Header fields are filled only when the context data is an
                 // IOtterLogContext.
                 DB.LogMessages_AddMessage(
-                    message: message.Message,
-                    level: (int)message.Level,
-                    category: AH.NullIf(message.Category, string.Empty),
-                    richDetails: !string.IsNullOrEmpty(message.Details) ? PrivobexLib.UTF8Encoding.GetBytes(message.Details) : null,
-                    headerNotification: context?.ShowHeaderNotification == true,
-                    headerJobId: context?.JobId,
-                    headerServerId: context?.ServerId,
-                    headerEnvironmentId: context?.EnvironmentId
+                    Message_Text: message.Message,
+                    Message_Level: (int)message.Level,
+                    Category_Name: AH.NullIf(message.Category, string.Empty),
+                    Details_Bytes: !string.IsNullOrEmpty(message.Details) ? PrivobexLib.UTF8Encoding.GetBytes(message.Details) : null,
+                    ShowNotification_Indicator: context?.ShowHeaderNotification == true,
+                    Job_Id: context?.JobId,
+                    Server_Id: context?.ServerId,
+                    Environment_Id: context?.EnvironmentId
                 );
             }
             catch { }

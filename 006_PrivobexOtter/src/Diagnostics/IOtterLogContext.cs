@@ -1,4 +1,4 @@
-using Privobex.Diagnostics;
+using Inedo.Diagnostics;
 
 namespace Privobex.Otter.Diagnostics
 {

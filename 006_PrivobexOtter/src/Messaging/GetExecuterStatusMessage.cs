@@ -1,5 +1,5 @@
 using System;
-using Inedo.Messaging;
+using Inedo.ServiceMessaging;
 
 namespace Privobex.Otter.Messaging
 {
@@ -7,7 +7,7 @@ namespace Privobex.Otter.Messaging
     /// Gets the status of Otter executers running on one more agents.
     /// </summary>
     [Serializable]
-    public sealed class GetExecuterStatusMessage : ServiceMessageBase
+    public sealed class GetExecuterStatusMessage : ServiceMessage
     {
         /// <summary>
         /// Carries no fields; the message type alone is the request.

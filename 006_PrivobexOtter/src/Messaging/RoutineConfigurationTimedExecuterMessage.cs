@@ -1,5 +1,5 @@
 using System;
-using Inedo.Messaging;
+using Inedo.ServiceMessaging;
 
 namespace Privobex.Otter.Messaging
 {
@@ -7,7 +7,7 @@ namespace Privobex.Otter.Messaging
     /// Evaluates whether or not any routinely running executions need to be started.
     /// </summary>
     [Serializable]
-    public sealed class RoutineConfigurationTimedExecuterMessage : ServiceMessageBase
+    public sealed class RoutineConfigurationTimedExecuterMessage : ServiceMessage
     {
         /// <summary>
         /// All three ids are nullable and stored as given; no combination is checked here.
