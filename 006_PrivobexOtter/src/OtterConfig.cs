@@ -30,6 +30,8 @@ namespace Privobex.Otter
             get => ReadValue();
             set => WriteValue(value);
         }
+        [Description("The base URL of the integration service that InedoDotComWebClient calls.")]
+        public static string IntegrationUrl { get => ReadValue(); set => WriteValue(value); }
 
         #region Agents
 

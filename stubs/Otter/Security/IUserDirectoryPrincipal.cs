@@ -3,20 +3,20 @@ using System;
 
 namespace Privobex.Extensibility.UserDirectories
 {
-    public interface IUserDirectoryPrincipal : IEquatable<IUserDirectoryPrincipal>
+    public partial interface IUserDirectoryPrincipal : IEquatable<IUserDirectoryPrincipal>
     {
         /// <summary>The name privileges and settings are stored under.</summary>
         string Name { get; }
         string DisplayName { get; }
     }
 
-    public interface IUserDirectoryUser : IUserDirectoryPrincipal, IEquatable<IUserDirectoryUser>
+    public partial interface IUserDirectoryUser : IUserDirectoryPrincipal, IEquatable<IUserDirectoryUser>
     {
         string EmailAddress { get; }
         bool IsMemberOfGroup(string groupName);
     }
 
-    public interface IUserDirectoryGroup : IUserDirectoryPrincipal, IEquatable<IUserDirectoryGroup>
+    public partial interface IUserDirectoryGroup : IUserDirectoryPrincipal, IEquatable<IUserDirectoryGroup>
     {
         bool IsMemberOfGroup(string groupName);
     }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Security.Cryptography;
-using Inedo.Core;
 using Privobex.Data;
 using Inedo.Diagnostics;
 using Inedo.Documentation;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.DirectoryServices;
 using System.Linq;
-using Inedo.Core;
 using Inedo.Documentation;
 using Privobex.Extensibility.UserDirectories;
 using Inedo.Serialization;

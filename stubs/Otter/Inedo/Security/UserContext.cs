@@ -1,4 +1,4 @@
-// Replaces the SDK's current-user context (Inedo.Security.UserContext) and the user contract it carries.
+// Replaces the SDK's current-user context (Inedo.Security.UserContext); the privilege checks are in stubs/Otter/Security/UserContext.Security.cs.
 using System.Threading;
 using Privobex.Extensibility.UserDirectories;
 
@@ -18,13 +18,5 @@ namespace Inedo.Security
         public IUserDirectoryUser UserInfo { get; }
 
         public static void SetContext(UserContext context) => current.Value = context;
-    }
-}
-
-namespace Privobex.Extensibility.UserDirectories
-{
-    public partial interface IUserDirectoryUser
-    {
-        string Name { get; }
     }
 }

@@ -38,7 +38,7 @@ namespace Inedo.Serialization
     /// <summary>
     /// Marks a property that travels with a service message.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
     public sealed class SlimSerializableAttribute : Attribute
     {
     }
