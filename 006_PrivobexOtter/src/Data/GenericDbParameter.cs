@@ -26,7 +26,8 @@ namespace Privobex.Data
         }
         /// <summary>
         /// A table-valued parameter: the rows go to the procedure as one JSON array of objects,
-        /// one property per column. A null sequence is sent as null.
+        /// one property per column (dates as "yyyy-MM-dd HH:mm:ss.ffffff", binary values as
+        /// base64). A null sequence is sent as null.
         /// </summary>
         public GenericDbParameter(string name, IEnumerable rows)
             : this(name, DbType.String, -1, ParameterDirection.Input, rows == null ? null : ToJson(rows))
