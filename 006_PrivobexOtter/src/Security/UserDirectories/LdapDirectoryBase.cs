@@ -92,8 +92,8 @@ namespace Privobex.Otter.Security.UserDirectories
         internal static string GetSearchResultPropertyValue(SearchResult sr, string propertyName)
         {
             var property = sr.Properties[propertyName];
-            // An absent attribute gives an empty string, never null.
-            if (property.Count == 0)
+            // An absent attribute gives an empty string, never null (Mono gives no collection for it).
+            if (property == null || property.Count == 0)
                 return string.Empty;
 
             return property[0].ToString();
