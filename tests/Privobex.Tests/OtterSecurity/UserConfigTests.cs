@@ -17,12 +17,25 @@ namespace Privobex.Tests.OtterSecurity
     {
         private readonly string user = "ann" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
-        public UserConfigTests() => HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
+        private readonly object appPath = AppDomain.CurrentDomain.GetData(".appPath"), appVPath = AppDomain.CurrentDomain.GetData(".appVPath");
+
+        /// <summary>
+        /// A request in an application domain set up as an ASP.NET host sets it up (Mono's cache
+        /// reads the application's configuration when an item expires).
+        /// </summary>
+        public UserConfigTests()
+        {
+            AppDomain.CurrentDomain.SetData(".appPath", Path.GetTempPath());
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
+        }
 
         public void Dispose()
         {
             UserContext.SetContext(null);
             HttpContext.Current = null;
+            AppDomain.CurrentDomain.SetData(".appPath", this.appPath);
+            AppDomain.CurrentDomain.SetData(".appVPath", this.appVPath);
         }
 
         [Fact]
