@@ -521,3 +521,20 @@ SELECT m.LogMessage_Id, m.Message_Text, m.Message_Level, m.Category_Name, m.Deta
   LEFT JOIN Jobs j ON j.Job_Id = m.Job_Id
   LEFT JOIN Servers s ON s.Server_Id = m.Server_Id
   LEFT JOIN Environments e ON e.Environment_Id = m.Environment_Id;
+
+-- Seed rows a first start needs: the default raft (its items live in this database).
+INSERT INTO Rafts (Raft_Name) VALUES ('Default');
+
+-- The secured tasks, by the ids of Privobex.Otter.Web.Security.OtterSecuredTask; the
+-- administration tasks apply to the whole product, the others can be granted per environment.
+INSERT INTO Tasks (Task_Id, Task_Name, EnvironmentScopable_Indicator) VALUES
+    (1, 'Admin_ConfigureOtter', 'N'),
+    (2, 'Admin_ManageSecurity', 'N'),
+    (3, 'Infrastructure_View', 'Y'),
+    (4, 'Infrastructure_Manage', 'Y'),
+    (5, 'Jobs_View', 'Y'),
+    (6, 'Jobs_Manage', 'Y'),
+    (7, 'Rafts_View', 'Y'),
+    (8, 'Rafts_Manage', 'Y'),
+    (9, 'Credentials_ViewMetadata', 'Y'),
+    (10, 'Credentials_Manage', 'Y');

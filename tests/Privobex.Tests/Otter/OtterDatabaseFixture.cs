@@ -1,0 +1,121 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Privobex.Otter;
+using Xunit;
+
+namespace Privobex.Tests.Otter
+{
+    /// <summary>
+    /// A throwaway MariaDB server (Debian mariadb-server) in a temp folder, on a free loopback
+    /// port, holding a database made by 006_PrivobexOtter/sql/create-database.sh. The product's
+    /// code reaches it through OTTER_SQL_CONNECTION_STRING and SharedConfig.
+    /// </summary>
+    public sealed class OtterDatabaseFixture : IDisposable
+    {
+        private const string Database = "otter";
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "otter-mariadb-" + Guid.NewGuid().ToString("N"));
+        private readonly Process server;
+
+        public OtterDatabaseFixture()
+        {
+            var data = Path.Combine(this.folder, "data");
+            var socket = Path.Combine(this.folder, "mariadb.sock");
+            Directory.CreateDirectory(this.folder);
+            Run("mariadb-install-db", $"--no-defaults --datadir={data} --user=root --auth-root-authentication-method=normal --skip-test-db");
+
+            int port = FreePort();
+            this.server = Process.Start(new ProcessStartInfo("mariadbd", $"--no-defaults --datadir={data} --socket={socket} --port={port} --bind-address=127.0.0.1 --skip-name-resolve --user=root --pid-file={this.folder}/mariadb.pid --log-error={this.folder}/error.log")
+            {
+                UseShellExecute = false
+            });
+
+            var client = $"--no-defaults --socket={socket} --user=root";
+            for (int i = 0; ; i++)
+            {
+                if (RunQuiet("mariadb", client + " -e \"SELECT 1\"") == 0)
+                    break;
+                if (i > 300 || this.server.HasExited)
+                    throw new InvalidOperationException("MariaDB did not start: " + File.ReadAllText(Path.Combine(this.folder, "error.log")));
+                Thread.Sleep(100);
+            }
+
+            Run("sh", $"{Path.Combine(FindRepositoryRoot(), "006_PrivobexOtter", "sql", "create-database.sh")} {Database} {client}");
+            var password = Guid.NewGuid().ToString("N");
+            Run("mariadb", client + $" -e \"CREATE USER 'otter'@'127.0.0.1' IDENTIFIED BY '{password}'; GRANT ALL ON {Database}.* TO 'otter'@'127.0.0.1';\"");
+
+            this.ConnectionString = $"Server=127.0.0.1;Port={port};Database={Database};User ID=otter;Password={password}";
+            Environment.SetEnvironmentVariable("OTTER_SQL_CONNECTION_STRING", this.ConnectionString);
+            SharedConfig.Initialize();
+            // SharedConfig reads its sources once per process; a run that initialized it before
+            // this fixture still gets this database.
+            if (SharedConfig.ConnectionString != this.ConnectionString)
+                typeof(SharedConfig).GetProperty(nameof(SharedConfig.ConnectionString)).SetValue(null, this.ConnectionString);
+        }
+
+        public string ConnectionString { get; }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!this.server.HasExited)
+                {
+                    this.server.Kill();
+                    this.server.WaitForExit(10000);
+                }
+            }
+            finally
+            {
+                this.server.Dispose();
+                try { Directory.Delete(this.folder, true); } catch (IOException) { }
+            }
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try { return ((IPEndPoint)listener.LocalEndpoint).Port; }
+            finally { listener.Stop(); }
+        }
+
+        private static string FindRepositoryRoot()
+        {
+            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+            {
+                if (Directory.Exists(Path.Combine(dir.FullName, "006_PrivobexOtter", "sql")))
+                    return dir.FullName;
+            }
+            throw new DirectoryNotFoundException("006_PrivobexOtter/sql not found above " + AppDomain.CurrentDomain.BaseDirectory);
+        }
+
+        private static void Run(string file, string args)
+        {
+            using var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            var output = p.StandardOutput.ReadToEndAsync();
+            var error = p.StandardError.ReadToEnd();
+            p.WaitForExit();
+            if (p.ExitCode != 0)
+                throw new InvalidOperationException($"{file} {args} failed ({p.ExitCode}): {error}{output.Result}");
+        }
+
+        private static int RunQuiet(string file, string args)
+        {
+            using var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            p.StandardOutput.ReadToEnd();
+            p.StandardError.ReadToEnd();
+            p.WaitForExit();
+            return p.ExitCode;
+        }
+    }
+
+    [CollectionDefinition(Name)]
+    public sealed class OtterDatabaseCollection : ICollectionFixture<OtterDatabaseFixture>
+    {
+        public const string Name = "Otter database";
+    }
+}
