@@ -214,7 +214,7 @@ BEGIN
     DELETE r FROM Roles r WHERE r.Role_Id = Role_Id;
 END$$
 
-CREATE PROCEDURE Security_AddPrivilege(INOUT Privilege_Id INT, IN UserDirectory_Id INT, IN Principal_Name VARCHAR(255), IN PrincipalType_Code CHAR(1), IN Role_Id INT, IN Environment_Id INT, IN PrivilegeType_Code CHAR(1))
+CREATE PROCEDURE Security_AddPrivilege(INOUT Privilege_Id INT, IN UserDirectory_Id INT, IN Principal_Name VARCHAR(255), IN PrincipalType_Code VARCHAR(10), IN Role_Id INT, IN Environment_Id INT, IN PrivilegeType_Code VARCHAR(10))
 BEGIN
     INSERT INTO Privileges (UserDirectory_Id, Principal_Name, PrincipalType_Code, Role_Id, Environment_Id, PrivilegeType_Code)
     VALUES (UserDirectory_Id, Principal_Name, PrincipalType_Code, Role_Id, Environment_Id, PrivilegeType_Code);
@@ -226,7 +226,7 @@ BEGIN
     DELETE p FROM Privileges p WHERE p.Privilege_Id = Privilege_Id;
 END$$
 
-CREATE PROCEDURE Security_GetPrivileges(IN UserDirectory_Id INT, IN PrincipalType_Code CHAR(1))
+CREATE PROCEDURE Security_GetPrivileges(IN UserDirectory_Id INT, IN PrincipalType_Code VARCHAR(10))
 BEGIN
     SELECT p.* FROM Privileges_Extended p
      WHERE (UserDirectory_Id IS NULL OR p.UserDirectory_Id = UserDirectory_Id OR p.UserDirectory_Id IS NULL)
@@ -424,7 +424,7 @@ BEGIN
 END$$
 
 -- Each csv, when given, replaces that list.
-CREATE PROCEDURE Servers_CreateOrUpdateServer(IN Server_Name VARCHAR(255), IN RoutineConfigurationUsage_Code CHAR(1), IN ServerRoleIds_Csv TEXT, IN EnvironmentIds_Csv TEXT, IN Agent_Configuration LONGTEXT, IN Active_Indicator CHAR(1), IN CollectOperations_Csv TEXT, INOUT Server_Id INT)
+CREATE PROCEDURE Servers_CreateOrUpdateServer(IN Server_Name VARCHAR(255), IN RoutineConfigurationUsage_Code VARCHAR(10), IN ServerRoleIds_Csv TEXT, IN EnvironmentIds_Csv TEXT, IN Agent_Configuration LONGTEXT, IN Active_Indicator CHAR(1), IN CollectOperations_Csv TEXT, INOUT Server_Id INT)
 BEGIN
     IF Server_Id IS NULL THEN
         INSERT INTO Servers (Server_Name, RoutineConfigurationUsage_Code, Agent_Configuration, Active_Indicator, CollectOperations_Csv)
@@ -557,7 +557,7 @@ BEGIN
      ORDER BY v.Variable_Name;
 END$$
 
-CREATE PROCEDURE Variables_CreateOrUpdateVariable(IN Variable_Name VARCHAR(255), IN ValueType_Code CHAR(1), IN Variable_Value LONGBLOB, IN Server_Id INT, IN Environment_Id INT, IN ServerRole_Id INT, IN Sensitive_Indicator CHAR(1), IN EvaluateVariables_Indicator CHAR(1), INOUT Variable_Id INT)
+CREATE PROCEDURE Variables_CreateOrUpdateVariable(IN Variable_Name VARCHAR(255), IN ValueType_Code VARCHAR(10), IN Variable_Value LONGBLOB, IN Server_Id INT, IN Environment_Id INT, IN ServerRole_Id INT, IN Sensitive_Indicator CHAR(1), IN EvaluateVariables_Indicator CHAR(1), INOUT Variable_Id INT)
 BEGIN
     IF Variable_Id IS NULL THEN
         SELECT v.Variable_Id INTO Variable_Id FROM Variables v
@@ -760,7 +760,7 @@ BEGIN
 END$$
 
 -- A null value removes the variable.
-CREATE PROCEDURE Rafts_CreateOrUpdateRaftVariable(IN Raft_Id INT, IN Variable_Name VARCHAR(255), IN ValueType_Code CHAR(1), IN Variable_Value LONGTEXT)
+CREATE PROCEDURE Rafts_CreateOrUpdateRaftVariable(IN Raft_Id INT, IN Variable_Name VARCHAR(255), IN ValueType_Code VARCHAR(10), IN Variable_Value LONGTEXT)
 BEGIN
     DELETE v FROM RaftVariables v WHERE v.Raft_Id = Raft_Id AND v.Variable_Name = Variable_Name;
     IF Variable_Value IS NOT NULL THEN
@@ -770,7 +770,7 @@ END$$
 
 -- ---------------------------------------------------------------- executions and logs
 
-CREATE PROCEDURE Executions_CreateExecution(IN ExecutionType_Code CHAR(1), IN Start_Date DATETIME(3), IN ExecutionRunState_Code CHAR(1), IN ExecutionType_Name VARCHAR(255), IN Execution_Configuration LONGTEXT, IN Job_Id INT, IN Server_Id INT, IN AssignClusterNode_Indicator CHAR(1), IN CreatedBy_User_Name VARCHAR(255), INOUT Execution_Id INT)
+CREATE PROCEDURE Executions_CreateExecution(IN ExecutionType_Code VARCHAR(10), IN Start_Date DATETIME(3), IN ExecutionRunState_Code VARCHAR(10), IN ExecutionType_Name VARCHAR(255), IN Execution_Configuration LONGTEXT, IN Job_Id INT, IN Server_Id INT, IN AssignClusterNode_Indicator CHAR(1), IN CreatedBy_User_Name VARCHAR(255), INOUT Execution_Id INT)
 BEGIN
     INSERT INTO Executions (ExecutionType_Code, ExecutionType_Name, ExecutionRunState_Code, Start_Date, Execution_Configuration, Job_Id, Server_Id, ClusterNode_Id, CreatedBy_User_Name)
     VALUES (ExecutionType_Code, ExecutionType_Name, ExecutionRunState_Code, COALESCE(Start_Date, UTC_TIMESTAMP(3)), Execution_Configuration, Job_Id, Server_Id,
@@ -784,7 +784,7 @@ BEGIN
     SELECT x.* FROM Executions_Extended x WHERE x.Execution_Id = Execution_Id;
 END$$
 
-CREATE PROCEDURE Executions_CompleteExecution(IN Execution_Id INT, IN End_Date DATETIME(3), IN ExecutionStatus_Code CHAR(1))
+CREATE PROCEDURE Executions_CompleteExecution(IN Execution_Id INT, IN End_Date DATETIME(3), IN ExecutionStatus_Code VARCHAR(10))
 BEGIN
     UPDATE Executions x
        SET x.End_Date = COALESCE(End_Date, UTC_TIMESTAMP(3)), x.ExecutionStatus_Code = ExecutionStatus_Code, x.ExecutionRunState_Code = 'C'
@@ -902,7 +902,7 @@ END$$
 
 -- ---------------------------------------------------------------- cluster nodes and agent connections
 
-CREATE PROCEDURE ClusterNodes_CreateOrUpdate(IN Node_Name VARCHAR(255), IN NodeType_Code CHAR(1), IN Node_Configuration LONGTEXT, INOUT ClusterNode_Id INT)
+CREATE PROCEDURE ClusterNodes_CreateOrUpdate(IN Node_Name VARCHAR(255), IN NodeType_Code VARCHAR(10), IN Node_Configuration LONGTEXT, INOUT ClusterNode_Id INT)
 BEGIN
     SELECT n.ClusterNode_Id INTO ClusterNode_Id FROM ClusterNodes n WHERE n.Node_Name = Node_Name AND n.NodeType_Code = NodeType_Code;
     IF ClusterNode_Id IS NULL THEN
@@ -922,7 +922,7 @@ BEGIN
       FROM ClusterNodes n ORDER BY n.Node_Name;
 END$$
 
-CREATE PROCEDURE ClusterNodes_DeleteNode(IN Node_Name VARCHAR(255), IN NodeType_Code CHAR(1))
+CREATE PROCEDURE ClusterNodes_DeleteNode(IN Node_Name VARCHAR(255), IN NodeType_Code VARCHAR(10))
 BEGIN
     DELETE n FROM ClusterNodes n WHERE n.Node_Name = Node_Name AND n.NodeType_Code = NodeType_Code;
 END$$
@@ -934,7 +934,7 @@ BEGIN
     SET AgentConnection_Id = LAST_INSERT_ID();
 END$$
 
-CREATE PROCEDURE AgentConnections_UpdateConnection(IN AgentConnection_Id INT, IN Disconnected_Date DATETIME(3), IN ConnectionStatus_Code CHAR(1), IN Details_Text LONGTEXT)
+CREATE PROCEDURE AgentConnections_UpdateConnection(IN AgentConnection_Id INT, IN Disconnected_Date DATETIME(3), IN ConnectionStatus_Code VARCHAR(10), IN Details_Text LONGTEXT)
 BEGIN
     IF NOT EXISTS (SELECT 1 FROM AgentConnections c WHERE c.AgentConnection_Id = AgentConnection_Id) THEN
         SIGNAL SQLSTATE '45000' SET MESSAGE_TEXT = 'Agent connection not found.';

@@ -74,10 +74,10 @@ CREATE TABLE Privileges (
     Privilege_Id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     UserDirectory_Id INT NULL,
     Principal_Name VARCHAR(255) NOT NULL,
-    PrincipalType_Code CHAR(1) NOT NULL,
+    PrincipalType_Code VARCHAR(10) NOT NULL,
     Role_Id INT NOT NULL,
     Environment_Id INT NULL,
-    PrivilegeType_Code CHAR(1) NOT NULL,
+    PrivilegeType_Code VARCHAR(10) NOT NULL,
     FOREIGN KEY (UserDirectory_Id) REFERENCES UserDirectories (UserDirectory_Id) ON DELETE CASCADE,
     FOREIGN KEY (Role_Id) REFERENCES Roles (Role_Id) ON DELETE CASCADE,
     FOREIGN KEY (Environment_Id) REFERENCES Environments (Environment_Id) ON DELETE CASCADE
@@ -118,7 +118,7 @@ CREATE TABLE RaftItemVersions (
 CREATE TABLE RaftVariables (
     Raft_Id INT NOT NULL,
     Variable_Name VARCHAR(255) NOT NULL,
-    ValueType_Code CHAR(1) NOT NULL,
+    ValueType_Code VARCHAR(10) NOT NULL,
     Variable_Value LONGTEXT NULL,
     PRIMARY KEY (Raft_Id, Variable_Name),
     FOREIGN KEY (Raft_Id) REFERENCES Rafts (Raft_Id) ON DELETE CASCADE
@@ -155,7 +155,7 @@ CREATE TABLE ServerRoleDependencies (
 CREATE TABLE Servers (
     Server_Id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     Server_Name VARCHAR(255) NOT NULL UNIQUE,
-    RoutineConfigurationUsage_Code CHAR(1) NOT NULL DEFAULT 'M',
+    RoutineConfigurationUsage_Code VARCHAR(10) NOT NULL DEFAULT 'M',
     Agent_Configuration LONGTEXT NULL,
     Agent_Version VARCHAR(50) NULL,
     Active_Indicator CHAR(1) NOT NULL DEFAULT 'Y',
@@ -255,7 +255,7 @@ CREATE TABLE SecureResources (
 CREATE TABLE Variables (
     Variable_Id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     Variable_Name VARCHAR(255) NOT NULL,
-    ValueType_Code CHAR(1) NOT NULL DEFAULT 'S',
+    ValueType_Code VARCHAR(10) NOT NULL DEFAULT 'S',
     Variable_Value LONGBLOB NULL,
     Server_Id INT NULL,
     Environment_Id INT NULL,
@@ -270,7 +270,7 @@ CREATE TABLE Variables (
 CREATE TABLE ClusterNodes (
     ClusterNode_Id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     Node_Name VARCHAR(255) NOT NULL,
-    NodeType_Code CHAR(1) NOT NULL,
+    NodeType_Code VARCHAR(10) NOT NULL,
     Node_Configuration LONGTEXT NULL,
     LastActive_Date DATETIME(3) NOT NULL,
     Primary_Indicator CHAR(1) NOT NULL DEFAULT 'N',
@@ -283,7 +283,7 @@ CREATE TABLE AgentConnections (
     FromAddress_Text VARCHAR(100) NULL,
     Connected_Date DATETIME(3) NOT NULL,
     Disconnected_Date DATETIME(3) NULL,
-    ConnectionStatus_Code CHAR(1) NOT NULL DEFAULT 'A',
+    ConnectionStatus_Code VARCHAR(10) NOT NULL DEFAULT 'A',
     Details_Text LONGTEXT NULL
 );
 
@@ -311,7 +311,7 @@ CREATE TABLE Jobs (
     Job_Id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
     Job_Name VARCHAR(255) NOT NULL,
     Job_Configuration LONGTEXT NULL,
-    JobState_Code CHAR(1) NOT NULL DEFAULT 'P',
+    JobState_Code VARCHAR(10) NOT NULL DEFAULT 'P',
     Recurring_Indicator CHAR(1) NOT NULL DEFAULT 'N',
     Disabled_Indicator CHAR(1) NOT NULL DEFAULT 'N',
     TriggeredByTemplate_Name VARCHAR(255) NULL,
@@ -322,10 +322,10 @@ CREATE TABLE Jobs (
 
 CREATE TABLE Executions (
     Execution_Id INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
-    ExecutionType_Code CHAR(1) NOT NULL,
+    ExecutionType_Code VARCHAR(10) NOT NULL,
     ExecutionType_Name VARCHAR(255) NULL,
-    ExecutionRunState_Code CHAR(1) NOT NULL,
-    ExecutionStatus_Code CHAR(1) NULL,
+    ExecutionRunState_Code VARCHAR(10) NOT NULL,
+    ExecutionStatus_Code VARCHAR(10) NULL,
     Start_Date DATETIME(3) NOT NULL,
     End_Date DATETIME(3) NULL,
     Execution_Configuration LONGTEXT NULL,
