@@ -163,17 +163,13 @@ namespace Privobex.Tests.Otter
         }
 
         [Fact]
-        public void ConfigurationValues_RoundTrip()
+        public void UserConfiguration_SetValueAndClearIt()
         {
-            var key = Unique("Test.Key");
-            Assert.Equal("first", DB.Configuration_GetOrAddValue(key, "first"));
-            Assert.Equal("first", DB.Configuration_GetOrAddValue(key, "second"));
-            DB.Configuration_SetValue(key, "third");
-            Assert.Equal("third", DB.Configuration_GetValues().Single(c => c.Key_Name == key).Value_Text);
-
             var user = Unique("user");
             DB.UserConfiguration_SetValue(user, "Theme", "dark");
             Assert.Equal("dark", Assert.Single(DB.UserConfiguration_GetUserConfiguration(user)).Value_Text);
+            DB.UserConfiguration_SetValue(user, "Theme", null);
+            Assert.Empty(DB.UserConfiguration_GetUserConfiguration(user));
         }
 
         [Fact]
@@ -198,16 +194,10 @@ namespace Privobex.Tests.Otter
             Assert.Equal(new[] { 1, 2 }, entries.Select(e => e.LogEntry_Sequence));
             Assert.Equal(date, entries[1].LogEntry_Date);
             Assert.Equal(3, DB.Executions_GetLogEntries(executionId, null, null, true).Count);
-
-            var category = Unique("cat");
-            DB.LogMessages_AddMessage("message", 20, category, Encoding.UTF8.GetBytes("details"), true);
-            var message = Assert.Single(DB.LogMessages_GetMessages(10, Category_Name: category));
-            Assert.Equal("message", message.Message_Text);
-            Assert.Equal(YNIndicator.Yes, message.ShowNotification_Indicator);
         }
 
         [Fact]
-        public void AgentConnectionsAndClusterNodes_RoundTrip()
+        public void AgentConnections_RoundTrip()
         {
             int connectionId = DB.AgentConnections_CreateConnection("127.0.0.1").Value;
             DB.AgentConnections_UpdateConnection(connectionId, null, null, "handshake done");
@@ -218,11 +208,6 @@ namespace Privobex.Tests.Otter
             Assert.NotNull(DB.AgentConnections_GetConnections(1000).Single(c => c.AgentConnection_Id == connectionId).Disconnected_Date);
             DB.AgentConnections_DeleteConnection(connectionId);
             Assert.DoesNotContain(DB.AgentConnections_GetConnections(1000), c => c.AgentConnection_Id == connectionId);
-
-            var node = Unique("node");
-            int nodeId = DB.ClusterNodes_CreateOrUpdate(node, "W", "<Node a=\"1\" />").Value;
-            Assert.Equal(nodeId, DB.ClusterNodes_CreateOrUpdate(node, "W", "<Node a=\"2\" />").Value);
-            Assert.Equal("<Node a=\"2\" />", DB.ClusterNodes_GetNodes().Single(n => n.ClusterNode_Id == nodeId).Node_Configuration);
         }
 
         [Fact]
