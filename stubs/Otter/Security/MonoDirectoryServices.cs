@@ -88,18 +88,36 @@ namespace MonoDirectoryServices
             return "LDAP://" + host + (dn.Length > 0 ? "/" + dn : string.Empty);
         }
 
+        /// <summary>
+        /// A DNS name in the forest, or a NetBIOS domain name the forest's partitions list.
+        /// </summary>
         private static bool IsForestDomain(string host)
         {
-            if (host.Contains(":") || !host.Contains("."))
+            if (host.Contains(":"))
                 return false;
             try
             {
+                if (!host.Contains("."))
+                    return IsNetBiosDomain(host);
+
                 var forest = DnToDomainName(ForestRootDn());
                 return host.Equals(forest, StringComparison.OrdinalIgnoreCase) || host.EndsWith("." + forest, StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception)
             {
                 return false;
+            }
+        }
+
+        private static bool IsNetBiosDomain(string name)
+        {
+            using (var rootDse = new SDS.DirectoryEntry("LDAP://" + DefaultServer))
+            {
+                if (!(rootDse.Properties["configurationNamingContext"].Value is string configuration) || name.IndexOfAny(new[] { '(', ')', '*', '\\', '\0' }) >= 0)
+                    return false;
+                using (var partitions = new SDS.DirectoryEntry("LDAP://" + DefaultServer + "/CN=Partitions," + configuration))
+                using (var searcher = new SDS.DirectorySearcher(partitions, "(nETBIOSName=" + name + ")"))
+                    return searcher.FindOne() != null;
             }
         }
 

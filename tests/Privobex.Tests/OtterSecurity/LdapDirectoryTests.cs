@@ -67,6 +67,7 @@ namespace Privobex.Tests.OtterSecurity
             Assert.Equal("Admins@corp.test", dir.TryGetGroup("Admins@corp.test").Name);
             Assert.Null(dir.TryGetUser("nobody@corp.test"));
             Assert.Equal(new[] { "carol@corp.test" }, dir.FindUsers("car").Select(u => u.Name));
+            Assert.Equal("alice@CORP", dir.TryParseLogonUser(@"CORP\alice").Name);
         }
     }
 }
