@@ -68,6 +68,7 @@ namespace Privobex.Tests.OtterSecurity
             Assert.Null(dir.TryGetUser("nobody@corp.test"));
             Assert.Equal(new[] { "carol@corp.test" }, dir.FindUsers("car").Select(u => u.Name));
             Assert.Equal("alice@CORP", dir.TryParseLogonUser(@"CORP\alice").Name);
+            Assert.Contains(new DomainId(null, "alice"), new System.Collections.Generic.HashSet<DomainId> { new DomainId(null, "ALICE") });
         }
     }
 }

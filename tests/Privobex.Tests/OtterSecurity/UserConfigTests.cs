@@ -49,7 +49,7 @@ namespace Privobex.Tests.OtterSecurity
             Assert.Equal("yyyy/MM/dd", UserConfig.ShortDateFormat);
             Assert.True(UserConfig.DarkMode);
             Assert.Equal("yyyy/MM/dd", DB.UserConfiguration_GetUserConfiguration(this.user).Single(c => c.Key_Name == "ShortDateFormat").Value_Text);
-            Assert.Equal("2001/02/03", WUtil.FormatUtcDateTime(new DateTime(2001, 2, 3, 4, 5, 6, DateTimeKind.Utc)));
+            Assert.Equal("2001/02/03", WUtil.FormatUtcDateTime(new DateTime(2001, 2, 3, 12, 0, 0, DateTimeKind.Utc)));
 
             // "Today" is the user's day: pick a zone whose date differs from the server's.
             var now = DateTime.UtcNow;
@@ -57,6 +57,9 @@ namespace Privobex.Tests.OtterSecurity
             UserConfig.TimeZone = tz;
             Assert.Equal(tz.Id, UserConfig.TimeZone.Id);
             Assert.Equal(TimeZoneInfo.ConvertTimeFromUtc(now, tz).ToString("HH:mm"), WUtil.FormatUtcDateTime(now));
+            UserConfig.LongTimeFormat = "HH:mm:ss";
+            var then = new DateTime(2001, 2, 3, 4, 5, 6, DateTimeKind.Utc);
+            Assert.Equal(TimeZoneInfo.ConvertTimeFromUtc(then, tz).ToString("yyyy/MM/dd HH:mm:ss"), WUtil.FormatUtcDateTime(then, DateTimeFormat.Long));
 
             UserContext.SetContext(new UserContext(UserDirectory.AnonymousUser, null, null));
             UserConfig.ShortDateFormat = "dd.MM.yyyy";
