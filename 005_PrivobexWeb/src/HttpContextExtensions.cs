@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Web;
 
-#if NET40 || NET45
 namespace Privobex.Web
 {
     /// <summary>
@@ -115,4 +114,3 @@ namespace Privobex.Web
         }
     }
 }
-#endif

@@ -6,7 +6,6 @@ using System.Web;
 using System.Xml;
 using System.Xml.Linq;
 
-#if NET40 || NET45
 namespace Privobex.Web
 {
     /// <summary>
@@ -34,4 +33,3 @@ namespace Privobex.Web
         }
     }
 }
-#endif

@@ -10,7 +10,7 @@ namespace Privobex.Web.ClientResources
     /// Groups resources under one key; it renders nothing itself, but its members are marked as one
     /// bundle in the output.
     /// </summary>
-    public sealed class AggregateResource : IClientResource
+    public sealed class AggregateResource : ClientResource, IClientResource
     {
         private IEnumerable<IClientResource> dependencies;
         private string keyName;

@@ -5,14 +5,15 @@ using System.Web.UI;
 namespace Privobex.Web.ClientResources
 {
     /// <summary>
-    /// Abstract class representing a client file resource
+    /// A client file resource: a path on the site, or a file embedded in an assembly (see the
+    /// other part in ClientResource.cs).
     /// </summary>
-    public abstract class ClientFileResource : IClientResource
+    public partial class ClientResource : IClientResource
     {
         /// <summary>
-        /// Constructs a new ClientFileResource instance
+        /// Constructs a new ClientResource instance
         /// </summary>
-        internal ClientFileResource()
+        protected ClientResource()
         {
             this.Dependencies = new List<IClientResource>();
         }
@@ -38,16 +39,16 @@ namespace Privobex.Web.ClientResources
         }
         public override bool Equals(object obj)
         {
-            var cfr = obj as ClientFileResource;
+            var cfr = obj as ClientResource;
             if (cfr == null)
                 return false;
 
-            return this.ResourcePath == cfr.ResourcePath;
+            return this.ResourcePath == cfr.ResourcePath && this.assemblyName == cfr.assemblyName;
         }
 
         string IClientResource.GetKey(IClientResourceManager resourceManager)
         {
-            return this.ResourcePath;
+            return this.ResourceUrl;
         }
         IEnumerable<IClientResource> IClientResource.GetDependencies(IClientResourceManager resourceManager)
         {
@@ -56,8 +57,7 @@ namespace Privobex.Web.ClientResources
         }
         void IClientResource.Render(HtmlTextWriter writer, IClientResourceManager resourceManager)
         {
-            this.Render(writer, resourceManager);
+            this.WriteHtml(writer, (ClientResourceManager)resourceManager);
         }
-        protected abstract void Render(HtmlTextWriter writer, IClientResourceManager resourceManager);
     }
 }

@@ -38,6 +38,21 @@ namespace Privobex.Web.ClientResources
             this.BaseResourceUrl = "/resources/";
             this.QueryStringToAppend = "?" + PrivobexLib.ApplicationVersion;
         }
+        /// <summary>
+        /// Creates a manager whose resources live under the given base URL; mapDiskPath turns a
+        /// resource URL into a path on disk, where a file overrides the embedded one.
+        /// </summary>
+        public ClientResourceManager(string baseResourceUrl, Func<string, string> mapDiskPath)
+            : this()
+        {
+            this.BaseResourceUrl = (baseResourceUrl ?? string.Empty).TrimEnd('/') + "/";
+            this.MapDiskPath = mapDiskPath;
+        }
+
+        /// <summary>
+        /// Gets the delegate that maps a resource URL to a disk path, or null for none.
+        /// </summary>
+        public Func<string, string> MapDiskPath { get; }
 
         /// <summary>
         /// Gets or sets the URL used to build relative URLs.
@@ -94,7 +109,7 @@ namespace Privobex.Web.ClientResources
 
                     // Lists are filed by the type of the parent resource, not the dependency, and
                     // the aggregate itself falls in neither list.
-                    if (resource is JavascriptResource)
+                    if (resource is JavaScriptResource)
                     {
                         if (!this.aggregatedJavaScripts.ContainsKey(currentAggregateKey))
                             this.aggregatedJavaScripts[currentAggregateKey] = new List<string>();

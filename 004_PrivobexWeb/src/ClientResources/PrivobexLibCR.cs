@@ -9,20 +9,20 @@ namespace Privobex.Web.ClientResources
     public static class PrivobexLibCR
     {
         private const string resources = "/resources/PrivobexLib/";
-        public static IClientResource jquery
-        { get { return new JavascriptResource(resources + "jquery-1.11.3.min.js"); } }
-        public static IClientResource jqui_core
-        { get { return new JavascriptResource(resources + "jquery-ui-1.11.4/jquery-ui.min.js", jquery, new StylesheetResource(resources + "jquery-ui-1.11.4/jquery-ui.min.css"), new StylesheetResource(resources + "jquery-ui-1.11.4/jquery-ui.structure.min.css")); } }
-        public static IClientResource select2
-        { get { return new JavascriptResource(resources + "select2/select2.min.js", jquery, new StylesheetResource(resources + "select2/select2.css")); } }
-        public static IClientResource jquery_timepicker
-        { get { return new JavascriptResource(resources + "jquery.timepicker/1.2.7/jquery.timepicker.min.js", jquery, new StylesheetResource(resources + "jquery.timepicker/1.2.7/jquery.timepicker.css")); } }
+        public static ClientResource jquery
+        { get { return new JavaScriptResource(resources + "jquery-1.11.3.min.js"); } }
+        public static ClientResource jqui_core
+        { get { return new JavaScriptResource(resources + "jquery-ui-1.11.4/jquery-ui.min.js", jquery, new StylesheetResource(resources + "jquery-ui-1.11.4/jquery-ui.min.css"), new StylesheetResource(resources + "jquery-ui-1.11.4/jquery-ui.structure.min.css")); } }
+        public static ClientResource select2
+        { get { return new JavaScriptResource(resources + "select2/select2.min.js", jquery, new StylesheetResource(resources + "select2/select2.css")); } }
+        public static ClientResource jquery_timepicker
+        { get { return new JavaScriptResource(resources + "jquery.timepicker/1.2.7/jquery.timepicker.min.js", jquery, new StylesheetResource(resources + "jquery.timepicker/1.2.7/jquery.timepicker.css")); } }
         /// <summary>
         /// Listing jquery and jqui_core as dependencies makes the manager write them before this
         /// script.
         /// </summary>
-        public static IClientResource inedojq_formfield
-        { get { return new JavascriptResource(resources + "inedojq/inedojq_formfield.js", jquery, jqui_core); } }
+        public static ClientResource inedojq_formfield
+        { get { return new JavaScriptResource(resources + "inedojq/inedojq_formfield.js", jquery, jqui_core); } }
 
 
         /// <summary>

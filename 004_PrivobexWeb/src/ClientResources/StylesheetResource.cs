@@ -1,3 +1,4 @@
+using System.Reflection;
 using System.Web.UI;
 
 namespace Privobex.Web.ClientResources
@@ -5,7 +6,7 @@ namespace Privobex.Web.ClientResources
     /// <summary>
     /// Holds a stylesheet file; renders a link tag with its path resolved by the manager.
     /// </summary>
-    public sealed class StylesheetResource : ClientFileResource
+    public sealed class StylesheetResource : ClientResource
     {
         public StylesheetResource()
         {
@@ -18,11 +19,16 @@ namespace Privobex.Web.ClientResources
                 this.Dependencies.Add(dependency);
         }
 
-        protected override void Render(HtmlTextWriter writer, IClientResourceManager resourceManager)
+        public StylesheetResource(Assembly embeddedIn, string relativePath, params IClientResource[] dependencies)
+            : base(embeddedIn, relativePath, dependencies)
+        {
+        }
+
+        protected override void WriteHtml(HtmlTextWriter writer, ClientResourceManager resourceManager)
         {
             writer.AddAttribute(HtmlTextWriterAttribute.Type, "text/css");
             writer.AddAttribute(HtmlTextWriterAttribute.Rel, "stylesheet");
-            writer.AddAttribute(HtmlTextWriterAttribute.Href, resourceManager.ResolveResourcePath(this.ResourcePath));
+            writer.AddAttribute(HtmlTextWriterAttribute.Href, resourceManager.ResolveResourcePath(this.ResourceUrl));
             writer.RenderBeginTag(HtmlTextWriterTag.Link);
             writer.RenderEndTag();
         }

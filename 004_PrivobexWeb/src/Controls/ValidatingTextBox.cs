@@ -5,8 +5,8 @@ using System.Security.Permissions;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Privobex.Web.ClientResources;
-using PrivobexLib;
-using PrivobexLib.Util;
+using static Privobex.PrivobexLib;
+using static Privobex.PrivobexLib.Util;
 
 namespace Privobex.Web.Controls
 {

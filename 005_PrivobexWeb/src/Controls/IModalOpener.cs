@@ -1,6 +1,6 @@
 using System.Web;
 using System.Web.UI;
-using Privobex.PrivobexLib.Util;
+using static Privobex.PrivobexLib.Util;
 using Privobex.Web.Controls.ButtonLinks;
 
 namespace Privobex.Web.Controls

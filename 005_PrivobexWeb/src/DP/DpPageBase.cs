@@ -24,7 +24,7 @@ namespace Privobex.Web.DP
             this.ctlClientResourceManager = new ClientResourceManager("/resources", MapDiskPath);
         }
 
-        public void IncludeClientResource(ClientResource script)
+        public void IncludeClientResource(IClientResource script)
         {
             this.ctlClientResourceManager.IncludeClientResource(script);
         }

@@ -108,7 +108,7 @@ namespace Privobex.Web.Handlers
                     m => ((AH.ISwitch<string>)AH.Switch<string, string>(m.Groups[1].Value)
                         .Case("n", "\n")
                         .Case("r", "\r")
-                        .Default(null))
+                        .Default((string)null))
                         .End() ?? m.Groups[1].Value
 
                 );

@@ -24,6 +24,12 @@ namespace Privobex.Web.PageFree
         private Control ctlHeadContent = new StandardContentPlaceHolder();
         private Control ctlMainContent = new StandardContentPlaceHolder();
 
+        protected PrivobexPageBase()
+        {
+            this.ctlClientResourceManager = new ClientResourceManager("/resources", this.MapDiskPath);
+            this.ctlHeadContent.Controls.Add(new RenderDelegator(this.ctlClientResourceManager.WriteHtml));
+        }
+
         protected abstract override void CreateChildControls();
 
         public ControlCollection HeadContent => this.ctlHeadContent.Controls;
@@ -50,7 +56,7 @@ namespace Privobex.Web.PageFree
             get { return this.IsModal() ? this.GetModalFauxMasterPage() : this.GetNonModalFauxMasterPage(); }
         }
         bool? IMandatoryClientIdPolicyContainer.IsIdRequired => false;
-        public void IncludeClientResource(ClientResource script) => this.ctlClientResourceManager.IncludeClientResource(script);
+        public void IncludeClientResource(IClientResource script) => this.ctlClientResourceManager.IncludeClientResource(script);
         protected override void Render(HtmlTextWriter writer)
         {
             // Order matters: a pending modal close wins over a partial render, which wins over a

@@ -57,7 +57,7 @@ namespace Privobex.Web.PageFree
         protected virtual FauxMasterPage FauxMasterPage => this.IsModal() ? this.GetModalFauxMasterPage() : this.GetNonModalFauxMasterPage();
 
         public virtual string GetHelpUrl() => null;
-        public void IncludeClientResource(ClientResource script) => this.ctlClientResourceManager.IncludeClientResource(script);
+        public void IncludeClientResource(IClientResource script) => this.ctlClientResourceManager.IncludeClientResource(script);
         /// <summary>
         /// When the forms cookie is missing, a fixed placeholder is used. A post passes the check
         /// only if its hidden field holds the same value as the cookie.

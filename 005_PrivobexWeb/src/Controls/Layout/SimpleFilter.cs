@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Privobex.Web.ClientResources;
-using Privobex.PrivobexLib.Util;
+using static Privobex.PrivobexLib.Util;
 using System.Web.UI;
 
 namespace Privobex.Web.Controls.Layout

@@ -23,7 +23,7 @@ namespace Privobex.Web.Controls.Layout
             this.Class = "content";
             // The bar is written without an id attribute.
             this.IsIdRequired = false;
-            this.Controls.Add(
+            foreach (var control in new Control[] {
                 new SimpleHtml.A(new SimpleHtml.Img() { Class = "logo", Src = this.LogoUrl })
                 {
                     Href = this.HomeUrl,
@@ -36,7 +36,8 @@ namespace Privobex.Web.Controls.Layout
                     new ElementAttribute("class", "navigation"),
                     this.GetNavLinks().Select(a => new SimpleHtml.Li(a))
                 )
-            );
+            })
+                this.Controls.Add(control);
         }
     }
 
