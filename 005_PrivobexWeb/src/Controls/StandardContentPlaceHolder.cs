@@ -6,7 +6,7 @@ namespace Privobex.Web.Controls
     /// A placeholder that renders only its children; a page base fills it and a faux master page
     /// places it.
     /// </summary>
-    public sealed class StandardContentPlaceHolder : Control, INamingContainer
+    public sealed class StandardContentPlaceHolder : Control
     {
     }
 }

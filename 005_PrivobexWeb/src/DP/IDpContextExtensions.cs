@@ -49,8 +49,8 @@ namespace Privobex.Web.DP
                 if (string.IsNullOrEmpty(propName))
                     throw new InvalidOperationException("x-inedodp-vprop is missing.");
 
-                // The property is looked up on TDataOut but its value is read from the TDataIn
-                // input, so the types must share that property.
+                // The rules come from TDataOut's property; the value is read from the TDataIn
+                // input's property of the same name (null when the input has none).
                 var prop = typeof(TDataOut).GetProperty(propName);
                 if (prop == null)
                     throw new InvalidOperationException("Unknown x-inedodp-vprop for type: " + propName);
@@ -65,7 +65,7 @@ namespace Privobex.Web.DP
                 // made per request.
                 var validator = (IDpServerValidator)Activator.CreateInstance(attrib.ServerValidatorType);
 
-                var result = validator.Validate(propName, prop.GetValue(input, null), input);
+                var result = validator.Validate(propName, typeof(TDataIn).GetProperty(propName)?.GetValue(input, null), input);
 
                 context.Response.ContentType = "application/json";
                 serializer.Serialize(context.Response.Output, result);

@@ -28,6 +28,10 @@ namespace Privobex.Web.PageFree
         {
             this.ctlClientResourceManager = new ClientResourceManager("/resources", this.MapDiskPath);
             this.ctlHeadContent.Controls.Add(new RenderDelegator(this.ctlClientResourceManager.WriteHtml));
+            // The placeholders are the page's only children, so their controls take part in the
+            // page's life cycle; Render places them in the faux master page.
+            base.Controls.Add(this.ctlHeadContent);
+            base.Controls.Add(this.ctlMainContent);
         }
 
         protected abstract override void CreateChildControls();
