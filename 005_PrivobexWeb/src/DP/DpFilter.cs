@@ -28,7 +28,8 @@ namespace Privobex.Web.DP
         {
             return new Dictionary<string, string>
             {
-                {"QueryKeys", "[" + string.Join(",", this.QueryKeys) + "]"}
+                {"QueryKeys", KoBindingExpression.Format(this.QueryKeys)},
+                {"AlwaysSetUrl", KoBindingExpression.Format(this.AlwaysSetUrl)}
             };
         }
     }

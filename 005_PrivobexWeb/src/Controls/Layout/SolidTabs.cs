@@ -12,19 +12,18 @@ namespace Privobex.Web.Controls.Layout
     {
         public SolidTabs()
         {
-            // Class is assigned, not appended; these are the same class names that HollowTabs
-            // uses.
-            this.Class = "tabs hollow";
+            // Class is assigned, not appended.
+            this.Class = "tabs solid";
         }
         public SolidTabs(IEnumerable<Tab> tabs)
             : base(tabs)
         {
-            this.Class = "tabs hollow";
+            this.Class = "tabs solid";
         }
         public SolidTabs(params Tab[] tabs)
             : base(tabs)
         {
-            this.Class = "tabs hollow";
+            this.Class = "tabs solid";
         }
 
         public void Add(string text, string href, bool current = false)
