@@ -20,6 +20,7 @@ namespace Privobex.Tests.Web
         public WebExampleHost()
         {
             var script = FindStartScript();
+            this.AppDirectory = Path.GetDirectoryName(script);
             var webPort = FreePort();
             var fastCgiPort = FreePort();
             var info = new ProcessStartInfo("bash", "\"" + script + "\"")
@@ -66,6 +67,7 @@ namespace Privobex.Tests.Web
         }
 
         public string BaseUrl { get; }
+        public string AppDirectory { get; }
         public HttpClient Client { get; }
 
         public void Dispose()

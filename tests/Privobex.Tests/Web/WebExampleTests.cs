@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
@@ -18,9 +20,11 @@ namespace Privobex.Tests.Web
     public sealed class WebExampleTests : IClassFixture<WebExampleHost>
     {
         private readonly HttpClient client;
+        private readonly WebExampleHost host;
 
         public WebExampleTests(WebExampleHost host)
         {
+            this.host = host;
             this.client = host.Client;
         }
 
@@ -91,6 +95,37 @@ namespace Privobex.Tests.Web
             Assert.Equal(HttpStatusCode.OK, this.Send(old).StatusCode);
         }
 
+        [Fact]
+        public void ClientResources_GzipTwinOnDiskIsSentCompressedOrUnpacked()
+        {
+            var folder = Path.Combine(this.host.AppDirectory, "resources", "Privobex", "gztest-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            try
+            {
+                var text = "var packed = true;";
+                using (var file = File.Create(Path.Combine(folder, "packed.js.gz")))
+                using (var gzip = new GZipStream(file, CompressionMode.Compress))
+                    gzip.Write(Encoding.UTF8.GetBytes(text), 0, text.Length);
+                var url = "/resources/Privobex/" + Path.GetFileName(folder) + "/packed.js";
+
+                var compressed = new HttpRequestMessage(HttpMethod.Get, url);
+                compressed.Headers.AcceptEncoding.ParseAdd("gzip");
+                var response = this.Send(compressed);
+                Assert.Equal("gzip", response.Content.Headers.ContentEncoding.Single());
+                using (var body = new GZipStream(response.Content.ReadAsStreamAsync().Result, CompressionMode.Decompress))
+                using (var reader = new StreamReader(body))
+                    Assert.Equal(text, reader.ReadToEnd());
+
+                var plain = this.Get(url);
+                Assert.Empty(plain.Content.Headers.ContentEncoding);
+                Assert.Equal(text, Body(plain));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
+
         [Theory]
         [InlineData("/")]
         [InlineData("/dp")]
@@ -148,6 +183,23 @@ namespace Privobex.Tests.Web
             var forged = this.PostForm("/form", "PRIVOBEXAUTH", "forged", "name", "Ann");
             Assert.Equal(HttpStatusCode.InternalServerError, forged.StatusCode);
             Assert.DoesNotContain("Saved", Body(forged));
+        }
+
+        [Fact]
+        public void SimplePage_PartialRenderWritesOnlyTheNamedControl()
+        {
+            var request = new HttpRequestMessage(HttpMethod.Get, "/form");
+            request.Headers.Add("inedojq-partialrender", "age");
+            var part = Body(this.Send(request));
+            Assert.StartsWith("<input ", part);
+            Assert.Contains("name=\"age\"", part);
+            Assert.DoesNotContain("<html>", part);
+
+            var unknown = new HttpRequestMessage(HttpMethod.Get, "/form");
+            unknown.Headers.Add("inedojq-partialrender", "nothing");
+            var response = this.Send(unknown);
+            Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+            Assert.Contains("(Data = nothing)", Body(response));
         }
 
         [Fact]
