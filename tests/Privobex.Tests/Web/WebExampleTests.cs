@@ -243,7 +243,10 @@ namespace Privobex.Tests.Web
         [Fact]
         public void WebFormsPage_RendersControlsInTheMasterPage()
         {
-            var html = Body(this.Get("/webforms"));
+            // A browser's user agent makes the validators link ASP.NET's own scripts too.
+            var request = new HttpRequestMessage(HttpMethod.Get, "/webforms");
+            request.Headers.UserAgent.ParseAdd("Mozilla/5.0 (X11; Linux x86_64) AppleWebKit/537.36 (KHTML, like Gecko) Chrome/120.0 Safari/537.36");
+            var html = Body(this.Send(request));
             Assert.Contains("<title>WebForms example</title>", html);
             Assert.Contains("<div class=\"info-box info\">", html);
             Assert.Contains("<table class=\"styled\">", html);
@@ -252,6 +255,10 @@ namespace Privobex.Tests.Web
             Assert.Contains("onclick=\"inedojq_frameddialog(this.href,", html);
             Assert.Contains("/resources/Privobex/AH/AH.js", html);
             Assert.Contains("__VIEWSTATE", html);
+            var scripts = Regex.Matches(html, "src=\"(/[^\"]+)\"").Cast<Match>().Select(m => HttpUtility.HtmlDecode(m.Groups[1].Value)).ToList();
+            Assert.Contains(scripts, s => s.StartsWith("/WebResource.axd"));
+            foreach (var url in scripts)
+                Assert.True(this.Get(url).StatusCode == HttpStatusCode.OK, url);
         }
     }
 }
