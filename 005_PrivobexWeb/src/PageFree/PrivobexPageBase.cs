@@ -24,6 +24,16 @@ namespace Privobex.Web.PageFree
         private Control ctlHeadContent = new StandardContentPlaceHolder();
         private Control ctlMainContent = new StandardContentPlaceHolder();
 
+        protected PrivobexPageBase()
+        {
+            this.ctlClientResourceManager = new ClientResourceManager("/resources", this.MapDiskPath);
+            this.ctlHeadContent.Controls.Add(new RenderDelegator(this.ctlClientResourceManager.WriteHtml));
+            // The placeholders are the page's only children, so their controls take part in the
+            // page's life cycle; Render places them in the faux master page.
+            base.Controls.Add(this.ctlHeadContent);
+            base.Controls.Add(this.ctlMainContent);
+        }
+
         protected abstract override void CreateChildControls();
 
         public ControlCollection HeadContent => this.ctlHeadContent.Controls;
@@ -50,7 +60,7 @@ namespace Privobex.Web.PageFree
             get { return this.IsModal() ? this.GetModalFauxMasterPage() : this.GetNonModalFauxMasterPage(); }
         }
         bool? IMandatoryClientIdPolicyContainer.IsIdRequired => false;
-        public void IncludeClientResource(ClientResource script) => this.ctlClientResourceManager.IncludeClientResource(script);
+        public void IncludeClientResource(IClientResource script) => this.ctlClientResourceManager.IncludeClientResource(script);
         protected override void Render(HtmlTextWriter writer)
         {
             // Order matters: a pending modal close wins over a partial render, which wins over a
