@@ -24,11 +24,12 @@ namespace Privobex.Tests.Otter
         {
             var data = Path.Combine(this.folder, "data");
             var socket = Path.Combine(this.folder, "mariadb.sock");
-            Directory.CreateDirectory(this.folder);
-            Run("mariadb-install-db", $"--no-defaults --datadir={data} --user=root --auth-root-authentication-method=normal --skip-test-db");
+            var tmp = Path.Combine(this.folder, "tmp");
+            Directory.CreateDirectory(tmp);
+            Run("mariadb-install-db", $"--no-defaults --datadir={data} --tmpdir={tmp} --user=root --auth-root-authentication-method=normal --skip-test-db");
 
             int port = FreePort();
-            this.server = Process.Start(new ProcessStartInfo(File.Exists("/usr/sbin/mariadbd") ? "/usr/sbin/mariadbd" : "mariadbd", $"--no-defaults --datadir={data} --socket={socket} --port={port} --bind-address=127.0.0.1 --skip-name-resolve --user=root --pid-file={this.folder}/mariadb.pid --log-error={this.folder}/error.log")
+            this.server = Process.Start(new ProcessStartInfo(File.Exists("/usr/sbin/mariadbd") ? "/usr/sbin/mariadbd" : "mariadbd", $"--no-defaults --datadir={data} --tmpdir={tmp} --socket={socket} --port={port} --bind-address=127.0.0.1 --skip-name-resolve --user=root --pid-file={this.folder}/mariadb.pid --log-error={this.folder}/error.log")
             {
                 UseShellExecute = false
             });
