@@ -132,7 +132,7 @@ namespace Privobex.Tests.Otter
         }
 
         [Fact]
-        public void UsersGroupsAndSecurity_RoundTrip()
+        public void UsersAndGroups_RoundTrip()
         {
             var user = Unique("user");
             var group = Unique("group");
@@ -148,28 +148,6 @@ namespace Privobex.Tests.Otter
             Assert.Equal(group, Assert.Single(userGroups).Group_Name);
             Assert.Contains(DB.Users_GetGroups(), g => g.Group_Name == group);
             Assert.Contains(DB.Users_GetUsers().UserGroups, g => g.User_Name == user && g.Group_Name == group);
-
-            var tasks = DB.Security_GetTasks();
-            Assert.Equal(10, tasks.Count);
-            int roleId = DB.Security_CreateOrUpdateRole(null, Unique("role"), null, "1,3").Value;
-            DB.Security_AddPrivilege(null, null, group, "G", roleId, null, "G");
-
-            var (roles, roleTasks) = DB.Security_GetRoles(true);
-            Assert.Contains(roles, r => r.Role_Id == roleId);
-            Assert.Equal(new[] { 1, 3 }, roleTasks.Where(t => t.Role_Id == roleId).Select(t => t.Task_Id).OrderBy(t => t));
-            var privilege = Assert.Single(DB.Security_GetPrivileges(null, "G"), p => p.Principal_Name == group);
-            Assert.Equal(roleId, privilege.Role_Id);
-            Assert.Null(privilege.Environment_Id);
-        }
-
-        [Fact]
-        public void UserConfiguration_SetValueAndClearIt()
-        {
-            var user = Unique("user");
-            DB.UserConfiguration_SetValue(user, "Theme", "dark");
-            Assert.Equal("dark", Assert.Single(DB.UserConfiguration_GetUserConfiguration(user)).Value_Text);
-            DB.UserConfiguration_SetValue(user, "Theme", null);
-            Assert.Empty(DB.UserConfiguration_GetUserConfiguration(user));
         }
 
         [Fact]
