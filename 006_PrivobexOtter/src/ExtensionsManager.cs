@@ -40,7 +40,7 @@ namespace Privobex.Otter
         }
     }
 
-    public sealed class LoadedExtension
+    public sealed partial class LoadedExtension
     {
         internal LoadedExtension(string name, Version version, ExtensionLoadResult loadResult)
         {

@@ -32,7 +32,7 @@ namespace Privobex.Otter.Den
             this.Version = ExtensionVersion.Parse((string)obj.Property("version"));
             this.Published = (DateTimeOffset?)obj.Property("published");
             this.IconUrl = (string)obj.Property("icon");
-            this.SdkVersion = Version.TryParse((string)obj.Property("_privobexSdkVersion"), out var v) ? v : null;
+            this.SdkVersion = System.Version.TryParse((string)obj.Property("_privobexSdkVersion"), out var v) ? v : null;
             this.Description = (string)obj.Property("description");
             // Products the catalog lists for this extension, each with its own minimum version or
             // null; an unlisted product is never compatible.
@@ -116,7 +116,7 @@ namespace Privobex.Otter.Den
                     var prop = jobj.Properties().First();
                     if (Enum.TryParse(prop.Name, out product) && prop.Value is JValue optionProduct && optionProduct.Type == JTokenType.String)
                     {
-                        if (Version.TryParse(optionProduct.Value<string>(), out var version))
+                        if (System.Version.TryParse(optionProduct.Value<string>(), out var version))
                             overrides[product] = version;
                     }
                 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Privobex.Otter.Data;
-using Privobex.Otter.Data.DB.Outputs;
+using static Privobex.Otter.Data.DB.Outputs;
 using Privobex.Otter.Data.Tables;
 using Newtonsoft.Json;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Privobex.ExecutionEngine;
+using Inedo.ExecutionEngine;
 using Privobex.Otter.Data.Tables;
 using Newtonsoft.Json;
 
@@ -23,7 +23,7 @@ namespace Privobex.Otter.Infrastructure
         {
         }
 
-        public EnvironmentJsonModel(Environments_Slim environment, IEnumerable<Variables> variables)
+        public EnvironmentJsonModel(Environments_Slim environment, IEnumerable<Data.Tables.Variables> variables)
             : base(environment.Environment_Name, variables)
         {
             this.Id = environment.Environment_Id;

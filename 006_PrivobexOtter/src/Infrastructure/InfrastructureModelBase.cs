@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Privobex.ExecutionEngine;
+using Inedo.ExecutionEngine;
 using Privobex.Otter.Data.Tables;
 using Newtonsoft.Json;
 
@@ -15,7 +15,7 @@ namespace Privobex.Otter.Infrastructure
         internal InfrastructureModelBase()
         {
         }
-        internal InfrastructureModelBase(string name, IEnumerable<Variables> variables)
+        internal InfrastructureModelBase(string name, IEnumerable<Data.Tables.Variables> variables)
         {
             this.Name = name;
             // ToDictionary throws on two variables with the same name; a null sequence leaves
@@ -52,7 +52,7 @@ namespace Privobex.Otter.Infrastructure
                 try
                 {
                     // Parsed only to prove the value is well formed; the result is discarded.
-                    Privobex.ExecutionEngine.Variables.ProcessedString.Parse(pair.Value.Value);
+                    Inedo.ExecutionEngine.Variables.ProcessedString.Parse(pair.Value.Value);
                 }
                 catch (Exception ex)
                 {

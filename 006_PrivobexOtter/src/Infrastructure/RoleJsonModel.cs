@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Privobex.ExecutionEngine;
+using Inedo.ExecutionEngine;
 using Privobex.Otter.Data.Tables;
 using Newtonsoft.Json;
 
@@ -15,7 +15,7 @@ namespace Privobex.Otter.Infrastructure
         public RoleJsonModel()
         {
         }
-        public RoleJsonModel(ServerRoles_Slim role, IEnumerable<ServerRoleDependencies_Extended> deps, IEnumerable<Variables> variables)
+        public RoleJsonModel(ServerRoles_Slim role, IEnumerable<ServerRoleDependencies_Extended> deps, IEnumerable<Data.Tables.Variables> variables)
             : base(role.ServerRole_Name, variables)
         {
             this.Id = role.ServerRole_Id;

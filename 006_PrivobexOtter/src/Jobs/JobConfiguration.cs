@@ -51,11 +51,11 @@ namespace Privobex.Otter.Jobs
                 string hours;
                 if (HasInterval)
                 {
-                    // Start/step form per field: 08:30:00 with a 15-minute interval gives "0/0
-                    // 30/15 8/0".
-                    seconds = $"{TimeOfDay.Seconds}/{Interval.Value.Seconds}";
-                    minutes = $"{TimeOfDay.Minutes}/{Interval.Value.Minutes}";
-                    hours = $"{TimeOfDay.Hours}/{Interval.Value.Hours}";
+                    // Start/step form for the fields the interval steps: 08:30:00 with a 15-minute
+                    // interval gives "0 30/15 8/1", i.e. every 15 minutes from 8:30 on.
+                    seconds = Step(TimeOfDay.Seconds, Interval.Value.Seconds, false);
+                    minutes = Step(TimeOfDay.Minutes, Interval.Value.Minutes, Interval.Value.Seconds > 0);
+                    hours = Step(TimeOfDay.Hours, Interval.Value.Hours, Interval.Value.Seconds > 0 || Interval.Value.Minutes > 0);
                 }
                 else
                 {
@@ -66,6 +66,9 @@ namespace Privobex.Otter.Jobs
 
                 // Seven fields: 08:30:00 with no interval on Monday gives "0 30 8 ? * MON *".
                 return seconds + " " + minutes + " " + hours + " " + dom + " " + month + " " + dow + " " + year;
+
+                // A field with no step of its own repeats every unit once a smaller field steps.
+                static string Step(int start, int step, bool smallerSteps) => step > 0 ? $"{start}/{step}" : smallerSteps ? $"{start}/1" : start.ToString();
             }
 
             [Persistent]
@@ -354,7 +357,7 @@ namespace Privobex.Otter.Jobs
                         bytes[i / 2] = Convert.ToByte(valueStr.Substring(i, 2), 16);
 
                     // Decode with utf8 (Used by PowerShell and CMD scripts)
-                    this.Variables.Add(var.Attribute("Name").Value, InedoLib.UTF8Encoding.GetString(bytes));
+                    this.Variables.Add(var.Attribute("Name").Value, PrivobexLib.UTF8Encoding.GetString(bytes));
                 }
             }
         }

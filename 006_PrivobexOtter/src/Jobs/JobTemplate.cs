@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Privobex.Agents;
 using Privobex.Data;
 using Privobex.Extensibility;
 using Privobex.Extensibility.RaftRepositories;
@@ -9,7 +8,7 @@ using Privobex.Extensibility.ScriptLanguages;
 using Privobex.Extensibility.VariableTemplates;
 using Privobex.Otter.Data;
 using Privobex.Otter.Rafts;
-using Privobex.Serialization;
+using Inedo.Serialization;
 using Privobex.Web;
 using Newtonsoft.Json;
 
@@ -224,21 +223,21 @@ namespace Privobex.Otter.Jobs
             public bool AllowUrlTrigger { get; set; }
 
             /// <summary>
-            /// Targeting is picked in order servers, roles, environments, falling back to Default
-            /// when all three lists are empty.
+            /// Targeting is picked in order servers, roles, environments, falling back to None
+            /// when all three lists are empty. A legacy template is run by hand, and by URL when allowed.
             /// </summary>
             public JobTemplate ToJobTemplate()
             {
                 return new JobTemplate
                 {
                     Description = this.Description,
-                    TemplateUsage = JobTemplateUsage.Segment | (this.AllowUrlTrigger ? JobTemplateUsage.AllowAsExternalTrigger : 0),
+                    TemplateUsage = JobTemplateUsage.ManualTrigger | (this.AllowUrlTrigger ? JobTemplateUsage.ApiTrigger : 0),
                     JobConfiguration = new JobConfiguration
                     {
                         EnvironmentNames = this.EnvironmentNames.ToList(),
                         ServerNames = this.ServerNames.ToList(),
                         ServerRoleNames = this.RoleNames.ToList(),
-                        ServerTargeting = this.ServerNames.Count > 0 ? JobServerTargeting.Servers : this.RoleNames.Count > 0 ? JobServerTargeting.Roles : this.EnvironmentNames.Count > 0 ? JobServerTargeting.Environments : JobServerTargeting.Default,
+                        ServerTargeting = this.ServerNames.Count > 0 ? JobServerTargeting.Specific : this.RoleNames.Count > 0 ? JobServerTargeting.RolesAndEnvironment : this.EnvironmentNames.Count > 0 ? JobServerTargeting.AllInEnvironment : JobServerTargeting.None,
                         ScriptId = RaftItemId.TryParse(RaftItemType.JobTemplate, this.PlanName)
                     },
                     JobVariables = this.Variables.Select(v => new TemplateVariable

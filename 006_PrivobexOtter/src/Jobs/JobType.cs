@@ -7,6 +7,6 @@ namespace Privobex.Otter.Jobs
         Orchestration,
         Configuration,
         [Description("Remediate Drift")]
-        RemediateDrift = 1
+        RemediateDrift = 2
     }
 }

@@ -4,7 +4,7 @@ using System.Linq;
 using Privobex.Extensibility;
 using Privobex.Extensibility.ScriptLanguages;
 using Privobex.Extensibility.VariableTemplates;
-using Privobex.Serialization;
+using Inedo.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Linq;
@@ -72,7 +72,7 @@ namespace Privobex.Otter.Jobs
         /// <summary>
         /// Lets the serializer leave ListValues out of the JSON when it is empty.
         /// </summary>
-        private bool ShouldSerializeListValues => this.listValues.Count > 0;
+        public bool ShouldSerializeListValues() => this.listValues.Count > 0;
         /// <summary>
         /// Whether the list is restricted to the set of predefined ListValues; only used if the variable type is a list.
         /// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Privobex.Serialization;
+using Inedo.Serialization;
 
 namespace Privobex.Otter.Jobs
 {

@@ -127,15 +127,15 @@ namespace Privobex.Otter.Rafts
 
         public static bool Equals(RaftItemId a, RaftItemId b)
         {
-            // Only item type and item name are compared, case-insensitively, and the raft is
-            // ignored. Same-named items in different rafts are therefore equal. GetHashCode and
-            // Compare use the same fields.
+            // Raft name, item type and item name are compared, names case-insensitively.
+            // GetHashCode uses the item name only, which equal ids share.
             if (ReferenceEquals(a, b))
                 return true;
             else if (a is null || b is null)
                 return false;
             else
-                return a.ItemType == b.ItemType && string.Equals(a.ItemName, b.ItemName, StringComparison.OrdinalIgnoreCase);
+                return a.ItemType == b.ItemType && string.Equals(a.ItemName, b.ItemName, StringComparison.OrdinalIgnoreCase)
+                    && string.Equals(a.RaftId.Name, b.RaftId.Name, StringComparison.OrdinalIgnoreCase);
 
         }
         public bool Equals(RaftItemId other) => Equals(this, other);
@@ -153,7 +153,11 @@ namespace Privobex.Otter.Rafts
             if (b is null)
                 return 1;
 
-            int result = a.ItemType.CompareTo(b.ItemType);
+            int result = StringComparer.OrdinalIgnoreCase.Compare(a.RaftId.Name, b.RaftId.Name);
+            if (result != 0)
+                return result;
+
+            result = a.ItemType.CompareTo(b.ItemType);
             if (result != 0)
                 return result;
 

@@ -219,9 +219,9 @@ namespace Privobex.Otter.Rafts
             /// <summary>
             /// Decodes with the same UTF-8 encoding as ReadAllText.
             /// </summary>
-            public override TextReader OpenTextReader() => new StreamReader(this.OpenRead(), InedoLib.UTF8Encoding);
+            public override TextReader OpenTextReader() => new StreamReader(this.OpenRead(), PrivobexLib.UTF8Encoding);
             public override byte[] ReadAllBytes() => this.data;
-            public override string ReadAllText() => InedoLib.UTF8Encoding.GetString(this.data);
+            public override string ReadAllText() => PrivobexLib.UTF8Encoding.GetString(this.data);
         }
     }
 }

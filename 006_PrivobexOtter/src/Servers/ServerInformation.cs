@@ -1,5 +1,4 @@
 using System;
-using Privobex.Agents;
 using Inedo.Diagnostics;
 using Privobex.Extensibility;
 using Inedo.Serialization;

@@ -6,7 +6,7 @@ using Inedo.Diagnostics;
 using Privobex.Extensibility.RaftRepositories;
 using Inedo.ExecutionEngine;
 using Inedo.ExecutionEngine.Parser;
-using Privobex.Otter.Data.DB;
+using static Privobex.Otter.Data.DB;
 using Privobex.Otter.Data.Tables;
 using Inedo.ExecutionEngine.Parser.Processor;
 using System.Runtime.Caching;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Privobex.Agents;
 using Inedo.ExecutionEngine;
 using Inedo.ExecutionEngine.Executer;
 using Inedo.ExecutionEngine.Variables;
@@ -39,7 +38,7 @@ namespace Privobex.Otter.Variables
 
             // Variable_Value is UTF-8 bytes. UnprocessedValue keeps the raw text, while Value
             // holds the parsed form for vectors and maps.
-            var rawValue = InedoLib.UTF8Encoding.GetString(variable.Variable_Value);
+            var rawValue = PrivobexLib.UTF8Encoding.GetString(variable.Variable_Value);
             this.Value = GetProcessedValue(rawValue, this.Name.Type);
             this.UnprocessedValue = rawValue;
 

@@ -15,7 +15,7 @@ namespace Privobex.Otter.Variables
         private VariableInputData(string prefixedName, string value, string variableTypeCode)
         {
             this.Name = RuntimeVariableName.Parse(prefixedName);
-            this.Value = InedoLib.UTF8Encoding.GetBytes(value ?? "");
+            this.Value = PrivobexLib.UTF8Encoding.GetBytes(value ?? "");
             this.VariableTypeCode = variableTypeCode;
         }
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Privobex.Documentation;
+using Inedo.Documentation;
 using Privobex.Extensibility.VariableTemplates;
 using Privobex.Otter.Data;
 

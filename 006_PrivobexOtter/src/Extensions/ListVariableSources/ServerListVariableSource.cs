@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Privobex.Documentation;
+using Inedo.Documentation;
 using Privobex.Extensibility;
 using Privobex.Extensibility.VariableTemplates;
 using Privobex.Otter.Data;
-using Privobex.Serialization;
+using Inedo.Serialization;
 using Privobex.Web;
 
 namespace Privobex.Otter.Extensions.ListVariableSources
@@ -31,7 +31,7 @@ namespace Privobex.Otter.Extensions.ListVariableSources
             
             // Whatever LimitToEnvironmentName holds, null included, is passed to the search
             // unchanged.
-            var servers = (await DB.Servers_SearchServersAsync(environmentName: environment)).Servers_Extended;
+            var servers = (await DB.Servers_SearchServersAsync(In_Environment_NamesCsv: environment)).Servers_Extended;
 
             return servers.Select(es => es.Server_Name);
         }

@@ -43,6 +43,12 @@ namespace Inedo.Serialization
     {
     }
 
+    /// <summary>Receives the stored properties that a persisted type no longer declares.</summary>
+    public interface IMissingPersistentPropertyHandler
+    {
+        void OnDeserializedMissingProperties(IReadOnlyDictionary<string, string> missingProperties);
+    }
+
     public interface ICustomPersistentSerializer
     {
         /// <summary>Returns the property's stored form: an <see cref="XNode"/> or a value written as text.</summary>
@@ -133,6 +139,8 @@ namespace Inedo.Serialization
                     var stored = ((ICustomPersistentSerializer)Activator.CreateInstance(attr.CustomSerializer, true)).Serialize(value);
                     if (stored is XNode node)
                         propElement.Add(node);
+                    else if (stored is IEnumerable<XNode> nodes)
+                        propElement.Add(nodes);
                     else if (stored != null)
                         propElement.Value = stored.ToString();
                 }
@@ -186,10 +194,16 @@ namespace Inedo.Serialization
             var instance = Activator.CreateInstance(type, true);
 
             var props = GetPersistentProperties(type, true).ToDictionary(p => p.Name);
+            var missing = new Dictionary<string, string>();
             foreach (var propElement in element.Elements())
             {
                 if (!props.TryGetValue(propElement.Name.LocalName, out var prop))
+                {
+                    // Stored properties the type no longer has go to its IMissingPersistentPropertyHandler:
+                    // an element holding elements as its XML, any other as its text.
+                    missing[propElement.Name.LocalName] = propElement.HasElements ? propElement.ToString(SaveOptions.DisableFormatting) : propElement.Value;
                     continue;
+                }
 
                 var source = propElement;
                 if ((string)propElement.Attribute("Encrypted") == "true")
@@ -211,6 +225,8 @@ namespace Inedo.Serialization
                 else
                     type.GetField($"<{prop.Name}>k__BackingField", BindingFlags.Instance | BindingFlags.NonPublic)?.SetValue(instance, value);
             }
+            if (missing.Count > 0 && instance is IMissingPersistentPropertyHandler handler)
+                handler.OnDeserializedMissingProperties(missing);
             return instance;
         }
 
