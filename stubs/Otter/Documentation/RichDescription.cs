@@ -1,5 +1,5 @@
-// Stand-in for the SDK's rich descriptions (Inedo.Documentation RichDescription, Hilite,
-// ListHilite): text made of plain and highlighted parts.
+// Stand-in for the SDK's rich description parts used by 006 part 4 (Inedo.Documentation
+// RichDescription.AppendContent, Hilite, ListHilite): highlighted text within a description.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -7,19 +7,11 @@ namespace Inedo.Documentation
 {
     public partial class RichDescription
     {
-        private readonly List<object> content = new List<object>();
-
-        public RichDescription(params object[] content) => this.AppendContent(content);
-
-        public IReadOnlyList<object> Content => this.content;
-
         public void AppendContent(params object[] content)
         {
             if (content != null)
-                this.content.AddRange(content.Where(c => c != null));
+                ((List<object>)this.Contents).AddRange(content.Where(c => c != null));
         }
-
-        public override string ToString() => string.Concat(this.content);
     }
 
     /// <summary>Text shown highlighted.</summary>

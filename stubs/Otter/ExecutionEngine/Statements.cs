@@ -99,13 +99,13 @@ namespace Inedo.ExecutionEngine
     /// <summary>with flag=value, flag { ... }: runs the block under execution flags.</summary>
     public sealed class ExecutionDirectiveStatement : BlockStatement
     {
-        public ExecutionDirectiveStatement(IDictionary<string, string> flags, ScopedStatementBlock body)
+        public ExecutionDirectiveStatement(IReadOnlyDictionary<string, string> flags, ScopedStatementBlock body)
             : base(body)
         {
-            this.Flags = new Dictionary<string, string>(flags ?? new Dictionary<string, string>(), StringComparer.OrdinalIgnoreCase);
+            this.Flags = (flags ?? new Dictionary<string, string>()).ToDictionary(f => f.Key, f => f.Value, StringComparer.OrdinalIgnoreCase);
         }
 
-        public IDictionary<string, string> Flags { get; }
+        public IReadOnlyDictionary<string, string> Flags { get; }
     }
 
     public sealed class AnonymousBlockStatement : BlockStatement
