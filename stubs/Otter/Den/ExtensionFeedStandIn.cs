@@ -1,0 +1,115 @@
+// Stand-in for the extension package feed (the feed server at OtterConfig.Extensions.UpdateFeedUrl):
+// serves the .upack packages of a folder on loopback. GET /versions?group=inedox lists the
+// upack.json of each package; GET /download/inedox/{name}/{version} returns the package file.
+using System;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Newtonsoft.Json.Linq;
+
+namespace Privobex.Otter.Den
+{
+    public sealed class ExtensionFeedStandIn : IDisposable
+    {
+        private readonly HttpListener listener = new HttpListener();
+        private readonly string packageFolder;
+
+        /// <summary>Starts serving the folder on a free loopback port.</summary>
+        public ExtensionFeedStandIn(string packageFolder)
+        {
+            this.packageFolder = packageFolder ?? throw new ArgumentNullException(nameof(packageFolder));
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            this.FeedUrl = $"http://127.0.0.1:{port}/";
+            this.listener.Prefixes.Add(this.FeedUrl);
+            this.listener.Start();
+            Task.Run(this.ServeAsync);
+        }
+
+        public string FeedUrl { get; }
+
+        public void Dispose() => this.listener.Close();
+
+        private async Task ServeAsync()
+        {
+            while (this.listener.IsListening)
+            {
+                HttpListenerContext context;
+                try
+                {
+                    context = await this.listener.GetContextAsync().ConfigureAwait(false);
+                }
+                catch (Exception) when (!this.listener.IsListening)
+                {
+                    return;
+                }
+                catch (HttpListenerException)
+                {
+                    return;
+                }
+
+                try
+                {
+                    this.Answer(context);
+                }
+                catch (Exception ex)
+                {
+                    Write(context.Response, 500, "text/plain", Encoding.UTF8.GetBytes(ex.Message));
+                }
+            }
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            var path = context.Request.Url.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
+            if (!Directory.Exists(this.packageFolder))
+                throw new DirectoryNotFoundException("The feed's package folder is missing.");
+
+            if (path.Length == 1 && path[0] == "versions" && context.Request.QueryString["group"] == "inedox")
+            {
+                var list = new JArray(Directory.EnumerateFiles(this.packageFolder, "*.upack").Select(ReadManifest));
+                Write(context.Response, 200, "application/json", Encoding.UTF8.GetBytes(list.ToString()));
+                return;
+            }
+
+            if (path.Length == 4 && path[0] == "download" && path[1] == "inedox")
+            {
+                var file = Directory.EnumerateFiles(this.packageFolder, "*.upack").FirstOrDefault(f =>
+                {
+                    var manifest = ReadManifest(f);
+                    return string.Equals((string)manifest["name"], path[2], StringComparison.OrdinalIgnoreCase) && (string)manifest["version"] == path[3];
+                });
+                if (file != null)
+                {
+                    Write(context.Response, 200, "application/octet-stream", File.ReadAllBytes(file));
+                    return;
+                }
+            }
+
+            Write(context.Response, 404, "text/plain", Encoding.UTF8.GetBytes("Not found."));
+        }
+
+        private static JObject ReadManifest(string packageFile)
+        {
+            using (var zip = ZipFile.OpenRead(packageFile))
+            using (var reader = new StreamReader((zip.GetEntry("upack.json") ?? throw new InvalidDataException(packageFile + " has no upack.json.")).Open()))
+                return JObject.Parse(reader.ReadToEnd());
+        }
+
+        private static void Write(HttpListenerResponse response, int status, string contentType, byte[] body)
+        {
+            response.StatusCode = status;
+            response.ContentType = contentType;
+            response.ContentLength64 = body.Length;
+            response.OutputStream.Write(body, 0, body.Length);
+            response.Close();
+        }
+    }
+}
