@@ -41,16 +41,14 @@ namespace Privobex.Otter.Extensions.RaftRepositories
             var row = (await DB.Rafts_GetRaftItemsAsync(this.RaftId, (int)type, name, true).ConfigureAwait(false)).FirstOrDefault();
             if (row == null)
                 return null;
+            // No version asked means the active one, which the item row holds.
+            if (string.IsNullOrWhiteSpace(version))
+                return new DatabaseRaftItem(this.RaftId, row, null, row.Content_Bytes);
 
+            // An unknown version means no item.
             var versions = await DB.Rafts_GetRaftItemVersionsAsync(row.RaftItem_Id).ConfigureAwait(false);
-            // No version asked means the latest; an unknown version means no item.
-            var selected = string.IsNullOrWhiteSpace(version)
-                ? versions.OrderByDescending(v => v.RaftItemVersion_Number).FirstOrDefault()
-                : versions.FirstOrDefault(v => v.RaftItemVersion_Number.ToString() == version.Trim());
-            if (selected == null && !string.IsNullOrWhiteSpace(version))
-                return null;
-
-            return new DatabaseRaftItem(this.RaftId, row, selected, selected?.Content_Bytes ?? row.Content_Bytes);
+            var selected = versions.FirstOrDefault(v => v.RaftItemVersion_Number.ToString() == version.Trim());
+            return selected == null ? null : new DatabaseRaftItem(this.RaftId, row, selected, selected.Content_Bytes);
         }
         public override async Task<IEnumerable<RaftItemVersion>> GetRaftItemVersionsAsync(RaftItemType type, string name)
         {
@@ -108,7 +106,7 @@ namespace Privobex.Otter.Extensions.RaftRepositories
                 this.content = content;
                 this.LastWriteTime = new DateTimeOffset(DateTime.SpecifyKind(version?.ModifiedOn_Date ?? row.ModifiedOn_Date, DateTimeKind.Utc));
                 this.ModifiedByUser = version?.ModifiedBy_User_Name ?? row.ModifiedBy_User_Name;
-                this.ItemVersion = version?.RaftItemVersion_Number.ToString();
+                this.ItemVersion = (version?.RaftItemVersion_Number ?? row.ActiveVersion_Number).ToString();
             }
 
             public override DateTimeOffset LastWriteTime { get; }
