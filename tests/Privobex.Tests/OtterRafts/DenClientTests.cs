@@ -6,11 +6,14 @@ using System.Net;
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 using Privobex.Extensibility;
+using Privobex.Otter;
 using Privobex.Otter.Den;
+using Privobex.Tests.Otter;
 using Xunit;
 
 namespace Privobex.Tests.OtterRafts
 {
+    [Collection(OtterDatabaseCollection.Name)]
     public class DenClientTests : IDisposable
     {
         private readonly string folder = Path.Combine(Path.GetTempPath(), "otter-feed-" + Guid.NewGuid().ToString("N"));
@@ -29,7 +32,10 @@ namespace Privobex.Tests.OtterRafts
             this.AddPackage("Gamma", "1.0.0", published, new JArray("net6.0"), new JArray("Otter"));
 
             using var feed = new ExtensionFeedStandIn(Path.Combine(this.folder, "packages"));
-            var client = new PrivobexDenClient(feed.FeedUrl, PrivobexProduct.Otter, new Version(2022, 1));
+            OtterConfig.Extensions.UpdateFeedUrl = feed.FeedUrl;
+            SDK.Initialize("Otter", typeof(Factory).Assembly.GetName().Version);
+            var client = new PrivobexDenClient(OtterConfig.Extensions.UpdateFeedUrl);
+            Assert.Equal(PrivobexProduct.Otter, client.Product);
 
             var extensions = await client.GetExtensionsAsync(true);
 
