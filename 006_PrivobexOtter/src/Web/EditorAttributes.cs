@@ -22,3 +22,23 @@ namespace Privobex.Web
         public string Text { get; }
     }
 }
+
+namespace Privobex.Web
+{
+    public enum FieldEditMode
+    {
+        Normal,
+        Multiline,
+        Password
+    }
+
+    /// <summary>
+    /// How the editor shows a text property.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Property, Inherited = true)]
+    public sealed class FieldEditModeAttribute : Attribute
+    {
+        public FieldEditModeAttribute(FieldEditMode mode) => this.Mode = mode;
+        public FieldEditMode Mode { get; }
+    }
+}

@@ -12,6 +12,7 @@ using Privobex.Otter.Data;
 using Privobex.Otter.Extensions.RaftRepositories;
 using Privobex.Otter.Rafts;
 using Privobex.Tests.Otter;
+using Inedo.ExecutionEngine.Executer;
 using Xunit;
 
 namespace Privobex.Tests.OtterRafts
@@ -88,6 +89,37 @@ namespace Privobex.Tests.OtterRafts
             Assert.Contains("was not found", missing.Error);
             Assert.Throws<InvalidOperationException>(() => RaftItems.WriteItem(RaftItemType.Role, Unique("noraft") + "::x", "y"));
             Assert.Throws<FormatException>(() => RaftItems.WriteItem(RaftItemType.Role, "a::b::c", "y"));
+        }
+
+        [Fact]
+        public async Task PipelineRaft_UsesTheRaftMappedToTheEnvironment()
+        {
+            var prodRaft = Unique("prodraft");
+            DB.Rafts_CreateOrUpdateRaft(prodRaft, null, null, false);
+            RaftId.InvalidateCache();
+            SignIn("erin");
+            RaftItems.WriteItem(RaftItemType.OtterScript, prodRaft + "::deploy", "prod plan");
+
+            using var pipeline = new PipelineRaftRepository { RaftName = "pipe", EnvironmentRafts = $"Prod = {prodRaft}\r\nTest=Default\n\nQA=a=b" };
+            await Assert.ThrowsAsync<InvalidOperationException>(() => pipeline.GetRaftItemsAsync(RaftItemType.OtterScript));
+            pipeline.SetEnvironment("PROD");
+
+            Assert.Equal(prodRaft, pipeline.CurrentRaft);
+            Assert.True(pipeline.SupportsVersioning);
+            Assert.Equal("erin", (await pipeline.GetRaftItemAsync(RaftItemType.OtterScript, "deploy", null)).ModifiedByUser);
+            using (var reader = new StreamReader(await pipeline.OpenRaftItemAsync(RaftItemType.OtterScript, "deploy", FileMode.Open, FileAccess.Read, null)))
+                Assert.Equal("prod plan", reader.ReadToEnd());
+            using (var writer = new StreamWriter(await pipeline.OpenRaftItemAsync(RaftItemType.OtterScript, "deploy", FileMode.Create, FileAccess.Write, null)))
+                writer.Write("prod plan 2");
+            await pipeline.CommitAsync(new BasicUserInfo("frank", "frank", null));
+            Assert.Equal(new[] { "2", "1" }, (await pipeline.GetRaftItemVersionsAsync(RaftItemType.OtterScript, "deploy")).Select(v => v.Version));
+            Assert.Equal("prod plan 2", RaftItems.GetItem(RaftItemType.OtterScript, prodRaft + "::deploy").Item.ReadAllText());
+
+            Assert.Equal("Environment \"Dev\" not defined in pipeline raft \"pipe\".", Assert.Throws<ExecutionFailureException>(() => pipeline.SetEnvironment("Dev")).Message);
+            Assert.Throws<ExecutionFailureException>(() => new PipelineRaftRepository { EnvironmentRafts = "QA=" + Unique("noraft") }.SetEnvironment("qa"));
+            var test = await new PipelineRaftRepository { EnvironmentRafts = "Prod\n=x\nQA= " }.TestConfigurationAsync();
+            Assert.Equal(new[] { "Expected = after \"Prod\".", "Missing environment name in \"=x\".", "Missing raft name after = in \"QA= \"." }, test.Errors);
+            Assert.True((await pipeline.TestConfigurationAsync()).IsSuccess);
         }
 
         [Fact]
