@@ -6,67 +6,36 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 
 namespace Privobex.Otter.Den
 {
-    public sealed class ExtensionFeedStandIn : IDisposable
+    public sealed class ExtensionFeedStandIn : LoopbackHttpStandIn
     {
-        private readonly HttpListener listener = new HttpListener();
         private readonly string packageFolder;
 
         /// <summary>Starts serving the folder on a free loopback port.</summary>
         public ExtensionFeedStandIn(string packageFolder)
         {
             this.packageFolder = packageFolder ?? throw new ArgumentNullException(nameof(packageFolder));
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            this.FeedUrl = $"http://127.0.0.1:{port}/";
-            this.listener.Prefixes.Add(this.FeedUrl);
-            this.listener.Start();
-            Task.Run(this.ServeAsync);
         }
 
-        public string FeedUrl { get; }
+        public string FeedUrl => this.Url;
 
-        public void Dispose() => this.listener.Close();
-
-        private async Task ServeAsync()
+        protected override void Answer(HttpListenerContext context)
         {
-            while (this.listener.IsListening)
+            try
             {
-                HttpListenerContext context;
-                try
-                {
-                    context = await this.listener.GetContextAsync().ConfigureAwait(false);
-                }
-                catch (Exception) when (!this.listener.IsListening)
-                {
-                    return;
-                }
-                catch (HttpListenerException)
-                {
-                    return;
-                }
-
-                try
-                {
-                    this.Answer(context);
-                }
-                catch (Exception ex)
-                {
-                    Write(context.Response, 500, "text/plain", Encoding.UTF8.GetBytes(ex.Message));
-                }
+                this.AnswerFromFolder(context);
+            }
+            catch (Exception ex)
+            {
+                Write(context.Response, 500, "text/plain", Encoding.UTF8.GetBytes(ex.Message));
             }
         }
 
-        private void Answer(HttpListenerContext context)
+        private void AnswerFromFolder(HttpListenerContext context)
         {
             var path = context.Request.Url.AbsolutePath.Trim('/').Split('/').Select(Uri.UnescapeDataString).ToArray();
             if (!Directory.Exists(this.packageFolder))
