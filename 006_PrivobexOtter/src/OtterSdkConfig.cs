@@ -61,7 +61,7 @@ namespace Privobex.Otter
             public override IEnumerable<Privobex.SDK.EnvironmentInfo> GetEnvironments() => DB.Environments_GetEnvironments().Select(e => new Privobex.SDK.EnvironmentInfo(e.Environment_Id, e.Environment_Name));
             public override IEnumerable<Privobex.SDK.ServerRoleInfo> GetServerRoles() => DB.ServerRoles_GetServerRolesSlim().Select(r => new Privobex.SDK.ServerRoleInfo(r.ServerRole_Id, r.ServerRole_Name));
             public override IEnumerable<Privobex.SDK.ServerInfo> GetServers(bool includeInactive) => DB.Servers_GetServersSlim(includeInactive).Select(s => new Privobex.SDK.ServerInfo(s.Server_Id, s.Server_Name, s.Active_Indicator));
-			public override IEnumerable<Privobex.SDK.ServerInfo> GetServersInEnvironment(int environmentId) => DB.Servers_SearchServers(environmentId: environmentId)
+			public override IEnumerable<Privobex.SDK.ServerInfo> GetServersInEnvironment(int environmentId) => DB.Servers_SearchServers(In_Environment_Id: environmentId)
                 .Servers_Extended
                 .Select(s => new Privobex.SDK.ServerInfo(s.Server_Id, s.Server_Name, s.Active_Indicator));
 			/// <summary>

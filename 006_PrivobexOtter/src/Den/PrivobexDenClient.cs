@@ -28,7 +28,7 @@ namespace Privobex.Otter.Den
             this.Product = product;
             this.ProductVersion = version ?? throw new ArgumentNullException(nameof(version));
         }
-        public PrivobexDenClient(string feedUrl) : this(feedUrl, PrivobexDenExtension.sdkProduct.Value, SDK.ProductVersion)
+        public PrivobexDenClient(string feedUrl) : this(feedUrl, PrivobexDenExtension.sdkProduct.Value, Privobex.Extensibility.SDK.ProductVersion)
         {
 
         }

@@ -17,11 +17,11 @@ namespace Privobex.Otter.Den
         /// fail.
         /// </summary>
         internal static readonly Lazy<PrivobexProduct> sdkProduct = new Lazy<PrivobexProduct>(
-            () => Enum.TryParse(SDK.ProductName, out PrivobexProduct p) ? p : PrivobexProduct.None,
+            () => Enum.TryParse(Privobex.Extensibility.SDK.ProductName, out PrivobexProduct p) ? p : PrivobexProduct.None,
             LazyThreadSafetyMode.PublicationOnly
         );
         private static readonly Lazy<Version> sdkVersion = new Lazy<Version>(
-            () => typeof(SDK).Assembly.GetName().Version,
+            () => typeof(Privobex.Extensibility.SDK).Assembly.GetName().Version,
             LazyThreadSafetyMode.PublicationOnly
         );
 

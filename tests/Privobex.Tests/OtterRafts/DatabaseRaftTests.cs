@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
+using Inedo.Configuration;
 using Inedo.Security;
 using Inedo.Serialization;
 using Privobex.Extensibility.RaftRepositories;
@@ -55,6 +56,11 @@ namespace Privobex.Tests.OtterRafts
                 Assert.IsType<DatabaseRaftRepository>(raft);
                 Assert.Equal(new[] { "2", "1" }, raft.GetRaftItemVersions(RaftItemType.OtterScript, "deploy").Select(v => v.Version));
             }
+
+            OtterSdkConfig.Initialize();
+            Assert.Equal("Log-Information two;", InedoSdkConfig.Current.GetRaftItem(RaftItemType.OtterScript, raftName + "::deploy", null).Content);
+            using (var legacy = InedoSdkConfig.Current.CreateRaftRepository(raftName, OpenRaftOptions.None))
+                Assert.Equal("bob", legacy.GetRaftItemAsync(RaftItemType.OtterScript, "deploy", "2").Result.ModifiedByUser);
 
             var listed = RaftItems.GetItems(new RaftId(raftName), RaftItemType.OtterScript).Single();
             Assert.Equal("Log-Information two;", listed.Item.ReadAllText());

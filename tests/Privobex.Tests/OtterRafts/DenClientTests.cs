@@ -33,7 +33,7 @@ namespace Privobex.Tests.OtterRafts
 
             using var feed = new ExtensionFeedStandIn(Path.Combine(this.folder, "packages"));
             OtterConfig.Extensions.UpdateFeedUrl = feed.FeedUrl;
-            SDK.Initialize("Otter", typeof(Factory).Assembly.GetName().Version);
+            OtterSdkConfig.Initialize();
             var client = new PrivobexDenClient(OtterConfig.Extensions.UpdateFeedUrl);
             Assert.Equal(PrivobexProduct.Otter, client.Product);
 
