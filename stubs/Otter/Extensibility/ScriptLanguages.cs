@@ -53,12 +53,15 @@ namespace Privobex.Extensibility.ScriptLanguages
         public Exception Error { get; }
     }
 
-    /// <summary>A script language: its file extension, name, the operations that run it and how its scripts are read.</summary>
-    public sealed class ScriptLanguageInfo
+    /// <summary>
+    /// A script language: its file extension, name, the operations that run it and how its scripts
+    /// are read. A language is a subclass with a parameterless constructor.
+    /// </summary>
+    public abstract class ScriptLanguageInfo
     {
         private readonly Func<RaftItem2, ScriptInfo> getScriptInfo;
 
-        public ScriptLanguageInfo(string fileExtension, string languageName, Func<RaftItem2, ScriptInfo> getScriptInfo, Type callOperationType = null, Type verifyOperationType = null, Type ensureOperationType = null)
+        protected ScriptLanguageInfo(string fileExtension, string languageName, Func<RaftItem2, ScriptInfo> getScriptInfo, Type callOperationType = null, Type verifyOperationType = null, Type ensureOperationType = null)
         {
             this.FileExtension = fileExtension;
             this.LanguageName = languageName;
