@@ -1,8 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Privobex.Diagnostics;
-using Privobex.ExecutionEngine.Executer;
+using Inedo.Diagnostics;
 using Privobex.IO;
 
 namespace Privobex.Otter
@@ -31,6 +30,8 @@ namespace Privobex.Otter
             get => ReadValue();
             set => WriteValue(value);
         }
+        [Description("The base URL of the integration service that InedoDotComWebClient calls.")]
+        public static string IntegrationUrl { get => ReadValue(); set => WriteValue(value); }
 
         #region Agents
 
