@@ -371,13 +371,18 @@ namespace Privobex.Agents.Ssh.Libssh2
                 IntPtr marshaledPassword = Marshal.SecureStringToGlobalAllocAnsi(credentials.Password);
                 try
                 {
+                    // libssh2 takes the length in bytes of the converted buffer, not in characters.
+                    int passwordLength = 0;
+                    while (Marshal.ReadByte(marshaledPassword, passwordLength) != 0)
+                        passwordLength++;
+
                     await this.InvokeAsync(
                         () => NativeMethods.libssh2_userauth_password_ex(
                             this.session,
                             marshaledUserName.Pointer,
                             marshaledUserName.Length,
                             marshaledPassword,
-                            (uint)credentials.Password.Length,
+                            (uint)passwordLength,
                             IntPtr.Zero
                         ),
                         cancellationToken

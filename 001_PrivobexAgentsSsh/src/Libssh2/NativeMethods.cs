@@ -71,8 +71,9 @@ namespace Privobex.Agents.Ssh.Libssh2
             // <base>\runtimes\win-x64\native\libssh2.dll.
             var path = Path.Combine(AppDomain.CurrentDomain.RelativeSearchPath ?? Path.GetDirectoryName(typeof(NativeMethods).Assembly.Location), "runtimes", Environment.Is64BitProcess ? "win-x64" : "win-x86", "native", NativeLibraryName);
             // Throwing here fails the type initializer, so every later use of NativeMethods raises
-            // TypeInitializationException.
-            if (LoadLibrary(path) == IntPtr.Zero)
+            // TypeInitializationException. Off Windows there is no kernel32: the imports resolve
+            // through the dllmap in Privobex.dll.config (libssh2.dll -> libssh2.so.1).
+            if (!Config.IsLinux && LoadLibrary(path) == IntPtr.Zero)
                 throw new InvalidOperationException("Could not load " + path + ".");
 
             NativeMethods.libssh2_init(0);

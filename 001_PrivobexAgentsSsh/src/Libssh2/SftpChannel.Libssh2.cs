@@ -442,7 +442,7 @@ namespace Privobex.Agents.Ssh.Libssh2
                     sftpFxf3 = NativeMethods.SftpFxf.Append;
                     break;
                 case FileMode.CreateNew:
-                    sftpFxf3 = NativeMethods.SftpFxf.Create | NativeMethods.SftpFxf.Truncate;
+                    sftpFxf3 = NativeMethods.SftpFxf.Create | NativeMethods.SftpFxf.Exists;
                     break;
                 case FileMode.Create:
                     sftpFxf3 = NativeMethods.SftpFxf.Create | NativeMethods.SftpFxf.Truncate;
