@@ -300,6 +300,9 @@ namespace Privobex.Agents.Ssh
 
             if (this.channel != IntPtr.Zero)
             {
+                // The exit status arrives after EOF; it is only certain once the server closed the channel.
+                if (outputTask.Status == TaskStatus.RanToCompletion)
+                    this.session.Invoke(() => NativeMethods.libssh2_channel_wait_closed(this.channel), this.session.DisposeToken, IntPtr.Zero);
                 this.ExitCode = NativeMethods.libssh2_channel_get_exit_status(this.channel);
             }
             else

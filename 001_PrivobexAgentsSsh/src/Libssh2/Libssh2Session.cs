@@ -266,6 +266,8 @@ namespace Privobex.Agents.Ssh.Libssh2
 
                         await Task.WhenAll(copyOutput, copyError).ConfigureAwait(false);
 
+                        // The exit status arrives after EOF; it is only certain once the server closed the channel.
+                        await this.InvokeAsync(() => NativeMethods.libssh2_channel_wait_closed(channel), combined.Token).ConfigureAwait(false);
                         return NativeMethods.libssh2_channel_get_exit_status(channel);
                     }
                 }

@@ -247,6 +247,9 @@ namespace Privobex.Agents.Ssh.Libssh2
         [DllImport(NativeLibraryName, CallingConvention = CallingConvention.Cdecl)]
         public static extern int libssh2_channel_send_eof(IntPtr channel);
 
+        [DllImport(NativeLibraryName, CallingConvention = CallingConvention.Cdecl)]
+        public static extern int libssh2_channel_wait_closed(IntPtr channel);
+
         [DllImport("kernel32.dll", EntryPoint = "LoadLibraryW", CharSet = CharSet.Unicode, SetLastError = true)]
         private static extern IntPtr LoadLibrary([MarshalAs(UnmanagedType.LPWStr)] string lpLibFileName);
 
