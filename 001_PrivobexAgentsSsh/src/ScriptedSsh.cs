@@ -96,7 +96,7 @@ namespace Privobex.Agents.Ssh
             // printenv exits with a nonzero code when the variable is unset. A set but empty
             // variable also comes back as null, because its empty first output line is mapped to
             // null.
-            return result.ExitCode == 0 ? result.Output.FirstOrDefault().NullIf(string.Empty) : null;
+            return result.ExitCode == 0 ? AH.NullIf(result.Output.FirstOrDefault(), string.Empty) : null;
         }
 
         /// <summary>

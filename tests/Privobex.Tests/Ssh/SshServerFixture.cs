@@ -1,0 +1,149 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Privobex.Agents.Ssh;
+using Xunit;
+
+namespace Privobex.Tests.Ssh
+{
+    /// <summary>
+    /// Debian's sshd on a free loopback port, with a throwaway host key, a key for root and a
+    /// local user with a (multi-byte) password, all under a temporary folder. Needs root.
+    /// </summary>
+    public sealed class SshServerFixture : IDisposable
+    {
+        public const string UserName = "privobexssh";
+        public const string Password = "Privobex-pw-1";
+        private readonly Process sshd;
+        private readonly StringBuilder log = new StringBuilder();
+
+        public SshServerFixture()
+        {
+            this.Root = Path.Combine(Path.GetTempPath(), "privobex-ssh-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(this.Root);
+            Directory.CreateDirectory("/run/sshd");
+            Run("ssh-keygen", $"-q -t ed25519 -N \"\" -f \"{this.Root}/host_key\"");
+            Run("ssh-keygen", $"-q -t ed25519 -N \"\" -f \"{this.Root}/user_key\"");
+            File.Copy(Path.Combine(this.Root, "user_key.pub"), Path.Combine(this.Root, "authorized_keys"));
+            this.PrivateKey = File.ReadAllBytes(Path.Combine(this.Root, "user_key"));
+
+            if (Run("id", "-u " + UserName, false) != 0)
+                Run("useradd", $"-M -d / -s /bin/sh {UserName}");
+            Run("chpasswd", null, true, $"{UserName}:{Password}\n");
+
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            this.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+
+            var config = Path.Combine(this.Root, "sshd_config");
+            File.WriteAllText(config, string.Join("\n",
+                "Port " + this.Port,
+                "ListenAddress 127.0.0.1",
+                $"HostKey {this.Root}/host_key",
+                $"PidFile {this.Root}/sshd.pid",
+                $"AuthorizedKeysFile {this.Root}/authorized_keys",
+                "PermitRootLogin yes",
+                "PasswordAuthentication yes",
+                "KbdInteractiveAuthentication no",
+                "UsePAM no",
+                "StrictModes no",
+                "AcceptEnv *",
+                "Subsystem sftp internal-sftp",
+                ""));
+
+            this.sshd = new Process { StartInfo = new ProcessStartInfo("/usr/sbin/sshd", $"-D -e -f \"{config}\"") { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true } };
+            this.sshd.ErrorDataReceived += (s, e) => { lock (this.log) this.log.AppendLine(e.Data); };
+            this.sshd.Start();
+            this.sshd.BeginErrorReadLine();
+
+            for (int i = 0; ; i++)
+            {
+                try
+                {
+                    using (var client = new TcpClient())
+                    {
+                        client.Connect(IPAddress.Loopback, this.Port);
+                        break;
+                    }
+                }
+                catch (SocketException) when (i < 100 && !this.sshd.HasExited)
+                {
+                    Thread.Sleep(100);
+                }
+                catch (SocketException ex)
+                {
+                    throw new InvalidOperationException("sshd did not start: " + this.log, ex);
+                }
+            }
+        }
+
+        public string Root { get; }
+        public int Port { get; }
+        public byte[] PrivateKey { get; }
+
+        /// <summary>A new folder under the fixture's root, for one test's files.</summary>
+        public string NewFolder()
+        {
+            var path = Path.Combine(this.Root, "t" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Directory.CreateDirectory(path);
+            return path;
+        }
+
+        public Task<SshAgentClient> ConnectAsRootAsync() => this.ConnectAsync(new SshPrivateKeyCredentials("root", this.PrivateKey));
+
+        public Task<SshAgentClient> ConnectAsync(SshCredentials credentials) =>
+            SshAgentClient.ConnectAsync(new SshConnectionInfo("127.0.0.1", this.Root, credentials, port: this.Port));
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!this.sshd.HasExited)
+                    this.sshd.Kill();
+                this.sshd.WaitForExit(5000);
+            }
+            catch
+            {
+            }
+            Run("userdel", UserName, false);
+            try { Directory.Delete(this.Root, true); } catch { }
+        }
+
+        private static int Run(string fileName, string arguments, bool check = true, string input = null)
+        {
+            var startInfo = new ProcessStartInfo(fileName, arguments ?? string.Empty)
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = input != null,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            using (var process = Process.Start(startInfo))
+            {
+                if (input != null)
+                {
+                    var bytes = Encoding.UTF8.GetBytes(input);
+                    process.StandardInput.BaseStream.Write(bytes, 0, bytes.Length);
+                    process.StandardInput.Close();
+                }
+                var error = process.StandardError.ReadToEnd();
+                process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                if (check && process.ExitCode != 0)
+                    throw new InvalidOperationException($"{fileName} {arguments}: exit code {process.ExitCode}: {error}");
+                return process.ExitCode;
+            }
+        }
+    }
+
+    [CollectionDefinition("sshd")]
+    public sealed class SshServerCollection : ICollectionFixture<SshServerFixture>
+    {
+    }
+}
