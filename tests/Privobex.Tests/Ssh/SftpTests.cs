@@ -53,10 +53,11 @@ namespace Privobex.Tests.Ssh
                 Assert.False(await ops.FileExistsAsync(dir + "/a.txt"));
                 Assert.Equal("hello!", await ReadAsync(ops, dir + "/c.txt"));
 
-                await ops.DeleteFilesAsync(new[] { dir + "/c.txt", dir + "/sub/b.txt" });
-                await ops.DeleteDirectoriesAsync(new[] { dir + "/sub" });
+                await ops.MoveDirectoryAsync(dir + "/sub", dir + "/sub2");
+                await ops.DeleteFilesAsync(new[] { dir + "/c.txt", dir + "/sub2/b.txt" });
+                await ops.DeleteDirectoriesAsync(new[] { dir + "/sub2" });
                 Assert.Empty(await ops.GetFileSystemInfosAsync(dir, MaskingContext.IncludeAll));
-                Assert.False(Directory.Exists(dir + "/sub"));
+                Assert.False(Directory.Exists(dir + "/sub2"));
             }
         }
 

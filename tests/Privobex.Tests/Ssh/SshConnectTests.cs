@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using Privobex.Agents;
 using Privobex.Agents.Ssh;
 using Privobex.Agents.Ssh.Libssh2;
 using Xunit;
@@ -16,7 +17,13 @@ namespace Privobex.Tests.Ssh
         public async Task LogsInWithPrivateKeyAndWithPassword()
         {
             using (var client = await this.server.ConnectAsRootAsync())
+            {
                 Assert.Equal("root", await client.GetEnvironmentVariableValueAsync("USER"));
+                var info = await client.GetEnvironmentInfoAsync();
+                Assert.Equal(PrivobexAgentPlatform.Unix, info.Platform);
+                Assert.Equal(this.server.Root, info.TempDirectory);
+                Assert.False(string.IsNullOrWhiteSpace(info.OperatingSystem));
+            }
 
             using (var client = await this.server.ConnectAsync(new SshPasswordCredentials(SshServerFixture.UserName, SshServerFixture.Password)))
             {
