@@ -13,7 +13,7 @@ namespace Privobex.Agents
     /// </summary>
     [Serializable]
     [Undisclosed]
-    public sealed class LocalFileOperationsExecuter : IFileOperationsExecuter
+    public class LocalFileOperationsExecuter : IFileOperationsExecuter
     {
         /// <summary>
         /// Gets the character used to separate directory levels in a path.
@@ -170,7 +170,7 @@ namespace Privobex.Agents
         /// <summary>
         /// Returns the base working directory on this machine.
         /// </summary>
-        public string GetBaseWorkingDirectory()
+        public virtual string GetBaseWorkingDirectory()
         {
             throw new NotSupportedException();
         }

@@ -90,6 +90,9 @@ namespace Privobex.Otter
 
             [Description("The maximum number of execution logs to retain for each server. Set to -1 to keep all logs.")]
             public static int LogRetentionPerServer { get => ReadInt32() ?? -1; set => WriteValue(value); }
+
+            [Description("When set, SSH agents use the alternate SSH library instead of libssh2.")]
+            public static bool UseAlternateSshLibrary { get => ReadBoolean() ?? false; set => WriteValue(value); }
         }
 
         #endregion

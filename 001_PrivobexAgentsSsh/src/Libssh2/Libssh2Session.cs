@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace Privobex.Agents.Ssh.Libssh2
 {
-    internal sealed class Libssh2Session : IDisposable
+    internal sealed partial class Libssh2Session : IDisposable
     {
         private const uint LIBSSH2_CHANNEL_WINDOW_DEFAULT = 2097152u;
         private const uint LIBSSH2_CHANNEL_PACKET_DEFAULT = 32768u;

@@ -1,4 +1,5 @@
 using Inedo.Serialization;
+using Privobex.Extensibility.Operations;
 
 namespace Privobex.Otter.Execution
 {

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Inedo.Diagnostics;
-using Privobex.Otter.Data.DB;
-using Privobex.Otter.Data.TableTypes;
+using static Privobex.Otter.Data.DB;
+using static Privobex.Otter.Data.TableTypes;
 using Microsoft.SqlServer.Server;
 
 namespace Privobex.Otter.Execution
@@ -52,7 +52,7 @@ namespace Privobex.Otter.Execution
             {
                 LogEntry_Sequence = sequence,
                 LogEntry_Level = (int)message.Level,
-                LogEntry_Text = InedoLib.UTF8Encoding.GetBytes(message.Message),
+                LogEntry_Text = PrivobexLib.UTF8Encoding.GetBytes(message.Message),
                 LogEntry_Date = DateTime.UtcNow
             };
         }
@@ -65,7 +65,7 @@ namespace Privobex.Otter.Execution
             {
                 LogEntry_Sequence = message.Sequence,
                 LogEntry_Level = (int)message.Level,
-                LogEntry_Text = InedoLib.UTF8Encoding.GetBytes(message.Message),
+                LogEntry_Text = PrivobexLib.UTF8Encoding.GetBytes(message.Message),
                 LogEntry_Date = message.DateTime
             };
         } 

@@ -1,5 +1,5 @@
 using System;
-using Privobex.Diagnostics;
+using Inedo.Diagnostics;
 
 namespace Privobex.Otter.Execution
 {

@@ -1,7 +1,7 @@
 using Privobex.Otter.Data;
 using System;
 using InedoLog = Inedo.Diagnostics;
-using UTF8Encoding = InedoLib.UTF8Encoding;
+using static Privobex.PrivobexLib;
 
 namespace Privobex.Otter.ManualExecutions
 {

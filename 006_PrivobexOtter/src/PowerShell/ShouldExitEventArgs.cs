@@ -1,7 +1,7 @@
 using System;
 using System.Management.Automation;
 using Privobex.Agents;
-using Inedo.IO;
+using Privobex.IO;
 
 namespace Privobex.Otter.PowerShell
 {

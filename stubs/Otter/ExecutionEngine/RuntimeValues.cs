@@ -142,7 +142,7 @@ namespace Inedo.ExecutionEngine
 namespace Inedo.ExecutionEngine.Executer
 {
     /// <summary>Raised when an execution cannot go on; its message is shown to the user.</summary>
-    public class ExecutionFailureException : Exception
+    public partial class ExecutionFailureException : Exception
     {
         public ExecutionFailureException(string message) : base(message)
         {

@@ -58,7 +58,7 @@ namespace Privobex.Extensibility
 namespace Privobex.Extensibility.VariableFunctions
 {
     /// <summary>A function called from scripts as $Name(args).</summary>
-    public abstract class VariableFunction
+    public abstract partial class VariableFunction
     {
     }
 }

@@ -159,7 +159,7 @@ namespace Privobex.Otter.Execution.ResourcePools
         {
             // An empty role name means the global pool: all servers that are not clusters.
             if (string.IsNullOrEmpty(roleName))
-                return DB.Context.Default.Servers_GetServersSlim(containsClusters: YNIndicator.No).Select(s => new ServerInfo(s)).ToList();
+                return DB.Context.Default.Servers_GetServersSlim().Select(s => new ServerInfo(s)).ToList();
             else
                 return DB.Context.Default.Servers_GetServersByRoleName(roleName).Select(s => new ServerInfo(s)).ToList();
         }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Privobex.Diagnostics;
+using Inedo.Diagnostics;
 using Privobex.Extensibility.Operations;
 using Privobex.Otter.Data;
 
@@ -53,7 +53,7 @@ namespace Privobex.Otter.Execution.ResourcePools
 
             // The server is looked up by name before taking the lock. A name missing from the
             // database throws before any pool is touched.
-            var server = DB.Context.Default.Servers_GetServerSlim(name: serverName);
+            var server = DB.Context.Default.Servers_GetServerSlim(Server_Name: serverName);
             if (server == null)
                 throw new ServerReleaseException(serverName, "Server was not found in Otter.");
 

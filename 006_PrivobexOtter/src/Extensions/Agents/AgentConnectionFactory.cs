@@ -3,6 +3,9 @@ using System.Collections.Immutable;
 using System.Threading;
 using System.Threading.Tasks;
 using Privobex.Otter.Extensibility.Agents;
+using Privobex.Otter.Extensions.Agents.PowerShell;
+using Privobex.Otter.Extensions.Agents.Ssh;
+using Privobex.Otter.Extensions.Agents.Tcp;
 
 namespace Privobex.Otter.Extensions.Agents
 {
@@ -14,6 +17,17 @@ namespace Privobex.Otter.Extensions.Agents
     public static class AgentConnectionFactory
     {
         private static ImmutableDictionary<Type, Delegate> connectionFactories = ImmutableDictionary<Type, Delegate>.Empty;
+
+        /// <summary>
+        /// The agent types with connection code: TCP through the agent service's client, SSH and
+        /// PowerShell. PullTcpAgent has none, so it stays unregistered.
+        /// </summary>
+        static AgentConnectionFactory()
+        {
+            Register<TcpAgent>((agent, cancellationToken) => new ValueTask<AgentConnection>(new TcpAgentConnection(new Privobex.Agents.PrivobexAgentClient(agent.GetEndpoint()), agent.Simulated, agent.Isolated, agent.UserName, agent.Password)));
+            Register<SshAgent>((agent, cancellationToken) => new ValueTask<AgentConnection>(new SshAgentConnection(agent)));
+            Register<PowerShellAgent>((agent, cancellationToken) => new ValueTask<AgentConnection>(new PowerShellAgentConnection(agent)));
+        }
 
         public static void Register<TAgent>(Func<TAgent, CancellationToken, ValueTask<AgentConnection>> factory)
             where TAgent : OtterAgent

@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Privobex.Otter.Extensibility.Configurations;
-using Privobex.Serialization;
+using Privobex.Extensibility.Configurations;
+using Inedo.Serialization;
 
 namespace Privobex.Otter.Extensions.Configurations
 {

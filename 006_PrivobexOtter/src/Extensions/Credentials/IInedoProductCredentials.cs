@@ -1,6 +1,6 @@
 using System.Security;
 using Inedo.Documentation;
-using Privobex.Otter.Extensibility.Credentials;
+using Privobex.Extensibility.Credentials;
 using Inedo.Serialization;
 
 namespace Privobex.Otter.Extensions.Credentials

@@ -1,8 +1,8 @@
 using System.ComponentModel;
 using System.Security;
 using Inedo.Documentation;
-using Privobex.Otter.Extensibility;
-using Privobex.Otter.Extensibility.Credentials;
+using Privobex.Extensibility;
+using Privobex.Extensibility.Credentials;
 using Inedo.Serialization;
 
 namespace Privobex.Otter.Extensions.Credentials

@@ -2,8 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Security;
 using Inedo.Documentation;
-using Privobex.Otter.Extensibility.Credentials;
-using Privobex.Otter.Extensions.UI.Common.Credentials;
+using Privobex.Extensibility.Credentials;
+using Privobex.Extensibility;
 using Inedo.Serialization;
 
 namespace Privobex.Otter.Extensions.Credentials

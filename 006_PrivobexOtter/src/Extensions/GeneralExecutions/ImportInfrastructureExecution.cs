@@ -5,8 +5,8 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Inedo.Diagnostics;
-using Inedo.IO;
-using Privobex.Otter.Data.DB;
+using Privobex.IO;
+using static Privobex.Otter.Data.DB;
 using Privobex.Otter.GeneralExecutions;
 using Privobex.Otter.Infrastructure;
 using Inedo.Serialization;
@@ -183,7 +183,7 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                             db,
                             currentRole,
                             importedRole,
-                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, InedoLib.UTF8Encoding.GetBytes(value.Value), serverRoleId: importedRole.Id, sensitive: value.Sensitive, promotionOnly: false),
+                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, PrivobexLib.UTF8Encoding.GetBytes(value.Value), serverRoleId: importedRole.Id, sensitive: value.Sensitive, promotionOnly: false),
                             roleScope
                         ).ConfigureAwait(false);
                         await this.DeleteVariablesAsync(
@@ -300,7 +300,7 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                             db,
                             currentEnv,
                             importedEnv,
-                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, InedoLib.UTF8Encoding.GetBytes(value.Value), environmentId: importedEnv.Id, sensitive: value.Sensitive, promotionOnly: false),
+                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, PrivobexLib.UTF8Encoding.GetBytes(value.Value), environmentId: importedEnv.Id, sensitive: value.Sensitive, promotionOnly: false),
                             scope
                         ).ConfigureAwait(false);
                         await this.DeleteVariablesAsync(
@@ -384,7 +384,7 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                             db,
                             currentServer,
                             importedServer,
-                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, InedoLib.UTF8Encoding.GetBytes(value.Value), serverId: importedServer.Id, sensitive: value.Sensitive, promotionOnly: false),
+                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, PrivobexLib.UTF8Encoding.GetBytes(value.Value), serverId: importedServer.Id, sensitive: value.Sensitive, promotionOnly: false),
                             serverScope
                         ).ConfigureAwait(false);
                         await this.DeleteVariablesAsync(

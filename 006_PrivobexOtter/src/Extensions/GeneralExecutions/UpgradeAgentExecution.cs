@@ -7,14 +7,14 @@ using System.Net;
 using System.Reflection;
 using System.Threading.Tasks;
 using Privobex.Agents;
-using Privobex.Diagnostics;
-using Privobex.ExecutionEngine.Executer;
+using Inedo.Diagnostics;
+using Inedo.ExecutionEngine.Executer;
 using Privobex.IO;
 using Privobex.Otter.Data;
 using Privobex.Otter.Extensibility.Agents;
 using Privobex.Otter.Extensions.Agents.Tcp;
 using Privobex.Otter.GeneralExecutions;
-using Privobex.Serialization;
+using Inedo.Serialization;
 
 namespace Privobex.Otter.Extensions.GeneralExecutions
 {

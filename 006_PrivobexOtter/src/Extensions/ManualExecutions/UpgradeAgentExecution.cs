@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using Privobex.Agents;
 using Inedo.Diagnostics;
 using Inedo.ExecutionEngine.Executer;
-using Inedo.IO;
+using Privobex.IO;
 using Privobex.Otter.Data;
 using Privobex.Otter.Extensions.Agents;
 using Privobex.Otter.ManualExecutions;

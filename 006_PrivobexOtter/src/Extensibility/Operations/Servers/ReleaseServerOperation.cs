@@ -84,7 +84,7 @@ Release-Server(
             // in that case.
             this.LogInformation("Server released.");
 
-            return Complete;
+            return PrivobexLib.NullTask;
         }
 
         protected override ExtendedRichDescription GetDescription(IOperationConfiguration config)

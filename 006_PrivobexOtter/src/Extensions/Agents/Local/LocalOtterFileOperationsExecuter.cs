@@ -1,6 +1,6 @@
 using System;
 using Privobex.Agents;
-using Inedo.IO;
+using Privobex.IO;
 
 namespace Privobex.Otter.Extensions.Agents.Local
 {

@@ -5,6 +5,7 @@ using Privobex.Agents;
 using Privobex.Agents.PowerShell;
 using Inedo.ExecutionEngine.Executer;
 using Privobex.Extensibility.Credentials;
+using UsernamePasswordCredentials = Privobex.Extensions.Credentials.UsernamePasswordCredentials;
 using Privobex.Otter.Extensions.Agents.Tcp;
 
 namespace Privobex.Otter.Extensions.Agents.PowerShell
@@ -53,11 +54,11 @@ namespace Privobex.Otter.Extensions.Agents.PowerShell
         public override string Endpoint => this.connectionInfo.EndpointUrl;
         internal PowerShellAgentClient Client => this.client.Value;
 
-        protected override Task<object> TryGetServiceInternalAsync(Type serviceType)
+        protected override ValueTask<object> TryGetServiceInternalAsync(Type serviceType)
         {
             object result = getService(serviceType);
 
-            return Task.FromResult(result);
+            return new ValueTask<object>(result);
 
             object getService(Type t)
             {
@@ -78,7 +79,7 @@ namespace Privobex.Otter.Extensions.Agents.PowerShell
 
             base.Dispose(disposing);
         }
-        internal override async Task InitiateRestartAsync(TimeSpan gracePeriod, CancellationToken cancellationToken)
+        protected internal override async Task InitiateRestartAsync(TimeSpan gracePeriod, CancellationToken cancellationToken)
         {
             var status = await RemoteMethodExecuter.InvokeFuncAsync(
                 this.client.Value.GetRemoteService(),
@@ -91,7 +92,7 @@ namespace Privobex.Otter.Extensions.Agents.PowerShell
             if (!string.IsNullOrEmpty(status))
                 throw new ExecutionFailureException("Server restart failed: " + status);
         }
-        internal override Task<bool> IsFinishedRestartingAsync(CancellationToken cancellationToken)
+        protected internal override Task<bool> IsFinishedRestartingAsync(CancellationToken cancellationToken)
         {
             PowerShellAgentClient client = null;
             try

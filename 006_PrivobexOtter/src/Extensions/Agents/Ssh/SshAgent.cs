@@ -1,6 +1,7 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Privobex.Agents;
+using Privobex.Extensibility.Credentials;
 using Inedo.Documentation;
 using Privobex.Otter.Extensibility.Agents;
 using Privobex.Otter.Extensions.Agents.Ssh;
@@ -29,6 +30,11 @@ namespace Privobex.Otter.Extensions.Agents.Ssh
         /// An unset port appears as ":0".
         /// </summary>
         public override RichDescription GetDescription() => new RichDescription("Linux/SSH (" + this.HostName + ":" + this.Port + ")");
+
+        /// <summary>
+        /// The stored credentials named by CredentialTypeName::CredentialName, or null.
+        /// </summary>
+        public SecureCredentials GetCredentials() => SecureCredentials.TryCreate(string.IsNullOrEmpty(this.CredentialTypeName) ? this.CredentialName : this.CredentialTypeName + "::" + this.CredentialName, new CredentialResolutionContext(null, null));
 
         protected override ValueTask<AgentConnection> CreateConnectionAsync(CancellationToken cancellationToken)
         {

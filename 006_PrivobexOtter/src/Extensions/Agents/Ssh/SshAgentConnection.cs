@@ -5,7 +5,8 @@ using System.Threading.Tasks;
 using Privobex.Agents;
 using Privobex.Extensibility.Credentials;
 using Inedo.ExecutionEngine.Executer;
-using Inedo.Ssh;
+using Privobex.Agents.Ssh;
+using SshSession = Privobex.Agents.Ssh.Libssh2.Libssh2Session;
 
 namespace Privobex.Otter.Extensions.Agents.Ssh
 {
@@ -54,7 +55,7 @@ namespace Privobex.Otter.Extensions.Agents.Ssh
 
         public override string Endpoint => this.hostName + ":" + this.port;
 
-        protected override Task<object> TryGetServiceInternalAsync(Type serviceType)
+        protected override ValueTask<object> TryGetServiceInternalAsync(Type serviceType)
         {
             object getService(Type t)
             {
@@ -69,7 +70,7 @@ namespace Privobex.Otter.Extensions.Agents.Ssh
                 return null;
             }
 
-            return Task.FromResult(getService(serviceType));
+            return new ValueTask<object>(getService(serviceType));
         }
 
         protected override void Dispose(bool disposing)
@@ -179,11 +180,11 @@ namespace Privobex.Otter.Extensions.Agents.Ssh
             // printenv output is read as its first line; an empty value becomes null.
             return AH.NullIf(result.Output.FirstOrDefault(), string.Empty);
         }
-        internal override Task InitiateRestartAsync(TimeSpan gracePeriod, System.Threading.CancellationToken cancellationToken)
+        protected internal override Task InitiateRestartAsync(TimeSpan gracePeriod, System.Threading.CancellationToken cancellationToken)
         {
             throw new NotSupportedException("SSH agents cannot currently be restarted.");
         }
-        internal override Task<bool> IsFinishedRestartingAsync(System.Threading.CancellationToken cancellationToken)
+        protected internal override Task<bool> IsFinishedRestartingAsync(System.Threading.CancellationToken cancellationToken)
         {
             throw new NotSupportedException("SSH agents cannot currently be restarted.");
         }
@@ -197,7 +198,7 @@ namespace Privobex.Otter.Extensions.Agents.Ssh
         {
             if (!librarySet)
             {
-                Privobex.Ssh.SshSession.Library = OtterConfig.Execution.UseAlternateSshLibrary
+                SshSession.Library = OtterConfig.Execution.UseAlternateSshLibrary
                     ? SshLibrary.SSH_Net
                     : SshLibrary.libssh2WithFallback;
 

@@ -6,8 +6,9 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Privobex.Agents;
-using Inedo.IO;
-using Inedo.Ssh;
+using Privobex.IO;
+using Privobex.Agents.Ssh;
+using SshSession = Privobex.Agents.Ssh.Libssh2.Libssh2Session;
 
 namespace Privobex.Otter.Extensions.Agents.Ssh
 {

@@ -2,7 +2,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Privobex.Agents;
-using Inedo.Ssh;
+using Privobex.Agents.Ssh;
+using SshSession = Privobex.Agents.Ssh.Libssh2.Libssh2Session;
 
 namespace Privobex.Otter.Extensions.Agents.Ssh
 {

@@ -15,14 +15,14 @@ namespace Privobex.Otter.Extensions.Agents.Tcp
     /// </summary>
     internal sealed class TcpAgentConnection : AgentConnection, IRemoteProcessExecuter, IRemoteJobExecuter, IRemoteMethodExecuter
     {
-        private readonly InedoAgentClient client;
+        private readonly PrivobexAgentClient client;
         private bool disposed;
 
         private readonly bool isolated;
         private readonly string userName;
         private readonly SecureString password;
 
-        public TcpAgentConnection(InedoAgentClient client, bool simulated, bool isolated, string userName, SecureString password)
+        public TcpAgentConnection(PrivobexAgentClient client, bool simulated, bool isolated, string userName, SecureString password)
             : base(simulated)
         {
             this.client = client;
@@ -35,7 +35,7 @@ namespace Privobex.Otter.Extensions.Agents.Tcp
         public override string Endpoint => this.client.Endpoint.HostName + ":" + this.client.Endpoint.Port;
         public int? ProtocolVersion => this.client?.ProtocolVersion;
 
-        protected override async Task<object> TryGetServiceInternalAsync(Type serviceType)
+        protected override async ValueTask<object> TryGetServiceInternalAsync(Type serviceType)
         {
             // Connects lazily on the first service request, using the isolation and credentials
             // given to the constructor.
@@ -83,7 +83,7 @@ namespace Privobex.Otter.Extensions.Agents.Tcp
         Task<object> IRemoteJobExecuter.ExecuteJobAsync(RemoteJob job, System.Threading.CancellationToken cancellationToken) => this.client.ExecuteJobAsync(job);
         Task<object> IRemoteMethodExecuter.InvokeMethodAsync(MethodBase method, object instance, object[] parameters) => this.client.InvokeMethodAsync(method, instance, parameters);
 
-        internal override async Task InitiateRestartAsync(TimeSpan gracePeriod, System.Threading.CancellationToken cancellationToken)
+        protected internal override async Task InitiateRestartAsync(TimeSpan gracePeriod, System.Threading.CancellationToken cancellationToken)
         {
             // This reconnect does not pass the isolation and credentials used in
             // TryGetServiceInternalAsync.
@@ -96,7 +96,7 @@ namespace Privobex.Otter.Extensions.Agents.Tcp
             if (!string.IsNullOrEmpty(errorString))
                 throw new ExecutionFailureException("Server restart failed: " + errorString);
         }
-        internal override async Task<bool> IsFinishedRestartingAsync(System.Threading.CancellationToken cancellationToken)
+        protected internal override async Task<bool> IsFinishedRestartingAsync(System.Threading.CancellationToken cancellationToken)
         {
             // #71268: Agent restart reports success but isn't actually ready to execute future calls
             try

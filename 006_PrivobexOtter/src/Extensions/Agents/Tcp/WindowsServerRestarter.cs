@@ -38,7 +38,7 @@ namespace Privobex.Otter.Extensions.Agents.Tcp
             return AH.Switch<uint, string>(result)
                 .Case(ERROR_ACCESS_DENIED, "The current user does not have permission to initiate a restart.")
                 .Case(ERROR_INVALID_FUNCTION, "The server does not support a shutdown interface.")
-                .Case(ERROR_SHUTDOWN_IN_PROGRESS, null)
+                .Case(ERROR_SHUTDOWN_IN_PROGRESS, (string)null)
                 .Case(ERROR_SHUTDOWN_IS_SCHEDULED, "A shutdown is already scheduled on the server.")
                 .Case(ERROR_SHUTDOWN_USERS_LOGGED_ON, "Users are logged on and forcing is disabled.")
                 .Default("Could not initiate shutdown. Error code: " + result.ToString("X8"))

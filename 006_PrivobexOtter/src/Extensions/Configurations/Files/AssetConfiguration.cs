@@ -9,7 +9,7 @@ using Privobex.Extensibility;
 using Privobex.Extensibility.Configurations;
 using Privobex.Extensibility.Operations;
 using Privobex.Extensibility.RaftRepositories;
-using Privobex.Otter.Extensibility.Operations;
+using Privobex.Extensibility.Operations;
 using Inedo.Serialization;
 using Privobex.Web;
 

@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
-using Privobex.Otter.Extensibility.Configurations;
-using Privobex.Serialization;
-using Privobex.Otter.Extensibility;
+using Privobex.Extensibility.Configurations;
+using Inedo.Serialization;
+using Privobex.Extensibility;
 
 namespace Privobex.Otter.Extensions.Configurations.Files
 {

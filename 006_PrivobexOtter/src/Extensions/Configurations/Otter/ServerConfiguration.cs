@@ -4,18 +4,18 @@ using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using Privobex.Diagnostics;
-using Privobex.Documentation;
+using Inedo.Diagnostics;
+using Inedo.Documentation;
 using Privobex.Extensibility;
 using Privobex.Extensibility.Configurations;
 using Privobex.Extensibility.Operations;
 using Privobex.Otter.Data;
-using Privobex.Otter.Data.DB.Outputs;
+using static Privobex.Otter.Data.DB.Outputs;
 using Privobex.Otter.Data.Tables;
 using Privobex.Otter.Extensibility.Agents;
 using Privobex.Otter.Extensions.Agents.Local;
 using Privobex.Otter.Extensions.Agents.Tcp;
-using Privobex.Serialization;
+using Inedo.Serialization;
 
 namespace Privobex.Otter.Extensions.Configurations.Otter
 {
@@ -116,15 +116,15 @@ namespace Privobex.Otter.Extensions.Configurations.Otter
         /// </summary>
         public static void SetServer(ILogSink logger, ServerConfiguration config)
         {
-            var server = DB.Servers_GetServer(serverName: config.ServerName).Servers_Extended.FirstOrDefault();
+            var server = DB.Servers_GetServer(Server_Name: config.ServerName).Servers_Extended.FirstOrDefault();
 
             DB.Servers_CreateOrUpdateServer(
-                serverName: config.ServerName,
-                routineConfigurationUsageCode: config.RoutineExecutionType ?? server?.RoutineConfigurationUsage_Code ?? "M",
-                roleIdCsv: GetIdCsv(logger, config.ServerRoles, () => DB.ServerRoles_GetServerRolesSlim(), r => r.ServerRole_Name, r => r.ServerRole_Id, "server roles"),
-                environmentIdCsv: GetIdCsv(logger, config.Environments, () => DB.Environments_GetEnvironments(), r => r.Environment_Name, r => r.Environment_Id, "environments"),
-                agentConfigurationXml: Persistence.SerializeToPersistedObjectXml(GetAgentInstance(logger, config, server)),
-                serverId: server?.Server_Id
+                Server_Name: config.ServerName,
+                RoutineConfigurationUsage_Code: config.RoutineExecutionType ?? server?.RoutineConfigurationUsage_Code ?? "M",
+                ServerRoleIds_Csv: GetIdCsv(logger, config.ServerRoles, () => DB.ServerRoles_GetServerRolesSlim(), r => r.ServerRole_Name, r => r.ServerRole_Id, "server roles"),
+                EnvironmentIds_Csv: GetIdCsv(logger, config.Environments, () => DB.Environments_GetEnvironments(), r => r.Environment_Name, r => r.Environment_Id, "environments"),
+                Agent_Configuration: Persistence.SerializeToPersistedObjectXml(GetAgentInstance(logger, config, server)),
+                Server_Id: server?.Server_Id
             );
         }
 

@@ -2,9 +2,9 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Privobex.Documentation;
-using Privobex.Otter.Extensibility;
-using Privobex.Otter.Extensibility.Operations;
+using Inedo.Documentation;
+using Privobex.Extensibility;
+using Privobex.Extensibility.Operations;
 using Privobex.Otter.Extensions.Configurations;
 using Privobex.Otter.Extensions.Configurations.Files;
 

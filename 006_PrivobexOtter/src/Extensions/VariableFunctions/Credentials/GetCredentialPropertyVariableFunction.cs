@@ -1,13 +1,14 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
 using Privobex.Data;
 using Inedo.Documentation;
 using Inedo.ExecutionEngine.Executer;
 using Privobex.Extensibility.Credentials;
 using Privobex.Extensibility.VariableFunctions;
 using Inedo.Serialization;
-using Inedo.Serialization.Persistence;
+using Privobex.Extensibility;
 
 namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
 {
@@ -58,10 +59,10 @@ namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
             if (prop == null)
                 throw new ExecutionFailureException(true, $"The specified credential property \"{this.PropertyName}\" was not found.");
 
-            var pa = prop.GetCustomAttribute<Privobex.Serialization.PersistentAttribute>();
+            var pa = prop.GetCustomAttribute<PersistentAttribute>();
             // Encrypted properties need the credential's function-access flag. Unencrypted
             // properties are returned regardless of that flag.
-            if (pa.Encrypted == true && !creg.AllowFunctionAccess_Indicator.AsBoolean())
+            if (pa.Encrypted == true && !(bool)creg.AllowFunctionAccess_Indicator)
                 throw new ExecutionFailureException(true, $"The specified credential property \"{this.PropertyName}\" is marked as encrypted and the \"{this.Name}\" credential is not configured to allow access to encrypted values.");
 
             var value = prop.GetValue(serCred);

@@ -3,9 +3,9 @@ using System.ComponentModel;
 using System.Linq;
 using Inedo.Documentation;
 using Privobex.Otter.Data;
-using Privobex.Otter.Extensibility;
-using Privobex.Otter.Extensibility.Credentials;
-using Privobex.Otter.Extensibility.VariableFunctions;
+using Privobex.Extensibility;
+using Privobex.Extensibility.Credentials;
+using Privobex.Extensibility.VariableFunctions;
 
 namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
 {
@@ -43,7 +43,7 @@ namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
         {
             // Only persistent properties are searched, and the name match ignores case, so
             // "username" finds UserName.
-            var property = Privobex.Serialization.Persistence.GetPersistentProperties(credential.GetType(), true)
+            var property = Inedo.Serialization.Persistence.GetPersistentProperties(credential.GetType(), true)
                 .FirstOrDefault(p => string.Equals(p.Name, propertyName, StringComparison.OrdinalIgnoreCase));
             if (property == null)
                 return null;
@@ -60,7 +60,7 @@ namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
                 // TypeName may be absent when no "::" prefix was given, so lookup may rest on the
                 // name alone.
                 var creds = DB.Credentials_GetCredentialByName(name.TypeName, name.Name);
-                return creds.Deserialize();
+                return Factory.CreateResourceCredentials(creds);
             }
             catch
             {

@@ -3,14 +3,14 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using Privobex.Data;
-using Privobex.Documentation;
-using Privobex.ExecutionEngine;
-using Privobex.ExecutionEngine.Executer;
+using Inedo.Documentation;
+using Inedo.ExecutionEngine;
+using Inedo.ExecutionEngine.Executer;
 using Privobex.Extensibility;
 using Privobex.Extensibility.VariableFunctions;
 using Privobex.Extensibility.Credentials;
 using Privobex.Otter.Data;
-using Privobex.Serialization;
+using Inedo.Serialization;
 using System.Text;
 using System.Security;
 

@@ -49,14 +49,14 @@ namespace Privobex.Extensibility.Configurations
             else
             {
                 this.Logger.LogWarning($"Cannot set configuration \"{typeName}::{key}\" to with a status of \"{status}\"; only Current and Drift are supported.");
-                return InedoLib.NullTask;
+                return PrivobexLib.NullTask;
             }
 
             // Has no effect unless a value was stored first for the same type and key, since the
             // collector only updates existing entries.
             this.collector.SetStatus(typeName, key, drifted);
 
-            return InedoLib.NullTask;
+            return PrivobexLib.NullTask;
         }
         /// <summary>
         /// Stores a configuration value.
@@ -77,7 +77,7 @@ namespace Privobex.Extensibility.Configurations
                 this.Logger.LogWarning($"Cannot store configuration \"{typeName}::{key}\" because no server role is in context.");
             }
 
-            return InedoLib.NullTask;
+            return PrivobexLib.NullTask;
         }
     }
 }

@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Privobex.Data;
-using Privobex.Otter.Data.DB;
-using Privobex.Otter.Data.TableTypes;
+using static Privobex.Otter.Data.DB;
+using static Privobex.Otter.Data.TableTypes;
 
 namespace Privobex.Extensibility.Configurations
 {

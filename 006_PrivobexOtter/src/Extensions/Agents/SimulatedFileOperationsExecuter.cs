@@ -1,0 +1,52 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading.Tasks;
+using Privobex.Agents;
+using Privobex.IO;
+
+namespace Privobex.Otter.Extensions.Agents
+{
+    /// <summary>
+    /// File operations of a simulated connection: reads go to the server, changes are dropped.
+    /// A file opened for writing is an empty stream whose contents are discarded.
+    /// </summary>
+    internal sealed class SimulatedFileOperationsExecuter : IFileOperationsExecuter
+    {
+        private static readonly Task Done = Task.FromResult<object>(null);
+        private readonly IFileOperationsExecuter inner;
+
+        public SimulatedFileOperationsExecuter(IFileOperationsExecuter inner) => this.inner = inner ?? throw new ArgumentNullException(nameof(inner));
+
+        public char DirectorySeparator => this.inner.DirectorySeparator;
+        public string NewLine => this.inner.NewLine;
+
+        public string CombinePath(string path1, string path2) => this.inner.CombinePath(path1, path2);
+        public Task<SlimDirectoryInfo> GetDirectoryInfoAsync(string path) => this.inner.GetDirectoryInfoAsync(path);
+        public Task<IList<SlimFileSystemInfo>> GetFileSystemInfosAsync(string path, MaskingContext mask) => this.inner.GetFileSystemInfosAsync(path, mask);
+        public Task<SlimFileInfo> GetFileInfoAsync(string path) => this.inner.GetFileInfoAsync(path);
+        public Task<bool> FileExistsAsync(string path) => this.inner.FileExistsAsync(path);
+        public Task<bool> DirectoryExistsAsync(string path) => this.inner.DirectoryExistsAsync(path);
+        public Task<FileAttributes> GetAttributesAsync(string path) => this.inner.GetAttributesAsync(path);
+        public Task<string> GetBaseWorkingDirectoryAsync() => this.inner.GetBaseWorkingDirectoryAsync();
+        public Task<Stream> OpenFileAsync(string path, FileMode fileMode, FileAccess fileAccess)
+        {
+            if (fileAccess == FileAccess.Read)
+                return this.inner.OpenFileAsync(path, fileMode, fileAccess);
+            return Task.FromResult<Stream>(new MemoryStream());
+        }
+
+        public Task CreateDirectoryAsync(string path) => Done;
+        public Task DeleteFilesAsync(string[] fileNames) => Done;
+        public Task ClearDirectoryAsync(string path) => Done;
+        public Task DeleteDirectoriesAsync(string[] directoryNames) => Done;
+        public Task SetAttributesAsync(string path, FileAttributes fileAttributes) => Done;
+        public Task SetLastWriteTimeAsync(string path, DateTime lastModified) => Done;
+        public Task FileCopyBatchAsync(string sourceDirName, string[] sourceFileNames, string destDirName, string[] destFileNames, bool overwrite, bool createDirectory) => Done;
+        public Task MoveDirectoryAsync(string sourceDirName, string destDirName) => Done;
+        public Task MoveFileAsync(string sourceFileName, string targetFileName, bool overwrite) => Done;
+        public Task CreateZipFileAsync(string sourcePath, string targetFileName) => Done;
+        public Task ExtractZipFileAsync(string sourceFileName, string targetPath, bool overwrite) => Done;
+        public Task CopyFileAsync(string sourcePath, string targetPath, bool overwrite) => Done;
+    }
+}
