@@ -102,13 +102,12 @@ namespace Privobex.Otter.Extensibility.Configurations
         {
             if (time <= new TimeSpan(0, 0, 1))
                 return "1 sec";
-            if (time <= new TimeSpan(0, 1, 0))
+            if (time < new TimeSpan(0, 1, 0))
                 return $"{time.Seconds} sec";
-            if (time <= new TimeSpan(1, 0, 0))
+            if (time < new TimeSpan(1, 0, 0))
                 return $"{time.Minutes} min";
-            if (time <= new TimeSpan(2, 0, 0)) { return "1 hr"; }
-            // Between 2 and 24 hours; exactly 24 hours gives "0 hrs" since Hours wraps.
-            if (time <= new TimeSpan(1, 0, 0, 0)) { return $"{time.Hours} hrs"; }
+            if (time < new TimeSpan(2, 0, 0)) { return "1 hr"; }
+            if (time < new TimeSpan(1, 0, 0, 0)) { return $"{time.Hours} hrs"; }
             if (time <= new TimeSpan(2, 0, 0, 0)) { return "1 day"; }
             return $"{(int)time.TotalDays} days";
         }

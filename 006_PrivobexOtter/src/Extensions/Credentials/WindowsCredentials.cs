@@ -44,7 +44,7 @@ namespace Privobex.Otter.Extensions.Credentials
         }
         public override int GetHashCode()
         {
-            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.UserName) ^ StringComparer.Ordinal.GetHashCode(this.Password);
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.UserName) ^ StringComparer.Ordinal.GetHashCode(AH.Unprotect(this.Password) ?? string.Empty);
         }
 
         private static bool Equals(WindowsCredentials x, WindowsCredentials y)
@@ -58,7 +58,7 @@ namespace Privobex.Otter.Extensions.Credentials
 
             // User names compare ignoring case, but passwords compare exactly.
             return StringComparer.OrdinalIgnoreCase.Equals(x.UserName, y.UserName)
-                && StringComparer.Ordinal.Equals(x.Password, y.Password);
+                && StringComparer.Ordinal.Equals(AH.Unprotect(x.Password), AH.Unprotect(y.Password));
         }
     }
 }

@@ -38,9 +38,10 @@ namespace Privobex.Otter.Extensions.Configurations.Files
         [Description("The total size of the drive or mount in bytes.")]
         public long TotalSize { get; set; }
         
+        [Persistent]
         [ScriptAlias("Exists")]
         [Description("Determines whether the configuration described by the ensuring operation should exist on the server. The default value is true. Ensuring operations with this value set to false will cause the object to be removed from the server.")]
-        public bool Exists { get; set; }
+        public bool Exists { get; set; } = true;
 
         /// <summary>
         /// Reads the label and both sizes, which throw if the drive is not ready. Exists is true

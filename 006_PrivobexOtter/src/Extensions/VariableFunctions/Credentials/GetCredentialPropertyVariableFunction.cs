@@ -85,7 +85,7 @@ namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
                 return str;
             }
 
-            return value.ToString();
+            return value?.ToString();
         }
     }
 }

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Inedo.ExecutionEngine.Executer;
+using Privobex.Agents;
+using Privobex.Otter.Extensibility.Agents;
+using Privobex.Otter.Extensions.Agents;
+using Privobex.Otter.Extensions.Agents.Local;
+using Privobex.Otter.Extensions.Agents.PowerShell;
+using Privobex.Otter.Extensions.Agents.Tcp;
+using Privobex.Tests.Agents;
+using Xunit;
+
+namespace Privobex.Tests.OtterAgents
+{
+    /// <summary>
+    /// A server reached through each agent type that connects here: files written and read
+    /// back, and a process run, through the services the agent's connection offers.
+    /// </summary>
+    public class AgentConnectionTests
+    {
+        internal static async Task ReachServerAsync(OtterAgent agent, string folder)
+        {
+            var files = await agent.GetServiceAsync<IFileOperationsExecuter>();
+            var path = files.CombinePath(folder, "hello.txt");
+            using (var stream = await files.OpenFileAsync(path, FileMode.Create, FileAccess.Write))
+            {
+                var bytes = Encoding.UTF8.GetBytes("hello otter");
+                await stream.WriteAsync(bytes, 0, bytes.Length);
+            }
+            Assert.True(await files.FileExistsAsync(path));
+            using (var stream = await files.OpenFileAsync(path, FileMode.Open, FileAccess.Read))
+            using (var reader = new StreamReader(stream))
+                Assert.Equal("hello otter", await reader.ReadToEndAsync());
+
+            Assert.Equal(new[] { "out: agent-process", "exit: 3" }, await RunAsync(agent, "/bin/sh", "-c \"echo agent-process; exit 3\""));
+        }
+
+        internal static async Task<string[]> RunAsync(OtterAgent agent, string fileName, string arguments)
+        {
+            var executer = await agent.GetServiceAsync<IRemoteProcessExecuter>();
+            var lines = new System.Collections.Concurrent.ConcurrentQueue<string>();
+            using (var process = executer.CreateProcess(new RemoteProcessStartInfo { FileName = fileName, Arguments = arguments, WorkingDirectory = "/tmp" }))
+            {
+                process.OutputDataReceived += (s, e) => lines.Enqueue("out: " + e.Data);
+                process.Start();
+                await process.WaitAsync(CancellationToken.None);
+                await Task.Delay(100);
+                lines.Enqueue("exit: " + process.ExitCode);
+            }
+            return lines.ToArray();
+        }
+
+        private static string NewFolder()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "otter-agents-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        [Fact]
+        public async Task LocalAgent_ReachesThisServer()
+        {
+            using (var agent = new LocalAgent())
+                await ReachServerAsync(agent, NewFolder());
+        }
+
+        [Fact]
+        public async Task LocalAgent_Simulated_ReadsButDropsWrites()
+        {
+            var folder = NewFolder();
+            File.WriteAllText(Path.Combine(folder, "kept.txt"), "x");
+            using (var agent = new LocalAgent(true))
+            {
+                var files = await agent.GetServiceAsync<IFileOperationsExecuter>();
+                Assert.True(await files.FileExistsAsync(Path.Combine(folder, "kept.txt")));
+                await files.DeleteFilesAsync(new[] { Path.Combine(folder, "kept.txt") });
+                await files.CreateDirectoryAsync(Path.Combine(folder, "new"));
+            }
+            Assert.True(File.Exists(Path.Combine(folder, "kept.txt")));
+            Assert.False(Directory.Exists(Path.Combine(folder, "new")));
+        }
+
+        [Fact]
+        public async Task TcpAgent_ReachesTheAgentService()
+        {
+            using (var service = new AgentProcess())
+            {
+                service.StartInTerminal();
+                using (var probe = new MetaAgentClient(service.Endpoint()))
+                    await service.ConnectAsync(probe);
+
+                using (var agent = new TcpAgent { HostName = "127.0.0.1", Port = service.Port })
+                {
+                    await ReachServerAsync(agent, NewFolder());
+                    Assert.Equal("hello from the agent", await (await agent.GetServiceAsync<IRemoteMethodExecuter>()).InvokeFuncAsync<string, string>(Echo, "hello from the agent"));
+                }
+
+                // The agent service runs no isolated or impersonated sessions.
+                using (var nested = (TcpAgent)new TcpAgent { HostName = "127.0.0.1", Port = service.Port }.GetNestedAgent(false, "someone", null))
+                    await Assert.ThrowsAsync<NotSupportedException>(() => nested.GetServiceAsync<IFileOperationsExecuter>());
+            }
+        }
+
+        public static string Echo(string text) => text;
+
+        [Fact]
+        public async Task PowerShellAgent_ReachesOnlyThisMachine()
+        {
+            using (var agent = new PowerShellAgent { ServerName = "localhost" })
+            {
+                await ReachServerAsync(agent, NewFolder());
+                Assert.Equal("http://localhost:5985/wsman", (await agent.GetConnectionAsync()).Endpoint);
+            }
+
+            using (var agent = new PowerShellAgent { ServerName = "winhost.example" })
+                await Assert.ThrowsAsync<NotSupportedException>(() => agent.GetServiceAsync<IFileOperationsExecuter>());
+        }
+
+        [Fact]
+        public async Task AgentsWithoutConnection_Fail()
+        {
+            Assert.Throws<ExecutionFailureException>(() => new NullAgent().GetService<IFileOperationsExecuter>());
+            using (var agent = new PullTcpAgent())
+                await Assert.ThrowsAsync<NotImplementedException>(() => agent.GetServiceAsync<IFileOperationsExecuter>());
+        }
+    }
+}
