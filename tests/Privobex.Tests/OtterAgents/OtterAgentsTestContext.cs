@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
+using System.Security;
+using Inedo.Diagnostics;
+using Inedo.ExecutionEngine.Executer;
+using Inedo.Serialization;
+using Privobex.Extensibility.Credentials;
+using Privobex.Otter.Data;
+
+namespace Privobex.Tests.OtterAgents
+{
+    /// <summary>Messages an execution logged.</summary>
+    internal sealed class ListLog : ILogSink
+    {
+        public ConcurrentQueue<IMessage> Messages { get; } = new ConcurrentQueue<IMessage>();
+        public void Log(IMessage message) => this.Messages.Enqueue(message);
+        public IEnumerable<string> Errors => this.Messages.Where(m => m.Level == MessageLevel.Error).Select(m => m.Message);
+    }
+
+    internal static class OtterAgentsData
+    {
+        private static int nextExecutionId = new Random().Next(100000, 900000);
+
+        public static string Unique(string name) => name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public static StandInExecutionContext NewContext(ListLog log = null) => new StandInExecutionContext(System.Threading.Interlocked.Increment(ref nextExecutionId), log ?? new ListLog());
+
+        public static SecureString Secure(string text)
+        {
+            var s = new SecureString();
+            foreach (var c in text)
+                s.AppendChar(c);
+            return s;
+        }
+
+        /// <summary>Stores user name/password credentials as the UsernamePassword type.</summary>
+        public static string StoreCredentials(string userName, string password, bool allowFunctionAccess)
+        {
+            var name = Unique("cred");
+            var xml = Persistence.SerializeToPersistedObjectXml(new UsernamePasswordCredentials { UserName = userName, Password = password == null ? null : Secure(password) });
+            DB.Credentials_CreateOrUpdateCredential(name, null, "UsernamePassword", xml, allowFunctionAccess);
+            return name;
+        }
+    }
+}

@@ -1,0 +1,80 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using Inedo.ExecutionEngine;
+using Inedo.ExecutionEngine.Executer;
+using Privobex.Otter.Data;
+using Privobex.Otter.Execution.ResourcePools;
+using Privobex.Tests.Otter;
+using Xunit;
+using static Privobex.Tests.OtterAgents.OtterAgentsData;
+
+namespace Privobex.Tests.OtterAgents
+{
+    /// <summary>
+    /// Acquire-Server / Release-Server and $AcquiredServers on a role of two servers, as the
+    /// engine calls them.
+    /// </summary>
+    [Collection(OtterDatabaseCollection.Name)]
+    public class ResourcePoolTests
+    {
+        private static Task AcquireAsync(string role, StandInExecutionContext context)
+            => ScriptEngineStandIn.ExecuteOperationAsync("Acquire-Server", new Dictionary<string, string> { ["Role"] = role, ["ServerName"] = "$Acquired" }, context);
+        private static Task ReleaseAsync(string role, StandInExecutionContext context)
+            => ScriptEngineStandIn.ExecuteOperationAsync("Release-Server", new Dictionary<string, string> { ["Role"] = role, ["Server"] = "$Acquired" }, context);
+        private static string Acquired(StandInExecutionContext context) => context.TryGetVariableValue(RuntimeVariableName.Parse("$Acquired"))?.AsString();
+
+        [Fact]
+        public async Task PoolOfTwo_AcquiredWaitedOnAndReleased()
+        {
+            var role = Unique("pool");
+            int roleId = DB.ServerRoles_CreateOrUpdateServerRole(role).Value;
+            var names = new[] { Unique("a-srv"), Unique("b-srv") };
+            foreach (var name in names)
+                DB.Servers_CreateOrUpdateServer(name, "M", roleId.ToString(), null, "<Agent />");
+
+            var first = NewContext();
+            var second = NewContext();
+            var third = NewContext();
+            await AcquireAsync(role, first);
+            await AcquireAsync(role, second);
+            Assert.Equal(names, new[] { Acquired(first), Acquired(second) });
+
+            // Acquiring again in the same execution gives the server it holds.
+            await AcquireAsync(role, first);
+            Assert.Equal(names[0], Acquired(first));
+
+            var waiting = AcquireAsync(role, third);
+            await Task.Delay(300);
+            Assert.False(waiting.IsCompleted);
+
+            var acquired = await ScriptEngineStandIn.EvaluateFunctionAsync("AcquiredServers", new[] { role }, first);
+            Assert.Equal(names, acquired.AsEnumerable().Select(v => v.AsString()));
+
+            await ReleaseAsync(role, first);
+            await waiting;
+            Assert.Equal(names[0], Acquired(third));
+
+            ResourcePoolManager.Instance.ReleaseAllForExecution(second.ExecutionId);
+            ResourcePoolManager.Instance.ReleaseAllForExecution(third.ExecutionId);
+            Assert.Empty(ResourcePoolManager.Instance.GetAcquisitionsForRole(role));
+        }
+
+        [Fact]
+        public async Task Release_WithoutPool_IsLoggedAndEmptyRole_Throws()
+        {
+            var log = new ListLog();
+            var context = NewContext(log);
+            context.SetVariableValue(RuntimeVariableName.Parse("$Acquired"), "nothing");
+            var role = Unique("empty");
+            DB.ServerRoles_CreateOrUpdateServerRole(role);
+            DB.Servers_CreateOrUpdateServer("nothing", "M", null, null, "<Agent />");
+
+            await ReleaseAsync(role, context);
+            Assert.Contains(log.Errors, e => e.Contains("There are no acquisitions for the specified role " + role));
+
+            var ex = await Assert.ThrowsAsync<System.InvalidOperationException>(() => AcquireAsync(role, context));
+            Assert.Equal("The specified server pool has no servers.", ex.Message);
+        }
+    }
+}
