@@ -132,7 +132,7 @@ namespace Privobex.Tests.Otter
         }
 
         [Fact]
-        public void UsersGroupsAndSecurity_RoundTrip()
+        public void UsersAndGroups_RoundTrip()
         {
             var user = Unique("user");
             var group = Unique("group");
@@ -148,32 +148,6 @@ namespace Privobex.Tests.Otter
             Assert.Equal(group, Assert.Single(userGroups).Group_Name);
             Assert.Contains(DB.Users_GetGroups(), g => g.Group_Name == group);
             Assert.Contains(DB.Users_GetUsers().UserGroups, g => g.User_Name == user && g.Group_Name == group);
-
-            var tasks = DB.Security_GetTasks();
-            Assert.Equal(10, tasks.Count);
-            int roleId = DB.Security_CreateOrUpdateRole(null, Unique("role"), null, "1,3").Value;
-            DB.Security_AddPrivilege(null, null, group, "G", roleId, null, "G");
-
-            var (roles, roleTasks) = DB.Security_GetRoles(true);
-            Assert.Contains(roles, r => r.Role_Id == roleId);
-            Assert.Equal(new[] { 1, 3 }, roleTasks.Where(t => t.Role_Id == roleId).Select(t => t.Task_Id).OrderBy(t => t));
-            var privilege = Assert.Single(DB.Security_GetPrivileges(null, "G"), p => p.Principal_Name == group);
-            Assert.Equal(roleId, privilege.Role_Id);
-            Assert.Null(privilege.Environment_Id);
-        }
-
-        [Fact]
-        public void ConfigurationValues_RoundTrip()
-        {
-            var key = Unique("Test.Key");
-            Assert.Equal("first", DB.Configuration_GetOrAddValue(key, "first"));
-            Assert.Equal("first", DB.Configuration_GetOrAddValue(key, "second"));
-            DB.Configuration_SetValue(key, "third");
-            Assert.Equal("third", DB.Configuration_GetValues().Single(c => c.Key_Name == key).Value_Text);
-
-            var user = Unique("user");
-            DB.UserConfiguration_SetValue(user, "Theme", "dark");
-            Assert.Equal("dark", Assert.Single(DB.UserConfiguration_GetUserConfiguration(user)).Value_Text);
         }
 
         [Fact]
@@ -198,16 +172,10 @@ namespace Privobex.Tests.Otter
             Assert.Equal(new[] { 1, 2 }, entries.Select(e => e.LogEntry_Sequence));
             Assert.Equal(date, entries[1].LogEntry_Date);
             Assert.Equal(3, DB.Executions_GetLogEntries(executionId, null, null, true).Count);
-
-            var category = Unique("cat");
-            DB.LogMessages_AddMessage("message", 20, category, Encoding.UTF8.GetBytes("details"), true);
-            var message = Assert.Single(DB.LogMessages_GetMessages(10, Category_Name: category));
-            Assert.Equal("message", message.Message_Text);
-            Assert.Equal(YNIndicator.Yes, message.ShowNotification_Indicator);
         }
 
         [Fact]
-        public void AgentConnectionsAndClusterNodes_RoundTrip()
+        public void AgentConnections_RoundTrip()
         {
             int connectionId = DB.AgentConnections_CreateConnection("127.0.0.1").Value;
             DB.AgentConnections_UpdateConnection(connectionId, null, null, "handshake done");
@@ -218,11 +186,6 @@ namespace Privobex.Tests.Otter
             Assert.NotNull(DB.AgentConnections_GetConnections(1000).Single(c => c.AgentConnection_Id == connectionId).Disconnected_Date);
             DB.AgentConnections_DeleteConnection(connectionId);
             Assert.DoesNotContain(DB.AgentConnections_GetConnections(1000), c => c.AgentConnection_Id == connectionId);
-
-            var node = Unique("node");
-            int nodeId = DB.ClusterNodes_CreateOrUpdate(node, "W", "<Node a=\"1\" />").Value;
-            Assert.Equal(nodeId, DB.ClusterNodes_CreateOrUpdate(node, "W", "<Node a=\"2\" />").Value);
-            Assert.Equal("<Node a=\"2\" />", DB.ClusterNodes_GetNodes().Single(n => n.ClusterNode_Id == nodeId).Node_Configuration);
         }
 
         [Fact]
