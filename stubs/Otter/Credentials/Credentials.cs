@@ -1,7 +1,6 @@
 // Replaces the SDK's credential model (Privobex.Extensibility.Credentials: ResourceCredentials
 // lookup, UsernamePasswordCredentials, PrivateKeyCredentials, SecureCredentials, CredentialName,
-// CredentialResolutionContext, CredentialsInfo; SDK.GetCredentials); credentials are read from the
-// product's Credentials table.
+// CredentialResolutionContext; SDK.GetCredentials); credentials come from the host's InedoSdkConfig.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,7 @@ using Inedo.Documentation;
 using Inedo.Serialization;
 using Privobex.Extensibility;
 using Privobex.Extensibility.Credentials;
-using Privobex.Otter.Data;
+using Inedo.Configuration;
 
 namespace Privobex.Extensibility.Credentials
 {
@@ -61,25 +60,6 @@ namespace Privobex.Extensibility.Credentials
         public int? EnvironmentId { get; }
     }
 
-    public sealed class CredentialsInfo
-    {
-        public CredentialsInfo(int id, string legacyResourceCredentialTypeName, string name, string configurationXml, int? environmentId)
-        {
-            this.Id = id;
-            this.LegacyResourceCredentialTypeName = legacyResourceCredentialTypeName;
-            this.Name = name;
-            this.ConfigurationXml = configurationXml;
-            this.EnvironmentId = environmentId;
-        }
-
-        public int Id { get; }
-        public string LegacyResourceCredentialTypeName { get; }
-        public string Name { get; }
-        public string QualifiedName => string.IsNullOrEmpty(this.LegacyResourceCredentialTypeName) ? this.Name : this.LegacyResourceCredentialTypeName + "::" + this.Name;
-        public string ConfigurationXml { get; }
-        public int? EnvironmentId { get; }
-    }
-
     public abstract partial class ResourceCredentials : SecureCredentials
     {
 
@@ -91,13 +71,13 @@ namespace Privobex.Extensibility.Credentials
         {
             var matches = SDK.GetCredentials(new CredentialResolutionContext(projectId, null))
                 .Where(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase))
-                .Where(c => typeName == null || string.Equals(c.LegacyResourceCredentialTypeName, typeName, StringComparison.OrdinalIgnoreCase))
+                .Where(c => typeName == null || string.Equals(c.TypeName, typeName, StringComparison.OrdinalIgnoreCase))
                 .ToList();
 
             var match = matches.FirstOrDefault(c => environmentId != null && c.EnvironmentId == environmentId)
                 ?? (inheritFromParent || environmentId == null ? matches.FirstOrDefault(c => c.EnvironmentId == null) : null);
 
-            return match == null ? null : Persistence.DeserializeFromPersistedObjectXml<SecureCredentials>(match.ConfigurationXml, true);
+            return match == null ? null : Persistence.DeserializeFromPersistedObjectXml<SecureCredentials>(match.Xml, true);
         }
     }
 
@@ -163,12 +143,12 @@ namespace Privobex.Extensibility
 {
     public static partial class SDK
     {
-        /// <summary>The stored credentials usable in the context: those for its environment and those for none.</summary>
-        public static IEnumerable<CredentialsInfo> GetCredentials(CredentialResolutionContext context)
+        /// <summary>The host's credentials usable in the context: those for its environment and those for none.</summary>
+        public static IEnumerable<Privobex.SDK.CredentialsInfo> GetCredentials(CredentialResolutionContext context)
         {
-            return DB.Credentials_GetCredentials()
-                .Where(c => c.Environment_Id == null || context?.EnvironmentId == null || c.Environment_Id == context.EnvironmentId)
-                .Select(c => new CredentialsInfo(c.Credential_Id, c.LegacyResourceCredentialType_Name, c.Credential_Name, c.Configuration_Xml, c.Environment_Id))
+            var config = InedoSdkConfig.Current ?? throw new InvalidOperationException("The SDK configuration has not been initialized.");
+            return config.GetCredentials()
+                .Where(c => c.EnvironmentId == null || context?.EnvironmentId == null || c.EnvironmentId == context.EnvironmentId)
                 .ToList();
         }
     }

@@ -75,7 +75,7 @@ namespace Inedo.ExecutionEngine.Executer
                 {
                     property.SetValue(operation, Convert(Expand(arguments[alias], context), property.PropertyType));
                 }
-                else if (property.IsDefined(typeof(RequiredAttribute)))
+                else if (property.IsDefined(typeof(Inedo.Documentation.RequiredAttribute)))
                 {
                     throw new ExecutionFailureException($"Missing required argument {property.Name} of {name}.");
                 }

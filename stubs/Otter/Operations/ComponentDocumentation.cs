@@ -1,5 +1,5 @@
 // Replaces the SDK's component documentation and metadata attributes (Inedo.Documentation Tag,
-// Example, Note, EditorField, ExtendedRichDescription; Privobex.Extensibility Output, Required,
+// Example, Note, EditorField, ExtendedRichDescription; Privobex.Extensibility Output,
 // VariableFunctionParameter, ConfigurationKey, IgnoreConfigurationDrift).
 using System;
 
@@ -26,18 +26,11 @@ namespace Inedo.Documentation
         public string Text { get; }
     }
 
-    public enum FieldEditMode
-    {
-        Normal,
-        Password,
-        Multiline
-    }
-
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class EditorFieldAttribute : Attribute
     {
         public string HelpText { get; set; }
-        public FieldEditMode EditMode { get; set; }
+        public Privobex.Web.FieldEditMode EditMode { get; set; }
     }
 
     /// <summary>A short and an optional long description of a configured component.</summary>
@@ -60,11 +53,6 @@ namespace Privobex.Extensibility
     /// <summary>Marks an operation property whose value is written back to a variable.</summary>
     [AttributeUsage(AttributeTargets.Property)]
     public sealed class OutputAttribute : Attribute
-    {
-    }
-
-    [AttributeUsage(AttributeTargets.Property)]
-    public sealed class RequiredAttribute : Attribute
     {
     }
 

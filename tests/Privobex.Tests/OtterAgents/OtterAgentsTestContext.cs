@@ -38,6 +38,7 @@ namespace Privobex.Tests.OtterAgents
         /// <summary>Stores user name/password credentials as the UsernamePassword type.</summary>
         public static string StoreCredentials(string userName, string password, bool allowFunctionAccess)
         {
+            Privobex.Otter.OtterSdkConfig.Initialize();
             var name = Unique("cred");
             var xml = Persistence.SerializeToPersistedObjectXml(new UsernamePasswordCredentials { UserName = userName, Password = password == null ? null : Secure(password) });
             DB.Credentials_CreateOrUpdateCredential(name, null, "UsernamePassword", xml, allowFunctionAccess);

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Security;
 using Inedo.Documentation;
 using Privobex.Extensibility.Credentials;
-using Privobex.Extensibility;
+using Privobex.Web;
 using Inedo.Serialization;
 
 namespace Privobex.Otter.Extensions.Credentials

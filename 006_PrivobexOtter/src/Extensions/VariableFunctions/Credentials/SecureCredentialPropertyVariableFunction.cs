@@ -99,7 +99,7 @@ Exec sometool.exe -user $username -pass $password;
             // are returned without checking it.
             if (property.GetCustomAttribute<PersistentAttribute>().Encrypted)
             {
-                var creds = SDK.GetCredentials(resolutionContext);
+                var creds = Privobex.Extensibility.SDK.GetCredentials(resolutionContext);
 
                 // The first pass matches by type and short name. An empty TypeName accepts any
                 // type.
