@@ -16,6 +16,7 @@ namespace Privobex.Data
     {
         private readonly bool keepConnection;
         private MySqlConnection connection;
+        private MySqlTransaction transaction;
 
         /// <param name="keepConnection">True to open one connection on first use and keep it until
         /// the context is disposed; false to open and close a connection for each command.</param>
@@ -111,8 +112,30 @@ namespace Privobex.Data
             return StrongDataReader.ConvertValue<T>(arguments[outputParameterIndex].Value);
         }
 
+        /// <summary>
+        /// Runs the following commands in one transaction on the kept connection until
+        /// <see cref="CommitTransaction"/>; disposing the context first rolls it back.
+        /// </summary>
+        public void BeginTransaction()
+        {
+            if (!this.keepConnection)
+                throw new InvalidOperationException("A transaction needs a context that keeps its connection.");
+            var conn = this.connection ??= new MySqlConnection(this.GetConnectionString());
+            if (conn.State != ConnectionState.Open)
+                conn.Open();
+            this.transaction = conn.BeginTransaction();
+        }
+        public void CommitTransaction()
+        {
+            (this.transaction ?? throw new InvalidOperationException("No transaction has been started.")).Commit();
+            this.transaction.Dispose();
+            this.transaction = null;
+        }
+
         public void Dispose()
         {
+            this.transaction?.Dispose();
+            this.transaction = null;
             this.connection?.Dispose();
             this.connection = null;
         }
@@ -125,7 +148,7 @@ namespace Privobex.Data
             else
                 conn = new MySqlConnection(this.GetConnectionString());
 
-            var cmd = new MySqlCommand(procedureName, conn) { CommandType = CommandType.StoredProcedure };
+            var cmd = new MySqlCommand(procedureName, conn, this.transaction) { CommandType = CommandType.StoredProcedure };
             foreach (var arg in arguments ?? new GenericDbParameter[0])
                 cmd.Parameters.Add(arg.CreateParameter());
 

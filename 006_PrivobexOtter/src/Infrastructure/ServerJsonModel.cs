@@ -30,6 +30,26 @@ namespace Privobex.Otter.Infrastructure
         public string[] Environments { get; set; }
         [JsonProperty("roles", DefaultValueHandling = DefaultValueHandling.Ignore)]
         public string[] Roles { get; set; }
+        /// <summary>Drift handling: Remediate, Report or None; null keeps the server's own.</summary>
+        [JsonProperty("drift", DefaultValueHandling = DefaultValueHandling.Ignore)]
+        public string Drift { get; set; }
+        /// <summary>The persisted agent XML; null keeps the server's agent.</summary>
+        [JsonProperty("agentConfiguration", DefaultValueHandling = DefaultValueHandling.Ignore)]
+        public string AgentConfiguration { get; set; }
+
+        /// <summary>The routine configuration code for a drift name (E, C or N), or null.</summary>
+        public static string GetDriftCode(string drift)
+        {
+            switch (drift?.ToLowerInvariant())
+            {
+                case null: return null;
+                case "remediate": return "E";
+                case "report": return "C";
+                case "none": return "N";
+                default: throw new InvalidOperationException("Unknown drift handling \"" + drift + "\"; use Remediate, Report or None.");
+            }
+        }
+        public string GetAgentXml() => this.AgentConfiguration;
 
         public static bool Equals(ServerJsonModel server1, ServerJsonModel server2)
         {

@@ -45,7 +45,7 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                 context.Log.LogWarning("Dry run mode is enabled; infrastruture changes will not be saved.");
 
             using (var stream = new MemoryStream(this.InfrastructureJson, false))
-            using (var reader = new StreamReader(stream, InedoLib.UTF8Encoding))
+            using (var reader = new StreamReader(stream, PrivobexLib.UTF8Encoding))
             using (var jsonReader = new JsonTextReader(reader))
             {
                 this.imported = new JsonSerializer().Deserialize<AllInfrastructureJsonModel>(jsonReader);
@@ -138,7 +138,8 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                     currentLookup[importedRole.Name] = new RoleJsonModel
                     {
                         Id = id,
-                        Name = importedRole.Name
+                        Name = importedRole.Name,
+                        Dependencies = new string[0]
                     };
                 }
             }
@@ -160,7 +161,11 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
 
                         if (!this.DryRun)
                         {
-                            int? id = await db.ServerRoles_CreateOrUpdateServerRoleAsync(importedRole.Name, null, null, null, null, null, currentRole?.Id).ConfigureAwait(false);
+                            // The role's description and raft are kept, and its dependencies are
+                            // set to the imported ones.
+                            var existing = currentRole?.Id > 0 ? await db.ServerRoles_GetServerRoleAsync(currentRole.Id).ConfigureAwait(false) : null;
+                            var dependencyIds = string.Join(",", (importedRole.Dependencies ?? new string[0]).Select(d => currentLookup[d].Id));
+                            int? id = await db.ServerRoles_CreateOrUpdateServerRoleAsync(importedRole.Name, existing?.Description_Text, existing?.Raft_Id, null, dependencyIds, null, currentRole?.Id).ConfigureAwait(false);
                             // Id is stored on the imported model because ImportServersAsync
                             // resolves a server's role names to ids through importedRoleMap, which
                             // holds these same objects.
@@ -183,14 +188,14 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                             db,
                             currentRole,
                             importedRole,
-                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, PrivobexLib.UTF8Encoding.GetBytes(value.Value), serverRoleId: importedRole.Id, sensitive: value.Sensitive, promotionOnly: false),
+                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, PrivobexLib.UTF8Encoding.GetBytes(value.Value), ServerRole_Id: importedRole.Id, Sensitive_Indicator: value.Sensitive),
                             roleScope
                         ).ConfigureAwait(false);
                         await this.DeleteVariablesAsync(
                             db,
                             currentRole,
                             importedRole,
-                            async name => (await db.Variables_GetVariablesForScopeAsync(serverRoleId: importedRole.Id))
+                            async name => (await db.Variables_GetVariablesForScopeAsync(ServerRole_Id: importedRole.Id))
                                 .Where(v => string.Equals(v.Variable_Name, name, StringComparison.OrdinalIgnoreCase))
                                 .Select(v => v.Variable_Id)
                                 .FirstOrDefault(),
@@ -300,14 +305,14 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                             db,
                             currentEnv,
                             importedEnv,
-                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, PrivobexLib.UTF8Encoding.GetBytes(value.Value), environmentId: importedEnv.Id, sensitive: value.Sensitive, promotionOnly: false),
+                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, PrivobexLib.UTF8Encoding.GetBytes(value.Value), Environment_Id: importedEnv.Id, Sensitive_Indicator: value.Sensitive),
                             scope
                         ).ConfigureAwait(false);
                         await this.DeleteVariablesAsync(
                             db,
                             currentEnv,
                             importedEnv,
-                            async name => (await db.Variables_GetVariablesForScopeAsync(environmentId: importedEnv.Id))
+                            async name => (await db.Variables_GetVariablesForScopeAsync(Environment_Id: importedEnv.Id))
                                 .Where(v => string.Equals(v.Variable_Name, name, StringComparison.OrdinalIgnoreCase))
                                 .Select(v => v.Variable_Id)
                                 .FirstOrDefault(),
@@ -384,14 +389,14 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                             db,
                             currentServer,
                             importedServer,
-                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, PrivobexLib.UTF8Encoding.GetBytes(value.Value), serverId: importedServer.Id, sensitive: value.Sensitive, promotionOnly: false),
+                            (id, name, value) => db.Variables_CreateOrUpdateVariableAsync(name, value.TypeCode, PrivobexLib.UTF8Encoding.GetBytes(value.Value), Server_Id: importedServer.Id, Sensitive_Indicator: value.Sensitive),
                             serverScope
                         ).ConfigureAwait(false);
                         await this.DeleteVariablesAsync(
                             db,
                             currentServer,
                             importedServer,
-                            async name => (await db.Variables_GetVariablesForScopeAsync(serverId: importedServer.Id))
+                            async name => (await db.Variables_GetVariablesForScopeAsync(Server_Id: importedServer.Id))
                                 .Where(v => string.Equals(v.Variable_Name, name, StringComparison.OrdinalIgnoreCase))
                                 .Select(v => v.Variable_Id)
                                 .FirstOrDefault(),
