@@ -120,7 +120,7 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                     log.LogInformation("Connection established; sending updated agent...");
                     // Every file in the temporary directory is sent, which with the current
                     // extraction means the two required files.
-                    await agent.UpdateAgentAsync(AgentType.Tcp, Directory.GetFiles(downloadedAgentPath), Enumerable.Empty<string>(), Enumerable.Empty<string>(), null);
+                    await agent.UpdateAgentAsync(AgentType.Tcp, Directory.GetFiles(downloadedAgentPath), Enumerable.Empty<string>(), Enumerable.Empty<string>());
                 }
 
                 log.LogInformation("Agent update sent; waiting for upgrade to complete...");
@@ -145,7 +145,7 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
 
                             // The version is stored only after a new connection succeeds; a
                             // failure here is caught and counts as a failed attempt.
-                            await DB.Servers_UpdateServerStatusAsync(serverId, agentVersion: agent.MetaServerVersion?.ToString());
+                            await DB.Servers_UpdateServerStatusAsync(serverId, null, Agent_Version: agent.MetaServerVersion?.ToString());
                             break;
                         }
                         catch
