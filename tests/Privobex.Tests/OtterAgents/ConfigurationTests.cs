@@ -86,3 +86,33 @@ namespace Privobex.Tests.OtterAgents
         }
     }
 }
+
+namespace Privobex.Tests.OtterAgents
+{
+    public class ContainerAndCredentialTests
+    {
+        [Theory]
+        [InlineData(0, 0, 30, "up 30 sec")]
+        [InlineData(0, 1, 0, "up 1 min")]
+        [InlineData(1, 0, 0, "up 1 hr")]
+        [InlineData(5, 0, 0, "up 5 hrs")]
+        [InlineData(24, 0, 0, "up 1 day")]
+        [InlineData(72, 0, 0, "up 3 days")]
+        public void DockerContainer_RunningTimeIsShownInWholeUnits(int hours, int minutes, int seconds, string expected)
+        {
+            var collected = new System.DateTime(2026, 1, 10, 12, 0, 0);
+            var container = new Privobex.Otter.Extensibility.Configurations.DockerContainerConfiguration { Running = true, StartedAt = collected.Subtract(new System.TimeSpan(hours, minutes, seconds)).ToString("o") };
+            Assert.Equal(expected, container.FormatState(collected).relativeTimeDescription);
+        }
+
+        [Fact]
+        public void WindowsCredentials_EqualByUserAndPasswordText()
+        {
+            var a = new Privobex.Otter.Extensions.Credentials.WindowsCredentials { UserName = @"CORP\deploy", Password = OtterAgentsData.Secure("pw") };
+            var b = new Privobex.Otter.Extensions.Credentials.WindowsCredentials { UserName = @"corp\DEPLOY", Password = OtterAgentsData.Secure("pw") };
+            Assert.Equal(a, b);
+            Assert.Equal(a.GetHashCode(), b.GetHashCode());
+            Assert.NotEqual(a, new Privobex.Otter.Extensions.Credentials.WindowsCredentials { UserName = @"CORP\deploy", Password = OtterAgentsData.Secure("other") });
+        }
+    }
+}
