@@ -21,25 +21,6 @@ namespace Privobex.Tests.OtterAgents
     [Collection(OtterDatabaseCollection.Name)]
     public class ImportInfrastructureTests
     {
-        private sealed class Context : IGeneralExecutionContext, IDisposable
-        {
-            public Context()
-            {
-                this.ExecutionId = DB.Executions_CreateExecution("G", DateTime.UtcNow, "A", "Import Infrastructure").Value;
-                this.Log = ScopedExecutionLog.Create(this.ExecutionId, "Import Infrastructure");
-            }
-
-            public int ExecutionId { get; }
-            public CancellationToken CancellationToken => CancellationToken.None;
-            public ScopedExecutionLog Log { get; }
-            public void Dispose() => this.Log.Dispose();
-
-            public string[] ScopeNames => DB.Executions_GetExecutionLogScopes(this.ExecutionId).Select(s => PrivobexLib.UTF8Encoding.GetString(s.Scope_Name)).ToArray();
-            public string[] Messages => DB.Executions_GetExecutionLogScopes(this.ExecutionId)
-                .SelectMany(s => DB.Executions_GetLogEntries(this.ExecutionId, s.Scope_Sequence, null, true))
-                .Select(e => PrivobexLib.UTF8Encoding.GetString(e.LogEntry_Text)).ToArray();
-        }
-
         private static object Infrastructure(string prefix) => new
         {
             environments = new object[]
@@ -59,9 +40,9 @@ namespace Privobex.Tests.OtterAgents
             }
         };
 
-        private static async Task<Context> ImportAsync(object infrastructure, bool dryRun = false, bool mirror = false)
+        private static async Task<GeneralExecutionTestContext> ImportAsync(object infrastructure, bool dryRun = false, bool mirror = false)
         {
-            var context = new Context();
+            var context = new GeneralExecutionTestContext("Import Infrastructure");
             using (context)
             {
                 await new ImportInfrastructureExecution

@@ -19,6 +19,26 @@ namespace Privobex.Tests.OtterAgents
         public IEnumerable<string> Errors => this.Messages.Where(m => m.Level == MessageLevel.Error).Select(m => m.Message);
     }
 
+    /// <summary>A general execution's context: an execution row and its top log scope in the database.</summary>
+    internal sealed class GeneralExecutionTestContext : Privobex.Otter.GeneralExecutions.IGeneralExecutionContext, IDisposable
+    {
+        public GeneralExecutionTestContext(string name)
+        {
+            this.ExecutionId = DB.Executions_CreateExecution("G", DateTime.UtcNow, "A", name).Value;
+            this.Log = Privobex.Otter.Execution.ScopedExecutionLog.Create(this.ExecutionId, name);
+        }
+
+        public int ExecutionId { get; }
+        public System.Threading.CancellationToken CancellationToken => System.Threading.CancellationToken.None;
+        public Privobex.Otter.Execution.ScopedExecutionLog Log { get; }
+        public void Dispose() => this.Log.Dispose();
+
+        public string[] ScopeNames => DB.Executions_GetExecutionLogScopes(this.ExecutionId).Select(s => PrivobexLib.UTF8Encoding.GetString(s.Scope_Name)).ToArray();
+        public string[] Messages => DB.Executions_GetExecutionLogScopes(this.ExecutionId)
+            .SelectMany(s => DB.Executions_GetLogEntries(this.ExecutionId, s.Scope_Sequence, null, true))
+            .Select(e => PrivobexLib.UTF8Encoding.GetString(e.LogEntry_Text)).ToArray();
+    }
+
     internal static class OtterAgentsData
     {
         private static int nextExecutionId = new Random().Next(100000, 900000);

@@ -28,22 +28,6 @@ namespace Privobex.Tests.OtterAgents
     [Collection(OtterDatabaseCollection.Name)]
     public class UpgradeAgentTests
     {
-        private sealed class Context : IGeneralExecutionContext, IDisposable
-        {
-            public Context()
-            {
-                this.ExecutionId = DB.Executions_CreateExecution("G", DateTime.UtcNow, "A", "Upgrade Agents").Value;
-                this.Log = ScopedExecutionLog.Create(this.ExecutionId, "Upgrade Agents");
-            }
-            public int ExecutionId { get; }
-            public CancellationToken CancellationToken => CancellationToken.None;
-            public ScopedExecutionLog Log { get; }
-            public void Dispose() => this.Log.Dispose();
-            public string[] Messages => DB.Executions_GetExecutionLogScopes(this.ExecutionId)
-                .SelectMany(s => DB.Executions_GetLogEntries(this.ExecutionId, s.Scope_Sequence, null, true))
-                .Select(e => PrivobexLib.UTF8Encoding.GetString(e.LogEntry_Text)).ToArray();
-        }
-
         /// <summary>Serves one response body at http://127.0.0.1:port/agent.zip until disposed.</summary>
         private sealed class PackageServer : IDisposable
         {
@@ -85,9 +69,9 @@ namespace Privobex.Tests.OtterAgents
             return buffer.ToArray();
         }
 
-        private static async Task<Context> UpgradeAsync(string url, params int[] serverIds)
+        private static async Task<GeneralExecutionTestContext> UpgradeAsync(string url, params int[] serverIds)
         {
-            var context = new Context();
+            var context = new GeneralExecutionTestContext("Upgrade Agents");
             using (context)
                 await new UpgradeAgentExecution { ServerIds = serverIds, SourceUrl = url }.ExecuteAsync(context);
             return context;
