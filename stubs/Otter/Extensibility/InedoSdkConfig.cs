@@ -103,6 +103,8 @@ namespace Privobex.SDK
         public string Xml { get; }
         public int? EnvironmentId { get; }
         public int? ProjectId { get; }
+        public string LegacyResourceCredentialTypeName => this.TypeName;
+        public string QualifiedName => string.IsNullOrEmpty(this.TypeName) ? this.Name : this.TypeName + "::" + this.Name;
     }
 
     public sealed class SecureResourceInfo
