@@ -7,8 +7,8 @@ using Privobex.Otter.Data;
 using Privobex.Otter.Extensions.Agents;
 using Privobex.Otter.Extensions.Agents.Local;
 using Privobex.Otter.Rafts;
-using Privobex.Security;
-using Privobex.Serialization;
+using Inedo.Security;
+using Inedo.Serialization;
 using Privobex.Otter.Data.Tables;
 
 namespace Privobex.Otter.Data

@@ -181,7 +181,7 @@ namespace Privobex.Otter.Rafts
                 // The wrapper defers and swallows errors from each raft's sequence, so one broken
                 // raft ends only its own part of the listing. This loop opens no rafts; each raft
                 // is opened only when the combined sequence is enumerated.
-                results = results.Concat(FaultyEnum.YieldBreak(this.GetItems(new RaftId(raftRecord.Raft_Id, raftRecord.Raft_Name), itemType, additionalItemTypes))); //Defer exceptions.
+                results = results.Concat(FaultyEnum.YieldBreak(this.GetItems(raftRecord.RaftId(), itemType, additionalItemTypes))); //Defer exceptions.
             }
             return results;
         }
@@ -204,7 +204,7 @@ namespace Privobex.Otter.Rafts
                 {
                     // An exception from a single raft is swallowed, and that raft then adds
                     // nothing to the results.
-                    var items = await this.GetItemsAsync(new RaftId(rafRecord.Raft_Id, rafRecord.Raft_Name), itemType, additionalItemTypes).ConfigureAwait(false);
+                    var items = await this.GetItemsAsync(rafRecord.RaftId(), itemType, additionalItemTypes).ConfigureAwait(false);
                     results = results.Concat(items);
                 }
                 catch (Exception)

@@ -118,7 +118,7 @@ namespace Privobex.Otter.Rafts
             using (var source = new RaftItemSource())
             {
                 return
-                    rafts.SelectMany(r => source.GetItems(new RaftId(r.Raft_Id, r.Raft_Name), itemType, additionalItemTypes))
+                    rafts.SelectMany(r => source.GetItems(r.RaftId(), itemType, additionalItemTypes))
                     .Select(i => i.Detach())
                     .ToList();
             }
@@ -141,7 +141,7 @@ namespace Privobex.Otter.Rafts
                 {
                     // Each raft's batch is detached as soon as it is loaded, while the source is
                     // still open.
-                    results.AddRange((await source.GetItemsAsync(new RaftId(raft.Raft_Id, raft.Raft_Name), itemType, additionalItemTypes).ConfigureAwait(false)).Select(i => i.Detach()));
+                    results.AddRange((await source.GetItemsAsync(raft.RaftId(), itemType, additionalItemTypes).ConfigureAwait(false)).Select(i => i.Detach()));
                 }
             }
 
