@@ -22,7 +22,7 @@ namespace Privobex.Otter
             if (d == null)
                 throw new ArgumentNullException(nameof(d));
 
-            return Serialization.Persistence.DeserializeFromPersistedObjectXml<UserDirectory>(d.UserDirectory_Configuration, true);
+            return Inedo.Serialization.Persistence.DeserializeFromPersistedObjectXml<UserDirectory>(d.UserDirectory_Configuration, true);
         }
         public static UserDirectory CreateUserDirectory(int userDirectoryId)
         {
@@ -36,14 +36,14 @@ namespace Privobex.Otter
             if (c == null)
                 throw new ArgumentNullException(nameof(c));
 
-            return Serialization.Persistence.DeserializeFromPersistedObjectXml<ResourceCredentials>(c.Configuration_Xml, true);
+            return Inedo.Serialization.Persistence.DeserializeFromPersistedObjectXml<ResourceCredentials>(c.Configuration_Xml, true);
         }
         public static Agent CreateAgent(Privobex.Otter.Data.Tables.Servers_Extended s)
         {
             if (s == null)
                 throw new ArgumentNullException(nameof(s));
 
-            return Serialization.Persistence.DeserializeFromPersistedObjectXml<Privobex.Extensibility.Agents.Agent>(s.Agent_Configuration, true);
+            return Inedo.Serialization.Persistence.DeserializeFromPersistedObjectXml<Privobex.Extensibility.Agents.Agent>(s.Agent_Configuration, true);
         }
 
         public static RaftRepository2 CreateDefaultRaft()
@@ -64,7 +64,7 @@ namespace Privobex.Otter
             if (string.IsNullOrWhiteSpace(r.Raft_Configuration))
                 result = new DatabaseRaftRepository(r.Raft_Id);
             else
-                result = Serialization.Persistence.DeserializeFromPersistedObjectXml<RaftRepository2>(r.Raft_Configuration, true);
+                result = Inedo.Serialization.Persistence.DeserializeFromPersistedObjectXml<RaftRepository2>(r.Raft_Configuration, true);
 
             // The ID and name always come from the row, overriding anything in the serialized
             // configuration.

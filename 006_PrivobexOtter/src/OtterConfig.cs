@@ -1,8 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using Privobex.Diagnostics;
-using Privobex.ExecutionEngine.Executer;
+using Inedo.Diagnostics;
 using Privobex.IO;
 
 namespace Privobex.Otter
@@ -31,6 +30,8 @@ namespace Privobex.Otter
             get => ReadValue();
             set => WriteValue(value);
         }
+        [Description("The base URL of the integration service that InedoDotComWebClient calls.")]
+        public static string IntegrationUrl { get => ReadValue(); set => WriteValue(value); }
 
         #region Agents
 
@@ -89,6 +90,9 @@ namespace Privobex.Otter
 
             [Description("The maximum number of execution logs to retain for each server. Set to -1 to keep all logs.")]
             public static int LogRetentionPerServer { get => ReadInt32() ?? -1; set => WriteValue(value); }
+
+            [Description("When set, SSH agents use the alternate SSH library instead of libssh2.")]
+            public static bool UseAlternateSshLibrary { get => ReadBoolean() ?? false; set => WriteValue(value); }
         }
 
         #endregion

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 
 namespace Privobex.Agents.Ssh.Libssh2
 {
-    internal sealed class Libssh2Session : IDisposable
+    internal sealed partial class Libssh2Session : IDisposable
     {
         private const uint LIBSSH2_CHANNEL_WINDOW_DEFAULT = 2097152u;
         private const uint LIBSSH2_CHANNEL_PACKET_DEFAULT = 32768u;
@@ -266,6 +266,8 @@ namespace Privobex.Agents.Ssh.Libssh2
 
                         await Task.WhenAll(copyOutput, copyError).ConfigureAwait(false);
 
+                        // The exit status arrives after EOF; it is only certain once the server closed the channel.
+                        await this.InvokeAsync(() => NativeMethods.libssh2_channel_wait_closed(channel), combined.Token).ConfigureAwait(false);
                         return NativeMethods.libssh2_channel_get_exit_status(channel);
                     }
                 }
@@ -371,13 +373,18 @@ namespace Privobex.Agents.Ssh.Libssh2
                 IntPtr marshaledPassword = Marshal.SecureStringToGlobalAllocAnsi(credentials.Password);
                 try
                 {
+                    // libssh2 takes the length in bytes of the converted buffer, not in characters.
+                    int passwordLength = 0;
+                    while (Marshal.ReadByte(marshaledPassword, passwordLength) != 0)
+                        passwordLength++;
+
                     await this.InvokeAsync(
                         () => NativeMethods.libssh2_userauth_password_ex(
                             this.session,
                             marshaledUserName.Pointer,
                             marshaledUserName.Length,
                             marshaledPassword,
-                            (uint)credentials.Password.Length,
+                            (uint)passwordLength,
                             IntPtr.Zero
                         ),
                         cancellationToken

@@ -3,14 +3,14 @@ using System.ComponentModel;
 using System.Linq;
 using System.Reflection;
 using Privobex.Data;
-using Privobex.Documentation;
-using Privobex.ExecutionEngine;
-using Privobex.ExecutionEngine.Executer;
+using Inedo.Documentation;
+using Inedo.ExecutionEngine;
+using Inedo.ExecutionEngine.Executer;
 using Privobex.Extensibility;
 using Privobex.Extensibility.VariableFunctions;
 using Privobex.Extensibility.Credentials;
 using Privobex.Otter.Data;
-using Privobex.Serialization;
+using Inedo.Serialization;
 using System.Text;
 using System.Security;
 
@@ -99,7 +99,7 @@ Exec sometool.exe -user $username -pass $password;
             // are returned without checking it.
             if (property.GetCustomAttribute<PersistentAttribute>().Encrypted)
             {
-                var creds = SDK.GetCredentials(resolutionContext);
+                var creds = Privobex.Extensibility.SDK.GetCredentials(resolutionContext);
 
                 // The first pass matches by type and short name. An empty TypeName accepts any
                 // type.
