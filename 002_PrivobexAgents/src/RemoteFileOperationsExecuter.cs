@@ -17,6 +17,8 @@ namespace Privobex.Agents
     {
         private IRemoteMethodExecuter remoteMethod;
         private PrivobexAgentClient agentClient;
+        private char? directorySeparator;
+        private string newLine;
 
         public RemoteFileOperationsExecuter(PrivobexAgentClient agentClient)
         {
@@ -32,8 +34,6 @@ namespace Privobex.Agents
         /// </summary>
         public char DirectorySeparator => (this.directorySeparator ?? (this.directorySeparator = RemoteMethodExecuter.InvokeFuncAsync<char>(this.remoteMethod, GetDirectorySeparator).WaitAndUnwrapExceptions())).Value;
         public string NewLine => this.newLine ?? (this.newLine = RemoteMethodExecuter.InvokeFuncAsync<string>(this.remoteMethod, GetNewLine).WaitAndUnwrapExceptions());
-        private char? directorySeparator;
-        private string newLine;
 
         public string CombinePath(string path1, string path2)
         {
