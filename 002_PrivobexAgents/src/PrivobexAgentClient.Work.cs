@@ -10,7 +10,7 @@ namespace Privobex.Agents
     /// <summary>
     /// The work a client has done on the agent: files, methods, jobs and processes.
     /// </summary>
-    partial class PrivobexAgentClient : IRemoteMethodExecuter
+    partial class PrivobexAgentClient : IRemoteMethodExecuter, IRemoteJobExecuter
     {
         /// <summary>
         /// Opens a file on the agent; the stream reads and writes it through file commands.

@@ -93,11 +93,13 @@ namespace Privobex.Tests.AgentJobs
             job.Reply = text => { asked.TrySetResult(true); return null; };
             var cancel = new CancellationTokenSource();
 
-            var run = this.fixture.Client.ExecuteJobAsync(job, cancel.Token);
+            // The blocking form: the cancellation comes back wrapped.
+            var run = Task.Run(() => this.fixture.Client.ExecuteJob(job, cancel.Token));
             await AgentFixture.Within(asked.Task);
             cancel.Cancel();
 
-            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => AgentFixture.Within(run));
+            var error = await Assert.ThrowsAsync<AggregateException>(() => AgentFixture.Within(run));
+            Assert.IsAssignableFrom<OperationCanceledException>(error.InnerException);
         }
     }
 }
