@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -103,6 +104,8 @@ namespace Privobex.Tests.Agents
 
         public int PressCtrlC()
         {
+            // run registers its Ctrl+C handler just after the server starts: give it that moment.
+            Thread.Sleep(1000);
             this.process.StandardInput.Write('\x03');
             this.process.StandardInput.Flush();
             if (!this.process.WaitForExit(30000))
