@@ -26,7 +26,7 @@ namespace Privobex.Tests.Agents
             this.Folder = Path.Combine(Path.GetTempPath(), "privobex-agent-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(this.Folder);
 
-            var binFolder = AppDomain.CurrentDomain.BaseDirectory;
+            var binFolder = Path.GetDirectoryName(typeof(AgentProcess).Assembly.Location);
             foreach (var file in Directory.GetFiles(binFolder, "*.dll").Append(Path.Combine(binFolder, ExeName)))
                 File.Copy(file, Path.Combine(this.Folder, Path.GetFileName(file)));
 

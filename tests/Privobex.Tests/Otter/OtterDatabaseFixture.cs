@@ -86,12 +86,12 @@ namespace Privobex.Tests.Otter
 
         private static string FindRepositoryRoot()
         {
-            for (var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); dir != null; dir = dir.Parent)
+            for (var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(OtterDatabaseFixture).Assembly.Location)); dir != null; dir = dir.Parent)
             {
                 if (Directory.Exists(Path.Combine(dir.FullName, "006_PrivobexOtter", "sql")))
                     return dir.FullName;
             }
-            throw new DirectoryNotFoundException("006_PrivobexOtter/sql not found above " + AppDomain.CurrentDomain.BaseDirectory);
+            throw new DirectoryNotFoundException("006_PrivobexOtter/sql not found above " + Path.GetDirectoryName(typeof(OtterDatabaseFixture).Assembly.Location));
         }
 
         private static void Run(string file, string args)

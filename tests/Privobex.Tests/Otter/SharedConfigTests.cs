@@ -41,7 +41,8 @@ namespace Privobex.Tests.Otter
             }
             finally
             {
-                AppDomain.Unload(domain);
+                // The domain is not unloaded: under Mono, unloading it while thread-pool threads
+                // have passed through it can abort the whole test process.
                 for (int i = 0; i < saved.Length; i++)
                     Environment.SetEnvironmentVariable(saved[i], old[i]);
                 File.Delete(file);

@@ -80,7 +80,7 @@ namespace Privobex.Tests.OtterAgents
         [Fact]
         public async Task Upgrade_PushesPackageToTheAgentAndRecordsItsVersion()
         {
-            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            var bin = Path.GetDirectoryName(typeof(UpgradeAgentTests).Assembly.Location);
             using (var service = new AgentProcess())
             {
                 service.StartInTerminal();
@@ -104,7 +104,7 @@ namespace Privobex.Tests.OtterAgents
         [Fact]
         public async Task Upgrade_RejectsBadPackagesAndOtherAgents()
         {
-            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            var bin = Path.GetDirectoryName(typeof(UpgradeAgentTests).Assembly.Location);
             int localServer = DB.Servers_CreateOrUpdateServer(Unique("local"), "M", null, null, Persistence.SerializeToPersistedObjectXml(new LocalAgent())).Value;
 
             using (var server = new PackageServer(Package(("PrivobexAgentService.exe", Path.Combine(bin, AgentProcess.ExeName)))))

@@ -19,13 +19,17 @@ namespace Privobex.Tests.OtterSecurity
 
         private readonly object appPath = AppDomain.CurrentDomain.GetData(".appPath"), appVPath = AppDomain.CurrentDomain.GetData(".appVPath");
 
+        // An empty folder of its own: Mono's ASP.NET watches the application folder and unloads
+        // the domain (ending the test process) when files there change.
+        private static readonly string AppFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "privobex-app-" + Guid.NewGuid().ToString("N"))).FullName;
+
         /// <summary>
         /// A request in an application domain set up as an ASP.NET host sets it up (Mono's cache
         /// reads the application's configuration when an item expires).
         /// </summary>
         public UserConfigTests()
         {
-            AppDomain.CurrentDomain.SetData(".appPath", Path.GetTempPath());
+            AppDomain.CurrentDomain.SetData(".appPath", AppFolder);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(TextWriter.Null));
         }

@@ -86,13 +86,13 @@ namespace Privobex.Tests.Web
 
         private static string FindStartScript()
         {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            for (var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(WebExampleHost).Assembly.Location)); dir != null; dir = dir.Parent)
             {
                 var script = Path.Combine(dir.FullName, "WebExample", "start.sh");
                 if (File.Exists(script))
                     return script;
             }
-            throw new FileNotFoundException("WebExample/start.sh not found above " + AppContext.BaseDirectory);
+            throw new FileNotFoundException("WebExample/start.sh not found above " + Path.GetDirectoryName(typeof(WebExampleHost).Assembly.Location));
         }
 
         private static int FreePort()
