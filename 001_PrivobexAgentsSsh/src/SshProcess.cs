@@ -15,7 +15,7 @@ namespace Privobex.Agents.Ssh
         private readonly CancellationTokenSource cancelSource = new CancellationTokenSource();
         private readonly Libssh2Session session;
         private readonly RemoteProcessStartInfo startInfo;
-        private readonly TaskCompletionSource<int> pidCompletionSource = new TaskCompletionSource<int>();
+        private readonly TaskCompletionSource<int> pidCompletionSource = new TaskCompletionSource<int>(TaskCreationOptions.RunContinuationsAsynchronously);
         private readonly object pidLock = new object();
         private SshWriter inputWriter;
         private IntPtr channel;
@@ -276,7 +276,7 @@ namespace Privobex.Agents.Ssh
                 {
                     if (!this.pidCompletionSource.Task.IsCompleted)
                     {
-                        Task.Factory.StartNew(() => this.pidCompletionSource.TrySetResult(pid));
+                        this.pidCompletionSource.TrySetResult(pid);
                         return;
                     }
                 }
@@ -294,7 +294,7 @@ namespace Privobex.Agents.Ssh
             {
                 if (!this.pidCompletionSource.Task.IsCompleted)
                 {
-                    Task.Factory.StartNew(() => this.pidCompletionSource.TrySetCanceled());
+                    this.pidCompletionSource.TrySetCanceled();
                 }
             }
 

@@ -442,6 +442,7 @@ namespace Privobex.Agents.Ssh.Libssh2
                     sftpFxf3 = NativeMethods.SftpFxf.Append;
                     break;
                 case FileMode.CreateNew:
+                    // Exists is LIBSSH2_FXF_EXCL (0x20): with Create the open fails on an existing file.
                     sftpFxf3 = NativeMethods.SftpFxf.Create | NativeMethods.SftpFxf.Exists;
                     break;
                 case FileMode.Create:

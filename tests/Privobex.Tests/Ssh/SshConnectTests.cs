@@ -25,9 +25,9 @@ namespace Privobex.Tests.Ssh
                 Assert.False(string.IsNullOrWhiteSpace(info.OperatingSystem));
             }
 
-            using (var client = await this.server.ConnectAsync(new SshPasswordCredentials(SshServerFixture.UserName, SshServerFixture.Password)))
+            using (var client = await this.server.ConnectAsync(new SshPasswordCredentials(this.server.UserName, SshServerFixture.Password)))
             {
-                Assert.Equal(SshServerFixture.UserName, await client.GetEnvironmentVariableValueAsync("USER"));
+                Assert.Equal(this.server.UserName, await client.GetEnvironmentVariableValueAsync("USER"));
                 Assert.Null(await client.GetEnvironmentVariableValueAsync("PRIVOBEX_NOT_SET"));
             }
         }
@@ -35,7 +35,7 @@ namespace Privobex.Tests.Ssh
         [Fact]
         public async Task WrongPasswordFailsWithAuthenticationError()
         {
-            var ex = await Assert.ThrowsAsync<SshException>(() => this.server.ConnectAsync(new SshPasswordCredentials(SshServerFixture.UserName, "wrong")));
+            var ex = await Assert.ThrowsAsync<SshException>(() => this.server.ConnectAsync(new SshPasswordCredentials(this.server.UserName, "wrong")));
             Assert.Equal(-18, ex.ErrorCode); // LIBSSH2_ERROR_AUTHENTICATION_FAILED
         }
     }

@@ -17,7 +17,6 @@ namespace Privobex.Tests.Ssh
     /// </summary>
     public sealed class SshServerFixture : IDisposable
     {
-        public const string UserName = "privobexssh";
         public const string Password = "Privobex-pw-1";
         private readonly Process sshd;
         private readonly StringBuilder log = new StringBuilder();
@@ -32,9 +31,8 @@ namespace Privobex.Tests.Ssh
             File.Copy(Path.Combine(this.Root, "user_key.pub"), Path.Combine(this.Root, "authorized_keys"));
             this.PrivateKey = File.ReadAllBytes(Path.Combine(this.Root, "user_key"));
 
-            if (Run("id", "-u " + UserName, false) != 0)
-                Run("useradd", $"-M -d / -s /bin/sh {UserName}");
-            Run("chpasswd", null, true, $"{UserName}:{Password}\n");
+            Run("useradd", $"-M -d / -s /bin/sh {this.UserName}");
+            Run("chpasswd", null, true, $"{this.UserName}:{Password}\n");
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -84,6 +82,8 @@ namespace Privobex.Tests.Ssh
         }
 
         public string Root { get; }
+        /// <summary>A local user of this fixture only (test runs may overlap on one machine).</summary>
+        public string UserName { get; } = "pxssh" + Guid.NewGuid().ToString("N").Substring(0, 10);
         public int Port { get; }
         public byte[] PrivateKey { get; }
 
@@ -111,11 +111,27 @@ namespace Privobex.Tests.Ssh
             catch
             {
             }
-            Run("userdel", UserName, false);
+            try { Run("userdel", this.UserName); } catch { }
             try { Directory.Delete(this.Root, true); } catch { }
         }
 
         private static int Run(string fileName, string arguments, bool check = true, string input = null)
+        {
+            // useradd/chpasswd/userdel fail while another run holds the lock on /etc/passwd.
+            for (int attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    return RunOnce(fileName, arguments, check, input);
+                }
+                catch (InvalidOperationException) when (attempt < 10)
+                {
+                    Thread.Sleep(300);
+                }
+            }
+        }
+
+        private static int RunOnce(string fileName, string arguments, bool check, string input)
         {
             var startInfo = new ProcessStartInfo(fileName, arguments ?? string.Empty)
             {
