@@ -330,6 +330,10 @@ namespace Privobex.Agents.Ssh
                         {
                             break;
                         }
+
+                        // The other stream's data is still queued: let its reader have the thread
+                        // instead of spinning (a spin can starve it on a small thread pool).
+                        await Task.Delay(1, this.cancelSource.Token).ConfigureAwait(false);
                     }
                 }
                 output.Flush();

@@ -347,6 +347,10 @@ namespace Privobex.Agents.Ssh.Libssh2
                         {
                             break;
                         }
+
+                        // The other stream's data is still queued: let its reader have the thread
+                        // instead of spinning (a spin can starve it on a small thread pool).
+                        await Task.Delay(1, cancellationToken).ConfigureAwait(false);
                     }
                 }
 
