@@ -19,7 +19,7 @@ namespace Privobex.Tests.OtterAgents
         [Fact]
         public async Task SshAgent_ReachesServerWithStoredCredentials()
         {
-            var credential = OtterAgentsData.StoreCredentials(SshServerFixture.UserName, SshServerFixture.Password, false);
+            var credential = OtterAgentsData.StoreCredentials(this.sshd.UserName, SshServerFixture.Password, false);
             using (var agent = new SshAgent { HostName = "127.0.0.1", Port = this.sshd.Port, CredentialName = credential, CredentialTypeName = "UsernamePassword" })
             {
                 var folder = this.sshd.NewFolder();
