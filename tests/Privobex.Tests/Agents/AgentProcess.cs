@@ -80,7 +80,11 @@ namespace Privobex.Tests.Agents
         /// </summary>
         public void StartInTerminal()
         {
-            this.Start(new ProcessStartInfo("script", $"-qefc \"mono {ExeName} run\" /dev/null") { RedirectStandardInput = true }, null);
+            // A terminal has a type: Mono handles Ctrl+C only for one it knows (not TERM=dumb). The shell
+            // that script(1) starts execs mono, so that Ctrl+C does not end the shell (dash) instead.
+            var startInfo = new ProcessStartInfo("script", $"-qefc \"exec mono {ExeName} run\" /dev/null") { RedirectStandardInput = true, UseShellExecute = false };
+            startInfo.EnvironmentVariables["TERM"] = "xterm";
+            this.Start(startInfo, null);
         }
 
         /// <summary>
