@@ -11,11 +11,14 @@
 //    looked up by sAMAccountName/userPrincipalName and replaced by the entry's DN;
 //  - DirectorySearcher.Sort (not implemented by Mono) is kept but not sent, and a searcher with
 //    no root searches the default naming context.
+//  - disposing an entry or searcher first forgets the reader thread of Mono's LDAP connection, which
+//    Mono's Disconnect would abort while it ends on its own (a race that can abort the process).
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.Linq;
+using System.Reflection;
 using SDS = System.DirectoryServices;
 using SDSAD = System.DirectoryServices.ActiveDirectory;
 
@@ -42,8 +45,24 @@ namespace MonoDirectoryServices
 
         public static string ForestRootDn()
         {
-            using (var rootDse = new SDS.DirectoryEntry("LDAP://" + DefaultServer))
+            using (var rootDse = new DirectoryEntry("LDAP://" + DefaultServer))
                 return rootDse.Properties["defaultNamingContext"].Value as string ?? throw new InvalidOperationException("The LDAP server at " + DefaultServer + " names no defaultNamingContext in its root DSE.");
+        }
+
+        /// <summary>
+        /// Mono's LDAP client aborts its reader thread when it disconnects, just as the closed socket
+        /// ends that thread on its own; the two race (a NullReferenceException, or Mono aborting the
+        /// whole process). With the reader forgotten first, Disconnect leaves it to end on its own.
+        /// </summary>
+        public static void ForgetReader(object owner, Type ownerType)
+        {
+            if (!IsMono)
+                return;
+
+            const BindingFlags Fields = BindingFlags.Instance | BindingFlags.NonPublic;
+            var ldap = ownerType.GetField("_conn", Fields)?.GetValue(owner);
+            var connection = ldap?.GetType().GetField("conn", Fields)?.GetValue(ldap);
+            connection?.GetType().GetField("reader", Fields)?.SetValue(connection, null);
         }
 
         public static string MapPath(string path)
@@ -111,12 +130,12 @@ namespace MonoDirectoryServices
 
         private static bool IsNetBiosDomain(string name)
         {
-            using (var rootDse = new SDS.DirectoryEntry("LDAP://" + DefaultServer))
+            using (var rootDse = new DirectoryEntry("LDAP://" + DefaultServer))
             {
                 if (!(rootDse.Properties["configurationNamingContext"].Value is string configuration) || name.IndexOfAny(new[] { '(', ')', '*', '\\', '\0' }) >= 0)
                     return false;
-                using (var partitions = new SDS.DirectoryEntry("LDAP://" + DefaultServer + "/CN=Partitions," + configuration))
-                using (var searcher = new SDS.DirectorySearcher(partitions, "(nETBIOSName=" + name + ")"))
+                using (var partitions = new DirectoryEntry("LDAP://" + DefaultServer + "/CN=Partitions," + configuration))
+                using (var searcher = new DirectorySearcher(partitions, "(nETBIOSName=" + name + ")"))
                     return searcher.FindOne() != null;
             }
         }
@@ -130,8 +149,8 @@ namespace MonoDirectoryServices
             name = name.Replace("\\", @"\5c").Replace("*", @"\2a").Replace("(", @"\28").Replace(")", @"\29").Replace("\0", @"\00");
             try
             {
-                using (var root = new SDS.DirectoryEntry(path))
-                using (var searcher = new SDS.DirectorySearcher(root, "(|(sAMAccountName=" + name + ")(userPrincipalName=" + name + "))"))
+                using (var root = new DirectoryEntry(path))
+                using (var searcher = new DirectorySearcher(root, "(|(sAMAccountName=" + name + ")(userPrincipalName=" + name + "))"))
                 {
                     var result = searcher.FindOne();
                     if (result == null)
@@ -162,6 +181,13 @@ namespace MonoDirectoryServices
             : base(DirectoryHost.MapPath(path), DirectoryHost.MapBindName(DirectoryHost.MapPath(path), username), password)
         {
         }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                DirectoryHost.ForgetReader(this, typeof(SDS.DirectoryEntry));
+            base.Dispose(disposing);
+        }
     }
 
     public class DirectorySearcher : SDS.DirectorySearcher
@@ -185,6 +211,13 @@ namespace MonoDirectoryServices
         {
             if (searchRoot == null && DirectoryHost.IsMono)
                 this.SearchRoot = new DirectoryEntry("LDAP://" + DirectoryHost.DefaultServer + "/" + DirectoryHost.ForestRootDn());
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                DirectoryHost.ForgetReader(this, typeof(SDS.DirectorySearcher));
+            base.Dispose(disposing);
         }
 
         public new SDS.SortOption Sort
