@@ -17,10 +17,7 @@ namespace Privobex.Tests.AgentJobs
 
         public PrivobexAgentClient Client { get; private set; }
         public RemoteFileOperationsExecuter FileOps { get; private set; }
-        public string AgentFolder => this.agent.Folder;
         public string TempFolder { get; } = Path.Combine(Path.GetTempPath(), "privobex-jobs-" + Guid.NewGuid().ToString("N"));
-
-        public AgentEndpoint Endpoint => this.agent.Endpoint();
 
         public async Task InitializeAsync()
         {
@@ -31,7 +28,6 @@ namespace Privobex.Tests.AgentJobs
             await this.agent.ConnectAsync(this.Client);
             this.FileOps = new RemoteFileOperationsExecuter(this.Client);
         }
-        public Task ConnectAsync(PrivobexAgentClientBase client) => this.agent.ConnectAsync(client);
 
         /// <summary>
         /// A new empty folder under the temporary folder.

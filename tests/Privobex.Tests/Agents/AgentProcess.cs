@@ -30,10 +30,7 @@ namespace Privobex.Tests.Agents
             foreach (var file in Directory.GetFiles(binFolder, "*.dll").Append(Path.Combine(binFolder, ExeName)))
                 File.Copy(file, Path.Combine(this.Folder, Path.GetFileName(file)));
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            this.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            this.Port = TestHost.FreePort();
 
             File.WriteAllText(
                 Path.Combine(this.Folder, ExeName + ".config"),
@@ -85,6 +82,16 @@ namespace Privobex.Tests.Agents
             var startInfo = new ProcessStartInfo("script", $"-qefc \"exec mono {ExeName} run\" /dev/null") { RedirectStandardInput = true, UseShellExecute = false };
             startInfo.EnvironmentVariables["TERM"] = "xterm";
             this.Start(startInfo, null);
+        }
+
+        /// <summary>
+        /// Starts `run` in a terminal and waits until the agent answers.
+        /// </summary>
+        public async Task StartInTerminalAndWaitAsync()
+        {
+            this.StartInTerminal();
+            using (var probe = new MetaAgentClient(this.Endpoint()))
+                await this.ConnectAsync(probe);
         }
 
         /// <summary>

@@ -6,6 +6,7 @@ using Privobex.Data;
 using Privobex.Otter.Data;
 using static Privobex.Otter.Data.TableTypes;
 using Xunit;
+using static Privobex.Tests.TestHost;
 
 namespace Privobex.Tests.Otter
 {
@@ -15,7 +16,6 @@ namespace Privobex.Tests.Otter
     [Collection(OtterDatabaseCollection.Name)]
     public class OtterDataTests
     {
-        private static string Unique(string name) => name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         [Fact]
         public void Infrastructure_ServersRolesEnvironments_RoundTrip()

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using Privobex.Otter;
 using Xunit;
@@ -26,9 +24,9 @@ namespace Privobex.Tests.Otter
             var socket = Path.Combine(this.folder, "mariadb.sock");
             var tmp = Path.Combine(this.folder, "tmp");
             Directory.CreateDirectory(tmp);
-            Run("mariadb-install-db", $"--no-defaults --datadir={data} --tmpdir={tmp} --user=root --auth-root-authentication-method=normal --skip-test-db");
+            TestHost.Run("mariadb-install-db", $"--no-defaults --datadir={data} --tmpdir={tmp} --user=root --auth-root-authentication-method=normal --skip-test-db");
 
-            int port = FreePort();
+            int port = TestHost.FreePort();
             this.server = Process.Start(new ProcessStartInfo(File.Exists("/usr/sbin/mariadbd") ? "/usr/sbin/mariadbd" : "mariadbd", $"--no-defaults --datadir={data} --tmpdir={tmp} --socket={socket} --port={port} --bind-address=127.0.0.1 --skip-name-resolve --user=root --pid-file={this.folder}/mariadb.pid --log-error={this.folder}/error.log")
             {
                 UseShellExecute = false
@@ -37,16 +35,16 @@ namespace Privobex.Tests.Otter
             var client = $"--no-defaults --socket={socket} --user=root";
             for (int i = 0; ; i++)
             {
-                if (RunQuiet("mariadb", client + " -e \"SELECT 1\"") == 0)
+                if (TestHost.Run("mariadb", client + " -e \"SELECT 1\"", check: false) == 0)
                     break;
                 if (i > 300 || this.server.HasExited)
                     throw new InvalidOperationException("MariaDB did not start: " + File.ReadAllText(Path.Combine(this.folder, "error.log")));
                 Thread.Sleep(100);
             }
 
-            Run("sh", $"{Path.Combine(FindRepositoryRoot(), "006_PrivobexOtter", "sql", "create-database.sh")} {Database} {client}");
+            TestHost.Run("sh", $"{TestHost.FindAbove(Path.Combine("006_PrivobexOtter", "sql", "create-database.sh"))} {Database} {client}");
             var password = Guid.NewGuid().ToString("N");
-            Run("mariadb", client + $" -e \"CREATE USER 'otter'@'127.0.0.1' IDENTIFIED BY '{password}'; GRANT ALL ON {Database}.* TO 'otter'@'127.0.0.1';\"");
+            TestHost.Run("mariadb", client + $" -e \"CREATE USER 'otter'@'127.0.0.1' IDENTIFIED BY '{password}'; GRANT ALL ON {Database}.* TO 'otter'@'127.0.0.1';\"");
 
             this.ConnectionString = $"Server=127.0.0.1;Port={port};Database={Database};User ID=otter;Password={password}";
             Environment.SetEnvironmentVariable("OTTER_SQL_CONNECTION_STRING", this.ConnectionString);
@@ -74,43 +72,6 @@ namespace Privobex.Tests.Otter
                 this.server.Dispose();
                 try { Directory.Delete(this.folder, true); } catch (IOException) { }
             }
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            try { return ((IPEndPoint)listener.LocalEndpoint).Port; }
-            finally { listener.Stop(); }
-        }
-
-        private static string FindRepositoryRoot()
-        {
-            for (var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(OtterDatabaseFixture).Assembly.Location)); dir != null; dir = dir.Parent)
-            {
-                if (Directory.Exists(Path.Combine(dir.FullName, "006_PrivobexOtter", "sql")))
-                    return dir.FullName;
-            }
-            throw new DirectoryNotFoundException("006_PrivobexOtter/sql not found above " + Path.GetDirectoryName(typeof(OtterDatabaseFixture).Assembly.Location));
-        }
-
-        private static void Run(string file, string args)
-        {
-            using var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-            var output = p.StandardOutput.ReadToEndAsync();
-            var error = p.StandardError.ReadToEnd();
-            p.WaitForExit();
-            if (p.ExitCode != 0)
-                throw new InvalidOperationException($"{file} {args} failed ({p.ExitCode}): {error}{output.Result}");
-        }
-
-        private static int RunQuiet(string file, string args)
-        {
-            using var p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-            p.StandardOutput.ReadToEnd();
-            p.StandardError.ReadToEnd();
-            p.WaitForExit();
-            return p.ExitCode;
         }
     }
 

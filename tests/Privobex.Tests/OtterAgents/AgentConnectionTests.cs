@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Inedo.ExecutionEngine.Executer;
@@ -12,6 +11,7 @@ using Privobex.Otter.Extensions.Agents.Local;
 using Privobex.Otter.Extensions.Agents.PowerShell;
 using Privobex.Otter.Extensions.Agents.Tcp;
 using Privobex.Tests.Agents;
+using Privobex.Tests.Ssh;
 using Xunit;
 
 namespace Privobex.Tests.OtterAgents
@@ -26,15 +26,9 @@ namespace Privobex.Tests.OtterAgents
         {
             var files = await agent.GetServiceAsync<IFileOperationsExecuter>();
             var path = files.CombinePath(folder, "hello.txt");
-            using (var stream = await files.OpenFileAsync(path, FileMode.Create, FileAccess.Write))
-            {
-                var bytes = Encoding.UTF8.GetBytes("hello otter");
-                await stream.WriteAsync(bytes, 0, bytes.Length);
-            }
+            await SftpTests.WriteAsync(files, path, "hello otter");
             Assert.True(await files.FileExistsAsync(path));
-            using (var stream = await files.OpenFileAsync(path, FileMode.Open, FileAccess.Read))
-            using (var reader = new StreamReader(stream))
-                Assert.Equal("hello otter", await reader.ReadToEndAsync());
+            Assert.Equal("hello otter", await SftpTests.ReadAsync(files, path));
 
             Assert.Equal(new[] { "out: agent-process", "exit: 3" }, await RunAsync(agent, "/bin/sh", "-c \"echo agent-process; exit 3\""));
         }
@@ -89,9 +83,7 @@ namespace Privobex.Tests.OtterAgents
         {
             using (var service = new AgentProcess())
             {
-                service.StartInTerminal();
-                using (var probe = new MetaAgentClient(service.Endpoint()))
-                    await service.ConnectAsync(probe);
+                await service.StartInTerminalAndWaitAsync();
 
                 using (var agent = new TcpAgent { HostName = "127.0.0.1", Port = service.Port })
                 {

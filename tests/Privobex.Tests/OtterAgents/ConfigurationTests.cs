@@ -12,6 +12,7 @@ using Privobex.Otter.Extensions.Configurations.Otter;
 using Privobex.Tests.Otter;
 using Xunit;
 using static Privobex.Tests.OtterAgents.OtterAgentsData;
+using static Privobex.Tests.TestHost;
 
 namespace Privobex.Tests.OtterAgents
 {

@@ -10,7 +10,6 @@ using Privobex.Otter.GeneralExecutions;
 using Privobex.Otter.Infrastructure;
 using Privobex.Tests.Otter;
 using Xunit;
-using static Privobex.Tests.OtterAgents.OtterAgentsData;
 
 namespace Privobex.Tests.OtterAgents
 {

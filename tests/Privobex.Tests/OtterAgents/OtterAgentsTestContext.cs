@@ -8,6 +8,7 @@ using Inedo.ExecutionEngine.Executer;
 using Inedo.Serialization;
 using Privobex.Extensibility.Credentials;
 using Privobex.Otter.Data;
+using static Privobex.Tests.TestHost;
 
 namespace Privobex.Tests.OtterAgents
 {
@@ -42,8 +43,6 @@ namespace Privobex.Tests.OtterAgents
     internal static class OtterAgentsData
     {
         private static int nextExecutionId = new Random().Next(100000, 900000);
-
-        public static string Unique(string name) => name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         public static StandInExecutionContext NewContext(ListLog log = null) => new StandInExecutionContext(System.Threading.Interlocked.Increment(ref nextExecutionId), log ?? new ListLog());
 

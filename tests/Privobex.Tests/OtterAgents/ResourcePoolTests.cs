@@ -8,6 +8,7 @@ using Privobex.Otter.Execution.ResourcePools;
 using Privobex.Tests.Otter;
 using Xunit;
 using static Privobex.Tests.OtterAgents.OtterAgentsData;
+using static Privobex.Tests.TestHost;
 
 namespace Privobex.Tests.OtterAgents
 {

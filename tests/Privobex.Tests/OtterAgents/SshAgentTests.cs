@@ -23,7 +23,7 @@ namespace Privobex.Tests.OtterAgents
             using (var agent = new SshAgent { HostName = "127.0.0.1", Port = this.sshd.Port, CredentialName = credential, CredentialTypeName = "UsernamePassword" })
             {
                 var folder = this.sshd.NewFolder();
-                System.Diagnostics.Process.Start("chmod", "777 " + folder).WaitForExit();
+                TestHost.Run("chmod", "777 " + folder);
                 await AgentConnectionTests.ReachServerAsync(agent, folder);
                 Assert.Equal("127.0.0.1:" + this.sshd.Port, (await agent.GetConnectionAsync()).Endpoint);
             }

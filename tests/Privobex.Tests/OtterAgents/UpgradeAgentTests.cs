@@ -3,7 +3,6 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Inedo.Serialization;
@@ -17,7 +16,7 @@ using Privobex.Otter.GeneralExecutions;
 using Privobex.Tests.Agents;
 using Privobex.Tests.Otter;
 using Xunit;
-using static Privobex.Tests.OtterAgents.OtterAgentsData;
+using static Privobex.Tests.TestHost;
 
 namespace Privobex.Tests.OtterAgents
 {
@@ -28,34 +27,19 @@ namespace Privobex.Tests.OtterAgents
     [Collection(OtterDatabaseCollection.Name)]
     public class UpgradeAgentTests
     {
-        /// <summary>Serves one response body at http://127.0.0.1:port/agent.zip until disposed.</summary>
-        private sealed class PackageServer : IDisposable
+        /// <summary>Serves one response body at every path until disposed.</summary>
+        private sealed class PackageServer : LoopbackHttpStandIn
         {
-            private readonly HttpListener listener = new HttpListener();
+            private readonly byte[] body;
 
-            public PackageServer(byte[] body)
+            public PackageServer(byte[] body) => this.body = body;
+
+            protected override void Answer(HttpListenerContext context)
             {
-                var probe = new TcpListener(IPAddress.Loopback, 0);
-                probe.Start();
-                int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-                probe.Stop();
-                this.Url = $"http://127.0.0.1:{port}/agent.zip";
-                this.listener.Prefixes.Add($"http://127.0.0.1:{port}/");
-                this.listener.Start();
-                Task.Run(async () =>
-                {
-                    while (this.listener.IsListening)
-                    {
-                        var request = await this.listener.GetContextAsync();
-                        request.Response.ContentLength64 = body.Length;
-                        await request.Response.OutputStream.WriteAsync(body, 0, body.Length);
-                        request.Response.Close();
-                    }
-                });
+                context.Response.ContentLength64 = this.body.Length;
+                context.Response.OutputStream.Write(this.body, 0, this.body.Length);
+                context.Response.Close();
             }
-
-            public string Url { get; }
-            public void Dispose() => this.listener.Close();
         }
 
         private static byte[] Package(params (string name, string path)[] entries)
@@ -83,16 +67,14 @@ namespace Privobex.Tests.OtterAgents
             var bin = Path.GetDirectoryName(typeof(UpgradeAgentTests).Assembly.Location);
             using (var service = new AgentProcess())
             {
-                service.StartInTerminal();
-                using (var probe = new MetaAgentClient(service.Endpoint()))
-                    await service.ConnectAsync(probe);
+                await service.StartInTerminalAndWaitAsync();
 
                 var serverName = Unique("agent");
                 int serverId = DB.Servers_CreateOrUpdateServer(serverName, "M", null, null, Persistence.SerializeToPersistedObjectXml(new TcpAgent { HostName = "127.0.0.1", Port = service.Port })).Value;
                 var package = Package(("PrivobexAgentService.exe", Path.Combine(bin, AgentProcess.ExeName)), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.dll")));
                 using (var server = new PackageServer(package))
                 {
-                    var context = await UpgradeAsync(server.Url, serverId);
+                    var context = await UpgradeAsync(server.Url + "agent.zip", serverId);
                     Assert.Contains("Agent upgrade complete.", context.Messages);
                 }
 
@@ -108,18 +90,18 @@ namespace Privobex.Tests.OtterAgents
             int localServer = DB.Servers_CreateOrUpdateServer(Unique("local"), "M", null, null, Persistence.SerializeToPersistedObjectXml(new LocalAgent())).Value;
 
             using (var server = new PackageServer(Package(("PrivobexAgentService.exe", Path.Combine(bin, AgentProcess.ExeName)))))
-                Assert.Contains("The specified URL does not refer to a valid agent download (missing Privobex.Agents.dll).", (await UpgradeAsync(server.Url, localServer)).Messages);
+                Assert.Contains("The specified URL does not refer to a valid agent download (missing Privobex.Agents.dll).", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages);
 
             using (var server = new PackageServer(new byte[3 * 1024 * 1024]))
-                Assert.Contains("The specified URL does not refer to a valid agent download (maximum length exceeded).", (await UpgradeAsync(server.Url, localServer)).Messages);
+                Assert.Contains("The specified URL does not refer to a valid agent download (maximum length exceeded).", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages);
 
             // An agent not signed like this library is refused.
             using (var server = new PackageServer(Package(("PrivobexAgentService.exe", Path.Combine(bin, "Privobex.Tests.dll")), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.dll")))))
-                Assert.Contains("The agent executable in the downloaded file has an invalid public key.", (await UpgradeAsync(server.Url, localServer)).Messages);
+                Assert.Contains("The agent executable in the downloaded file has an invalid public key.", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages);
 
             var package = Package(("PrivobexAgentService.exe", Path.Combine(bin, AgentProcess.ExeName)), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.dll")));
             using (var server = new PackageServer(package))
-                Assert.Contains(" does not use the PrivobexAgent.", string.Join("\n", (await UpgradeAsync(server.Url, localServer)).Messages));
+                Assert.Contains(" does not use the PrivobexAgent.", string.Join("\n", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages));
         }
     }
 }

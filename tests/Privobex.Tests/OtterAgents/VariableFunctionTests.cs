@@ -62,7 +62,7 @@ namespace Privobex.Tests.OtterAgents
             // PowerShell does not run here: a stand-in executable echoes the script it is given.
             var fake = Path.Combine(Path.GetTempPath(), "fake-pwsh-" + Guid.NewGuid().ToString("N"));
             File.WriteAllText(fake, "#!/bin/sh\ncat\necho\n");
-            System.Diagnostics.Process.Start("chmod", "755 " + fake).WaitForExit();
+            TestHost.Run("chmod", "755 " + fake);
             Environment.SetEnvironmentVariable("PRIVOBEX_POWERSHELL_EXE", fake);
             try
             {

@@ -15,13 +15,13 @@ using Privobex.Otter.Rafts;
 using Privobex.Tests.Otter;
 using Inedo.ExecutionEngine.Executer;
 using Xunit;
+using static Privobex.Tests.TestHost;
 
 namespace Privobex.Tests.OtterRafts
 {
     [Collection(OtterDatabaseCollection.Name)]
     public class DatabaseRaftTests
     {
-        internal static string Unique(string name) => name + "-" + Guid.NewGuid().ToString("N").Substring(0, 8);
 
         internal static void SignIn(string user) => UserContext.SetContext(new UserContext(new BasicUserInfo(user, user, null)));
 

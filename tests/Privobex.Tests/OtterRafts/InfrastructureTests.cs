@@ -9,7 +9,7 @@ using Privobex.Otter.Extensions.ListVariableSources;
 using Privobex.Otter.Infrastructure;
 using Privobex.Tests.Otter;
 using Xunit;
-using static Privobex.Tests.OtterRafts.DatabaseRaftTests;
+using static Privobex.Tests.TestHost;
 
 namespace Privobex.Tests.OtterRafts
 {

@@ -9,8 +9,10 @@ using Privobex.Otter.Data.Tables;
 using Privobex.Otter.Rafts;
 using Privobex.Otter.Servers;
 using Privobex.Tests.Otter;
+using Privobex.Tests.OtterAgents;
 using Xunit;
 using static Privobex.Tests.OtterRafts.DatabaseRaftTests;
+using static Privobex.Tests.TestHost;
 
 namespace Privobex.Tests.OtterRafts
 {
@@ -36,7 +38,7 @@ namespace Privobex.Tests.OtterRafts
             RaftItems.WriteItem(RaftItemType.Role, dbRole, "# collection only");
             ServerPlanBuilder.ClearCache();
             var (server, roles) = GetServer(serverName);
-            var log = new LogCollector();
+            var log = new ListLog();
 
             var plan = await ServerPlanBuilder.BuildConfigureServerStatementAsync(server, roles, log);
 
@@ -53,7 +55,7 @@ namespace Privobex.Tests.OtterRafts
             Assert.IsType<AwaitStatement>(baseBlock.Body.Statements.Last());
             Assert.Equal("Collect-Things", Assert.IsType<ActionStatement>(((SetContextStatement)blocks[names.IndexOf(dbRole)]).Body.Statements[0]).ActionName.Name);
             Assert.Equal("Collect-Things", Assert.IsType<ActionStatement>(Assert.IsType<AnonymousBlockStatement>(blocks[3]).Body.Statements.Single()).ActionName.FullName);
-            Assert.Contains(log.Messages, m => m.StartsWith("Unknown collect statement \"Nope::Unknown\""));
+            Assert.Contains(log.Messages, m => m.Message.StartsWith("Unknown collect statement \"Nope::Unknown\""));
         }
 
         [Fact]
@@ -70,28 +72,22 @@ namespace Privobex.Tests.OtterRafts
             SignIn("dave");
             RaftItems.WriteItem(RaftItemType.Role, badRole, "for widget w { }");
             ServerPlanBuilder.ClearCache();
-            var log = new LogCollector();
+            var log = new ListLog();
 
             var (server, roles) = GetServer(badServer);
             Assert.Null(await ServerPlanBuilder.BuildConfigureServerStatementAsync(server, roles, log));
-            Assert.Contains(log.Messages, m => m.Contains("Invalid context \"widget\""));
-            Assert.Contains("Error processing role configuration script for " + badServer + ": " + badRole, log.Messages);
+            Assert.Contains(log.Messages, m => m.Message.Contains("Invalid context \"widget\""));
+            Assert.Contains("Error processing role configuration script for " + badServer + ": " + badRole, log.Messages.Select(m => m.Message));
 
             (server, roles) = GetServer(idleServer);
             Assert.Null(await ServerPlanBuilder.BuildConfigureServerStatementAsync(server, roles, log));
-            Assert.Contains("Nothing to do for server " + idleServer, log.Messages);
+            Assert.Contains("Nothing to do for server " + idleServer, log.Messages.Select(m => m.Message));
         }
 
         private static (Servers_Extended, IList<IServerRole>) GetServer(string name)
         {
             var result = DB.Servers_GetServer(Server_Name: name);
             return (result.Servers_Extended.Single(), result.ServerRoleServers_Extended.Cast<IServerRole>().ToList());
-        }
-
-        private sealed class LogCollector : ILogSink
-        {
-            public List<string> Messages { get; } = new List<string>();
-            public void Log(IMessage message) => this.Messages.Add(message.Message);
         }
     }
 }

@@ -7,7 +7,7 @@ using Privobex.Otter.Data;
 using Privobex.Otter.Variables;
 using Privobex.Tests.Otter;
 using Xunit;
-using static Privobex.Tests.OtterRafts.DatabaseRaftTests;
+using static Privobex.Tests.TestHost;
 
 namespace Privobex.Tests.OtterRafts
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 
 namespace Privobex.Tests.OtterSecurity
 {
@@ -35,10 +32,7 @@ objectclass ( 1.3.6.1.4.1.32473.1.2.4 NAME 'crossRef' SUP top STRUCTURAL MUST cn
 
         public SlapdFixture()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            this.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            this.Port = TestHost.FreePort();
 
             Directory.CreateDirectory(Path.Combine(this.dir, "db"));
             File.WriteAllText(Path.Combine(this.dir, "ad.schema"), Schema);
@@ -61,15 +55,10 @@ access to * by * read
             this.slapd = Process.Start(new ProcessStartInfo("/usr/sbin/slapd", $"-d 0 -f {this.dir}/slapd.conf -h ldap://127.0.0.1:{this.Port}/") { UseShellExecute = false, RedirectStandardError = true });
             this.slapd.ErrorDataReceived += (s, e) => { };
             this.slapd.BeginErrorReadLine();
-            WaitForPort(this.Port);
+            TestHost.WaitForPort(this.Port, this.slapd, () => string.Empty);
 
             File.WriteAllText(Path.Combine(this.dir, "data.ldif"), Data());
-            var add = Process.Start(new ProcessStartInfo("/usr/bin/ldapadd", $"-x -H ldap://127.0.0.1:{this.Port} -D cn=admin,{Suffix} -w admin-secret -f {this.dir}/data.ldif") { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-            var error = add.StandardError.ReadToEndAsync();
-            add.StandardOutput.ReadToEnd();
-            add.WaitForExit();
-            if (add.ExitCode != 0)
-                throw new InvalidOperationException("ldapadd failed: " + error.Result);
+            TestHost.Run("/usr/bin/ldapadd", $"-x -H ldap://127.0.0.1:{this.Port} -D cn=admin,{Suffix} -w admin-secret -f {this.dir}/data.ldif");
 
             AppDomain.CurrentDomain.SetData("System.DirectoryServices.DefaultLdapHost", "127.0.0.1");
             AppDomain.CurrentDomain.SetData("System.DirectoryServices.DefaultLdapPort", this.Port.ToString());
@@ -82,26 +71,6 @@ access to * by * read
         {
             try { this.slapd.Kill(); this.slapd.WaitForExit(5000); } catch (InvalidOperationException) { }
             try { Directory.Delete(this.dir, true); } catch (IOException) { }
-        }
-
-        private static void WaitForPort(int port)
-        {
-            for (int i = 0; i < 100; i++)
-            {
-                try
-                {
-                    using (var c = new TcpClient())
-                    {
-                        c.Connect(IPAddress.Loopback, port);
-                        return;
-                    }
-                }
-                catch (SocketException)
-                {
-                    Thread.Sleep(100);
-                }
-            }
-            throw new TimeoutException("slapd did not start on port " + port);
         }
 
         private static string User(string name, string display, string password, params string[] groups) => $@"dn: CN={name},{Suffix}

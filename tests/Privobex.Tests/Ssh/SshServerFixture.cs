@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -34,10 +32,7 @@ namespace Privobex.Tests.Ssh
             Run("useradd", $"-M -d / -s /bin/sh {this.UserName}");
             Run("chpasswd", null, true, $"{this.UserName}:{Password}\n");
 
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            this.Port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            this.Port = TestHost.FreePort();
 
             var config = Path.Combine(this.Root, "sshd_config");
             File.WriteAllText(config, string.Join("\n",
@@ -60,25 +55,7 @@ namespace Privobex.Tests.Ssh
             this.sshd.Start();
             this.sshd.BeginErrorReadLine();
 
-            for (int i = 0; ; i++)
-            {
-                try
-                {
-                    using (var client = new TcpClient())
-                    {
-                        client.Connect(IPAddress.Loopback, this.Port);
-                        break;
-                    }
-                }
-                catch (SocketException) when (i < 100 && !this.sshd.HasExited)
-                {
-                    Thread.Sleep(100);
-                }
-                catch (SocketException ex)
-                {
-                    throw new InvalidOperationException("sshd did not start: " + this.log, ex);
-                }
-            }
+            TestHost.WaitForPort(this.Port, this.sshd, () => { lock (this.log) return this.log.ToString(); });
         }
 
         public string Root { get; }
@@ -122,38 +99,12 @@ namespace Privobex.Tests.Ssh
             {
                 try
                 {
-                    return RunOnce(fileName, arguments, check, input);
+                    return TestHost.Run(fileName, arguments, check, input);
                 }
                 catch (InvalidOperationException) when (attempt < 10)
                 {
                     Thread.Sleep(300);
                 }
-            }
-        }
-
-        private static int RunOnce(string fileName, string arguments, bool check, string input)
-        {
-            var startInfo = new ProcessStartInfo(fileName, arguments ?? string.Empty)
-            {
-                UseShellExecute = false,
-                RedirectStandardInput = input != null,
-                RedirectStandardOutput = true,
-                RedirectStandardError = true
-            };
-            using (var process = Process.Start(startInfo))
-            {
-                if (input != null)
-                {
-                    var bytes = Encoding.UTF8.GetBytes(input);
-                    process.StandardInput.BaseStream.Write(bytes, 0, bytes.Length);
-                    process.StandardInput.Close();
-                }
-                var error = process.StandardError.ReadToEnd();
-                process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                if (check && process.ExitCode != 0)
-                    throw new InvalidOperationException($"{fileName} {arguments}: exit code {process.ExitCode}: {error}");
-                return process.ExitCode;
             }
         }
     }

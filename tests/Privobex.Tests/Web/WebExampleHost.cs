@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Http;
-using System.Net.Sockets;
 using System.Threading;
 
 namespace Privobex.Tests.Web
@@ -19,10 +18,10 @@ namespace Privobex.Tests.Web
 
         public WebExampleHost()
         {
-            var script = FindStartScript();
+            var script = TestHost.FindAbove(Path.Combine("WebExample", "start.sh"));
             this.AppDirectory = Path.GetDirectoryName(script);
-            var webPort = FreePort();
-            var fastCgiPort = FreePort();
+            var webPort = TestHost.FreePort();
+            var fastCgiPort = TestHost.FreePort();
             var info = new ProcessStartInfo("bash", "\"" + script + "\"")
             {
                 UseShellExecute = false,
@@ -82,26 +81,6 @@ namespace Privobex.Tests.Web
                     this.process.Kill();
             }
             this.process.Dispose();
-        }
-
-        private static string FindStartScript()
-        {
-            for (var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(WebExampleHost).Assembly.Location)); dir != null; dir = dir.Parent)
-            {
-                var script = Path.Combine(dir.FullName, "WebExample", "start.sh");
-                if (File.Exists(script))
-                    return script;
-            }
-            throw new FileNotFoundException("WebExample/start.sh not found above " + Path.GetDirectoryName(typeof(WebExampleHost).Assembly.Location));
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
     }
 }
