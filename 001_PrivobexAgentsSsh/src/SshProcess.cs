@@ -241,8 +241,8 @@ namespace Privobex.Agents.Ssh
                     {
                         await this.session.InvokeAsync(() => NativeMethods.libssh2_channel_process_startup(this.channel, "exec", (uint)"exec".Length, command.Pointer, command.Length), combinedCancel.Token , IntPtr.Zero).ConfigureAwait(false);
 
-                        var copyOut = Task.Run(() => this.CopyChannelStreamAsync(this.channel, 0, text => this.HandleOutputDataReceived(text)));
-                        var copyError = Task.Run(() => this.CopyChannelStreamAsync(this.channel, 1, text => this.HandleErrorDataReceived(text)));
+                        var copyOut = Task.Run(() => this.session.CopyChannelStreamAsync(this.channel, 0, text => this.HandleOutputDataReceived(text), this.cancelSource.Token));
+                        var copyError = Task.Run(() => this.session.CopyChannelStreamAsync(this.channel, 1, text => this.HandleErrorDataReceived(text), this.cancelSource.Token));
                         this.allDataReceived = Task.WhenAll(copyOut, copyError);
                         this.processExited = this.allDataReceived.ContinueWith(this.HandleProcessExited);
 
@@ -310,38 +310,6 @@ namespace Privobex.Agents.Ssh
                 this.ExitCode = -1;
             }
             this.Exited?.Invoke(this, EventArgs.Empty);
-        }
-        private async Task CopyChannelStreamAsync(IntPtr channel, int stream, Action<string> dataReceived)
-        {
-            var buffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(8192);
-            try
-            {
-                var length = 0;
-                var output = new LineDecoder(dataReceived, Encoding.UTF8);
-                while (true)
-                {
-                    this.cancelSource.Token.ThrowIfCancellationRequested();
-                    length = await this.session.InvokeAsync(() => NativeMethods.libssh2_channel_read_ex(channel, stream, buffer, new IntPtr(8192)), this.cancelSource.Token, IntPtr.Zero).ConfigureAwait(false);
-                    output.Write(buffer, length);
-
-                    if (length <= 0)
-                    {
-                        if (this.session.Invoke(() => NativeMethods.libssh2_channel_eof(channel), this.cancelSource.Token, IntPtr.Zero) != 0)
-                        {
-                            break;
-                        }
-
-                        // The other stream's data is still queued: let its reader have the thread
-                        // instead of spinning (a spin can starve it on a small thread pool).
-                        await Task.Delay(1, this.cancelSource.Token).ConfigureAwait(false);
-                    }
-                }
-                output.Flush();
-            }
-            finally
-            {
-                System.Runtime.InteropServices.Marshal.FreeHGlobal(buffer);
-            }
         }
 
         /// <summary>

@@ -26,14 +26,7 @@ namespace Privobex.Agents
             if (this.Task == null)
                 throw new InvalidOperationException("The process has not been started.");
 
-            var canceled = new TaskCompletionSource<object>();
-            using (cancellationToken.Register(() => canceled.TrySetResult(null)))
-            {
-                await System.Threading.Tasks.Task.WhenAny(this.Task, canceled.Task).ConfigureAwait(false);
-            }
-
-            cancellationToken.ThrowIfCancellationRequested();
-            await this.Task.ConfigureAwait(false);
+            await this.Task.WaitUnlessCanceledAsync(cancellationToken).ConfigureAwait(false);
         }
         void IRemoteProcess.Wait(CancellationToken cancellationToken) => ((IRemoteProcess)this).WaitAsync(cancellationToken).WaitAndUnwrapExceptions();
         void IRemoteProcess.Terminate() => this.Kill();

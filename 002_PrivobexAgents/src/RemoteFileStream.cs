@@ -19,12 +19,6 @@ namespace Privobex.Agents
         private long currentPosition;
         private long currentBufferOffset;
         private byte[] currentBuffer = new byte[65536];
-        /// <summary>
-        /// True while the window holds only written bytes; a flush then sends just the bytes
-        /// written instead of the whole window.
-        /// </summary>
-        private bool writeOnlyBuffer = true;
-
         private long fileLength;
         private int currentBufferLength;
         private bool dirtyBuffer;
@@ -93,9 +87,6 @@ namespace Privobex.Agents
 
             while (totalBytesRead < count && this.currentPosition < this.fileLength)
             {
-                // Once anything is read, the window counts as fetched content, so a later flush
-                // sends currentBufferLength bytes rather than bytes up to the position.
-                this.writeOnlyBuffer = false;
                 // Bytes still unread in the window. For example, with offset 65536, length 65536
                 // and position 70000, 61072 bytes remain.
                 var remainingInBuffer = (int)(this.currentBufferOffset + this.currentBufferLength - this.currentPosition);
@@ -127,7 +118,6 @@ namespace Privobex.Agents
                 return -1;
             else if (this.currentBufferOffset + this.currentBufferLength - this.currentPosition > 1)
             {
-                this.writeOnlyBuffer = false;
                 byte result = this.currentBuffer[this.currentPosition - this.currentBufferOffset];
                 this.currentPosition++;
                 return result;
@@ -267,26 +257,16 @@ namespace Privobex.Agents
         }
 
         /// <summary>
-        /// Sends the window at currentBufferOffset only if it is dirty. Afterwards the window is
-        /// treated as write-only until the next read.
+        /// Sends the window at currentBufferOffset only if it is dirty.
         /// </summary>
         private async Task FlushBufferAsync()
         {
             if (this.dirtyBuffer)
             {
                 var data = this.currentBuffer;
-                if (this.writeOnlyBuffer)
-                {
-                    var length = this.currentBufferLength;
-                    // Trims the window to the bytes written so far; for example, 100 bytes written
-                    // at offset 0 send 100 bytes instead of 65536.
-                    if (length < data.Length)
-                    {
-                        data = new byte[length];
-                        Buffer.BlockCopy(this.currentBuffer, 0, data, 0, length);
-                    }
-                }
-                else if (this.currentBufferLength != this.currentBuffer.Length)
+                // Sends only the valid bytes of the window; for example, 100 bytes written at
+                // offset 0 send 100 bytes instead of 65536.
+                if (this.currentBufferLength != this.currentBuffer.Length)
                 {
                     data = new byte[this.currentBufferLength];
                     Buffer.BlockCopy(this.currentBuffer, 0, data, 0, this.currentBufferLength);
@@ -299,7 +279,6 @@ namespace Privobex.Agents
                     Data = data
                 });
                 this.dirtyBuffer = false;
-                this.writeOnlyBuffer = true;
             }
         }
         private async Task FetchBufferAsync()

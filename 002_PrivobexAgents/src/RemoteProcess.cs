@@ -49,14 +49,7 @@ namespace Privobex.Agents
             if (this.task == null)
                 throw new InvalidOperationException("The process has not been started.");
 
-            var canceled = new TaskCompletionSource<object>();
-            using (cancellationToken.Register(() => canceled.TrySetResult(null)))
-            {
-                await Task.WhenAny(this.task, canceled.Task).ConfigureAwait(false);
-            }
-
-            cancellationToken.ThrowIfCancellationRequested();
-            await this.task.ConfigureAwait(false);
+            await this.task.WaitUnlessCanceledAsync(cancellationToken).ConfigureAwait(false);
         }
         public void Wait(CancellationToken cancellationToken) => this.WaitAsync(cancellationToken).WaitAndUnwrapExceptions();
         public void Terminate() => this.job.Cancel();

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.ExceptionServices;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Privobex
@@ -18,6 +19,21 @@ namespace Privobex
         /// The result of the task, throwing its own exception (not an AggregateException).
         /// </summary>
         public static T Result<T>(Task<T> task) => task.GetAwaiter().GetResult();
+        /// <summary>
+        /// Waits for the task; a cancelled token ends the wait, not the task, with an
+        /// OperationCanceledException.
+        /// </summary>
+        public static async Task WaitUnlessCanceledAsync(this Task task, CancellationToken cancellationToken)
+        {
+            var canceled = new TaskCompletionSource<object>();
+            using (cancellationToken.Register(() => canceled.TrySetResult(null)))
+            {
+                await Task.WhenAny(task, canceled.Task).ConfigureAwait(false);
+            }
+
+            cancellationToken.ThrowIfCancellationRequested();
+            await task.ConfigureAwait(false);
+        }
 
         /// <summary>
         /// Completes the source on the thread pool, so the awaiting code does not run on (and

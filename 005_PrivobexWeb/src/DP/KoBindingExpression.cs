@@ -58,8 +58,6 @@ namespace Privobex.Web.DP
         {
         }
 
-        public static KoBindingExpression<T> FromExpression(string expression) => new KoBindingExpression<T>(expression);
-
         public static implicit operator KoBindingExpression<T>(T value) => new KoBindingExpression<T>(Format(value));
     }
 
@@ -71,12 +69,7 @@ namespace Privobex.Web.DP
         public KoBindAttribute(string bindingName, string expression)
             : base("data-bind", bindingName + ": " + expression)
         {
-            this.BindingName = bindingName;
-            this.BindingExpression = expression;
         }
-
-        public string BindingName { get; }
-        public string BindingExpression { get; }
 
         protected internal override void SetOnAccessor(System.Web.UI.IAttributeAccessor attributeSource)
         {

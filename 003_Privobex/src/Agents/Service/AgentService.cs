@@ -1,6 +1,5 @@
 using System.Configuration;
 using System.Net;
-using System.Runtime.Remoting.Metadata.W3cXsd2001;
 using Privobex.WindowsServices;
 
 namespace Privobex.Agents.Service
@@ -34,7 +33,7 @@ namespace Privobex.Agents.Service
             var address = IPAddress.Parse(AH.CoalesceStr(settings["Address"], IPAddress.Any.ToString()));
             int port = AH.ParseInt(settings["Port"]) ?? DefaultPort;
             var key = settings["EncryptionKey"];
-            this.EncryptionKey = string.IsNullOrWhiteSpace(key) ? null : SoapHexBinary.Parse(key.Trim()).Value;
+            this.EncryptionKey = string.IsNullOrWhiteSpace(key) ? null : AH.ParseHex(key.Trim());
 
             var server = new PrivobexAgentServer(address, port);
             var task = server.WaitForConnectionsAsync();
