@@ -17,6 +17,9 @@ namespace Privobex.Otter
     public static partial class ExtensionsManager
     {
         private static readonly Type[] componentBaseTypes = { typeof(VariableFunction), typeof(VariableTemplateType), typeof(RaftRepository2), typeof(ScriptLanguageInfo) };
+        // Every lookup reads these instead of all loaded types; an assembly loaded later is found too.
+        private static readonly LazyCached<Type[]> aliasedTypes = ReloadOnAssemblyLoad(() => LoadedTypes().Where(t => t.IsDefined(typeof(ScriptAliasAttribute), false)).ToArray());
+        private static readonly LazyCached<Type[]> scriptLanguageTypes = ReloadOnAssemblyLoad(() => LoadedTypes().Where(t => typeof(ScriptLanguageInfo).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null).ToArray());
 
         /// <summary>
         /// Returns the operation type called Ns::Name, or null. A null or empty namespace matches
@@ -27,7 +30,7 @@ namespace Privobex.Otter
             if (string.IsNullOrEmpty(name))
                 return null;
 
-            foreach (var type in LoadedTypes())
+            foreach (var type in aliasedTypes.Value)
             {
                 if (!type.GetCustomAttributes<ScriptAliasAttribute>(false).Any(a => string.Equals(a.Alias, name, StringComparison.OrdinalIgnoreCase)))
                     continue;
@@ -49,8 +52,7 @@ namespace Privobex.Otter
         /// </summary>
         public static IEnumerable<ScriptLanguageInfo> GetScriptLanguages()
         {
-            return LoadedTypes()
-                .Where(t => typeof(ScriptLanguageInfo).IsAssignableFrom(t) && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null)
+            return scriptLanguageTypes.Value
                 .Select(t => (ScriptLanguageInfo)Activator.CreateInstance(t))
                 .ToList();
         }
@@ -63,6 +65,13 @@ namespace Privobex.Otter
                 if (baseType != null)
                     yield return new ExtensionComponent(type, baseType, extensionName);
             }
+        }
+
+        private static LazyCached<Type[]> ReloadOnAssemblyLoad(Func<Type[]> load)
+        {
+            var cached = new LazyCached<Type[]>(load);
+            AppDomain.CurrentDomain.AssemblyLoad += (s, e) => cached.Invalidate();
+            return cached;
         }
 
         private static IEnumerable<Type> LoadedTypes() => AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(SafeGetTypes);

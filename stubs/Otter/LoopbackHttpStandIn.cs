@@ -31,6 +31,16 @@ namespace Privobex
         /// <summary>Answers one request and closes its response.</summary>
         protected abstract void Answer(HttpListenerContext context);
 
+        /// <summary>Sends the whole answer and closes the response.</summary>
+        protected static void Write(HttpListenerResponse response, int status, string contentType, byte[] body)
+        {
+            response.StatusCode = status;
+            response.ContentType = contentType;
+            response.ContentLength64 = body.Length;
+            response.OutputStream.Write(body, 0, body.Length);
+            response.Close();
+        }
+
         private async Task ServeAsync()
         {
             while (this.listener.IsListening)

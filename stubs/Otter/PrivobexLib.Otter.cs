@@ -5,12 +5,7 @@ namespace Privobex
 {
     public static partial class PrivobexLib
     {
-        public static T[] EmptyArray<T>() => EmptyArrayHolder<T>.Instance;
+        public static T[] EmptyArray<T>() => System.Array.Empty<T>();
         public static Task NullTask => Task.FromResult<object>(null);
-
-        private static class EmptyArrayHolder<T>
-        {
-            public static readonly T[] Instance = new T[0];
-        }
     }
 }

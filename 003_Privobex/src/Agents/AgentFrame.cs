@@ -111,7 +111,7 @@ namespace Privobex.Agents
             return true;
         }
 
-        private static byte[] Encrypt(byte[] key, byte[] data)
+        internal static byte[] Encrypt(byte[] key, byte[] data)
         {
             using (var aes = Aes.Create())
             {
@@ -127,7 +127,7 @@ namespace Privobex.Agents
                 }
             }
         }
-        private static byte[] Decrypt(byte[] key, byte[] data)
+        internal static byte[] Decrypt(byte[] key, byte[] data)
         {
             if (data.Length < 16)
                 throw new CryptographicException("The frame is too short to be encrypted.");

@@ -11,7 +11,7 @@ namespace Privobex.IO
         public static void Copy(string sourceFileName, string destFileName, bool overwrite) => File.Copy(sourceFileName, destFileName, overwrite);
         public static void Move(string sourceFileName, string destFileName, bool overwrite)
         {
-            if (overwrite && File.Exists(destFileName))
+            if (overwrite)
                 Delete(destFileName);
 
             File.Move(sourceFileName, destFileName);

@@ -12,8 +12,6 @@ namespace Privobex.Extensibility.Agents
 
         public T GetService<T>() where T : class => (T)this.GetAgentServiceInternal(typeof(T));
         public async Task<T> GetServiceAsync<T>() where T : class => (T)await this.GetAgentServiceInternalAsync(typeof(T)).ConfigureAwait(false);
-        public T TryGetService<T>() where T : class => this.GetService<T>();
-        public Task<T> TryGetServiceAsync<T>() where T : class => this.GetServiceAsync<T>();
 
         public void Dispose()
         {

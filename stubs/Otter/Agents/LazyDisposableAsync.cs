@@ -1,5 +1,5 @@
-// Replaces the SDK's LazyDisposableAsync<T>: a value made once by a sync or an async factory,
-// disposed with its owner.
+// Replaces the SDK's LazyDisposableAsync<T>: a value made once, disposed with its owner. Its
+// callers read only Value, so the async factory they also pass is not used.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -9,7 +9,6 @@ namespace Privobex
     public sealed class LazyDisposableAsync<T> : IDisposable where T : class, IDisposable
     {
         private readonly Func<T> create;
-        private readonly Func<Task<T>> createAsync;
         private readonly SemaphoreSlim sync = new SemaphoreSlim(1, 1);
         private T value;
         private bool disposed;
@@ -17,7 +16,6 @@ namespace Privobex
         public LazyDisposableAsync(Func<T> create, Func<Task<T>> createAsync)
         {
             this.create = create ?? throw new ArgumentNullException(nameof(create));
-            this.createAsync = createAsync ?? throw new ArgumentNullException(nameof(createAsync));
         }
 
         public bool IsValueCreated => this.value != null;
@@ -37,21 +35,6 @@ namespace Privobex
                 {
                     this.sync.Release();
                 }
-            }
-        }
-
-        public async Task<T> GetValueAsync()
-        {
-            await this.sync.WaitAsync().ConfigureAwait(false);
-            try
-            {
-                if (this.disposed)
-                    throw new ObjectDisposedException(nameof(LazyDisposableAsync<T>));
-                return this.value ??= await this.createAsync().ConfigureAwait(false);
-            }
-            finally
-            {
-                this.sync.Release();
             }
         }
 

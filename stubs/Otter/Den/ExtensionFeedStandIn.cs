@@ -71,14 +71,5 @@ namespace Privobex.Otter.Den
             using (var reader = new StreamReader((zip.GetEntry("upack.json") ?? throw new InvalidDataException(packageFile + " has no upack.json.")).Open()))
                 return JObject.Parse(reader.ReadToEnd());
         }
-
-        private static void Write(HttpListenerResponse response, int status, string contentType, byte[] body)
-        {
-            response.StatusCode = status;
-            response.ContentType = contentType;
-            response.ContentLength64 = body.Length;
-            response.OutputStream.Write(body, 0, body.Length);
-            response.Close();
-        }
     }
 }

@@ -9,10 +9,7 @@ namespace Inedo.Licensing
     {
         protected override void Answer(HttpListenerContext context)
         {
-            var body = Encoding.UTF8.GetBytes("Refused: this service issues no licence keys or activation codes.");
-            context.Response.StatusCode = 403;
-            context.Response.OutputStream.Write(body, 0, body.Length);
-            context.Response.Close();
+            Write(context.Response, 403, "text/plain", Encoding.UTF8.GetBytes("Refused: this service issues no licence keys or activation codes."));
         }
     }
 }

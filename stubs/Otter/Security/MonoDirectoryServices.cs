@@ -178,7 +178,11 @@ namespace MonoDirectoryServices
         {
         }
         public DirectoryEntry(string path, string username, string password)
-            : base(DirectoryHost.MapPath(path), DirectoryHost.MapBindName(DirectoryHost.MapPath(path), username), password)
+            : this(DirectoryHost.MapPath(path), username, password, true)
+        {
+        }
+        private DirectoryEntry(string mappedPath, string username, string password, bool mapped)
+            : base(mappedPath, DirectoryHost.MapBindName(mappedPath, username), password)
         {
         }
 

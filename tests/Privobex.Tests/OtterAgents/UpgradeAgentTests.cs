@@ -34,12 +34,7 @@ namespace Privobex.Tests.OtterAgents
 
             public PackageServer(byte[] body) => this.body = body;
 
-            protected override void Answer(HttpListenerContext context)
-            {
-                context.Response.ContentLength64 = this.body.Length;
-                context.Response.OutputStream.Write(this.body, 0, this.body.Length);
-                context.Response.Close();
-            }
+            protected override void Answer(HttpListenerContext context) => Write(context.Response, 200, "application/zip", this.body);
         }
 
         private static byte[] Package(params (string name, string path)[] entries)

@@ -13,7 +13,6 @@ namespace Privobex.Otter.Extensions.Agents
     /// </summary>
     internal sealed class SimulatedFileOperationsExecuter : IFileOperationsExecuter
     {
-        private static readonly Task Done = Task.FromResult<object>(null);
         private readonly IFileOperationsExecuter inner;
 
         public SimulatedFileOperationsExecuter(IFileOperationsExecuter inner) => this.inner = inner ?? throw new ArgumentNullException(nameof(inner));
@@ -36,17 +35,17 @@ namespace Privobex.Otter.Extensions.Agents
             return Task.FromResult<Stream>(new MemoryStream());
         }
 
-        public Task CreateDirectoryAsync(string path) => Done;
-        public Task DeleteFilesAsync(string[] fileNames) => Done;
-        public Task ClearDirectoryAsync(string path) => Done;
-        public Task DeleteDirectoriesAsync(string[] directoryNames) => Done;
-        public Task SetAttributesAsync(string path, FileAttributes fileAttributes) => Done;
-        public Task SetLastWriteTimeAsync(string path, DateTime lastModified) => Done;
-        public Task FileCopyBatchAsync(string sourceDirName, string[] sourceFileNames, string destDirName, string[] destFileNames, bool overwrite, bool createDirectory) => Done;
-        public Task MoveDirectoryAsync(string sourceDirName, string destDirName) => Done;
-        public Task MoveFileAsync(string sourceFileName, string targetFileName, bool overwrite) => Done;
-        public Task CreateZipFileAsync(string sourcePath, string targetFileName) => Done;
-        public Task ExtractZipFileAsync(string sourceFileName, string targetPath, bool overwrite) => Done;
-        public Task CopyFileAsync(string sourcePath, string targetPath, bool overwrite) => Done;
+        public Task CreateDirectoryAsync(string path) => Task.CompletedTask;
+        public Task DeleteFilesAsync(string[] fileNames) => Task.CompletedTask;
+        public Task ClearDirectoryAsync(string path) => Task.CompletedTask;
+        public Task DeleteDirectoriesAsync(string[] directoryNames) => Task.CompletedTask;
+        public Task SetAttributesAsync(string path, FileAttributes fileAttributes) => Task.CompletedTask;
+        public Task SetLastWriteTimeAsync(string path, DateTime lastModified) => Task.CompletedTask;
+        public Task FileCopyBatchAsync(string sourceDirName, string[] sourceFileNames, string destDirName, string[] destFileNames, bool overwrite, bool createDirectory) => Task.CompletedTask;
+        public Task MoveDirectoryAsync(string sourceDirName, string destDirName) => Task.CompletedTask;
+        public Task MoveFileAsync(string sourceFileName, string targetFileName, bool overwrite) => Task.CompletedTask;
+        public Task CreateZipFileAsync(string sourcePath, string targetFileName) => Task.CompletedTask;
+        public Task ExtractZipFileAsync(string sourceFileName, string targetPath, bool overwrite) => Task.CompletedTask;
+        public Task CopyFileAsync(string sourcePath, string targetPath, bool overwrite) => Task.CompletedTask;
     }
 }

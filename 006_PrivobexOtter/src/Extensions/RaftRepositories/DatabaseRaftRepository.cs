@@ -38,7 +38,8 @@ namespace Privobex.Otter.Extensions.RaftRepositories
         }
         public override async Task<RaftItem2> GetRaftItemAsync(RaftItemType type, string name, string version)
         {
-            var row = (await DB.Rafts_GetRaftItemsAsync(this.RaftId, (int)type, name, true).ConfigureAwait(false)).FirstOrDefault();
+            // The item's own content is read only when it is the one returned.
+            var row = (await DB.Rafts_GetRaftItemsAsync(this.RaftId, (int)type, name, string.IsNullOrWhiteSpace(version)).ConfigureAwait(false)).FirstOrDefault();
             if (row == null)
                 return null;
             // No version asked means the active one, which the item row holds.
@@ -58,7 +59,6 @@ namespace Privobex.Otter.Extensions.RaftRepositories
 
             var versions = await DB.Rafts_GetRaftItemVersionsAsync(row.RaftItem_Id).ConfigureAwait(false);
             return versions
-                .OrderByDescending(v => v.RaftItemVersion_Number)
                 .Select(v => new RaftItemVersion(v.RaftItemVersion_Number.ToString(), new DateTimeOffset(DateTime.SpecifyKind(v.ModifiedOn_Date, DateTimeKind.Utc)), v.ModifiedBy_User_Name))
                 .ToList();
         }

@@ -108,7 +108,8 @@ namespace Privobex.Otter.Extensions.RaftRepositories
 
             // The inner raft is opened with the pipeline's own options plus TrustVersions; a null
             // result is reported as a missing raft rather than left for GetRaft to fail on later.
-            this.raft = (Factory.CreateRaft(raftName) is RaftRepository2 inner ? new LegacyRaftRepository(inner) { OpenOptions = this.OpenOptions | OpenRaftOptions.TrustVersions } : null) ?? throw new ExecutionFailureException($"Raft \"{raftName}\" for \"{environmentName}\" on pipeline raft \"{this.RaftName}\" not found.");
+            var inner = Factory.CreateRaft(raftName) ?? throw new ExecutionFailureException($"Raft \"{raftName}\" for \"{environmentName}\" on pipeline raft \"{this.RaftName}\" not found.");
+            this.raft = new LegacyRaftRepository(inner) { OpenOptions = this.OpenOptions | OpenRaftOptions.TrustVersions };
             // Chaining one pipeline raft to another is refused, so the inner raft is always a
             // concrete store and selection cannot recurse.
             if (this.raft is PipelineRaftRepository)

@@ -1,7 +1,8 @@
-// Stand-in for the SDK's logging helpers on ILogSink (LogDebug, LogInformation, LogWarning, LogError).
+// Stand-in for the SDK's logging helpers on ILogSink (LogDebug, LogInformation, LogWarning, LogError),
+// called as extensions or as LogSink.LogDebug(sink, message).
 namespace Inedo.Diagnostics
 {
-    public static partial class LogSinkExtensions
+    public static partial class LogSink
     {
         public static void LogDebug(this ILogSink log, string message) => log.Log(new LogMessage(MessageLevel.Debug, message));
         public static void LogInformation(this ILogSink log, string message) => log.Log(new LogMessage(MessageLevel.Information, message));
