@@ -22,8 +22,8 @@ namespace WebExample
             }));
             DynamicHttpHandling.AddHandler(p => p.Url == "/ping", new PingHandler());
             DynamicHttpHandling.AddHandler(
-                p => p.Url.StartsWith("/resources/" + typeof(PrivobexLib).Assembly.GetName().Name + "/", StringComparison.OrdinalIgnoreCase),
-                new ClientResourceHandler(typeof(PrivobexLib).Assembly, "/resources"));
+                p => p.Url.StartsWith("/resources/" + typeof(ClientResourceHandler).Assembly.GetName().Name + "/", StringComparison.OrdinalIgnoreCase),
+                new ClientResourceHandler(typeof(ClientResourceHandler).Assembly, "/resources"));
             DynamicHttpHandling.AddHandler(new PageFreeHandler(typeof(ExampleModule).Assembly));
             DynamicHttpHandling.AddHandler(p => p.Url.StartsWith("/resources/", StringComparison.OrdinalIgnoreCase), new StaticHandler());
             DynamicHttpHandling.AfterGetHandler += (s, e) =>

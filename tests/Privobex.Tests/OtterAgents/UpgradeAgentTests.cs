@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Inedo.Serialization;
@@ -57,24 +58,36 @@ namespace Privobex.Tests.OtterAgents
         }
 
         [Fact]
-        public async Task Upgrade_PushesPackageToTheAgentAndRecordsItsVersion()
+        public async Task Upgrade_RestartsTheAgentOnTheSentFilesAndRecordsItsVersion()
         {
-            var bin = Path.GetDirectoryName(typeof(UpgradeAgentTests).Assembly.Location);
+            var next = Path.Combine(Path.GetDirectoryName(typeof(UpgradeAgentTests).Assembly.Location), "next-agent");
+            var nextVersion = AssemblyName.GetAssemblyName(Path.Combine(next, "Privobex.Agents.dll")).Version;
+            Assert.True(nextVersion > typeof(AgentType).Assembly.GetName().Version);
             using (var service = new AgentProcess())
             {
                 await service.StartInTerminalAndWaitAsync();
 
                 var serverName = Unique("agent");
                 int serverId = DB.Servers_CreateOrUpdateServer(serverName, "M", null, null, Persistence.SerializeToPersistedObjectXml(new TcpAgent { HostName = "127.0.0.1", Port = service.Port })).Value;
-                var package = Package(("PrivobexAgentService.exe", Path.Combine(bin, AgentProcess.ExeName)), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.dll")));
+                var package = Package(("PrivobexAgentService.exe", Path.Combine(next, AgentProcess.ExeName)), ("Privobex.Agents.dll", Path.Combine(next, "Privobex.Agents.dll")));
                 using (var server = new PackageServer(package))
                 {
                     var context = await UpgradeAsync(server.Url + "agent.zip", serverId);
                     Assert.Contains("Agent upgrade complete.", context.Messages);
                 }
 
-                Assert.Equal(File.ReadAllBytes(Path.Combine(bin, "Privobex.dll")), File.ReadAllBytes(Path.Combine(service.Folder, "Privobex.Agents.dll")));
-                Assert.False(string.IsNullOrEmpty(DB.Servers_GetServerSlim(serverId).Agent_Version));
+                Assert.Equal(nextVersion.ToString(), DB.Servers_GetServerSlim(serverId).Agent_Version);
+                using (var client = new PrivobexAgentClient(service.Endpoint()))
+                {
+                    await client.ConnectAsync();
+                    Assert.Equal(nextVersion, client.MetaServerVersion);
+                    using (var stream = await client.OpenFileAsync(Path.Combine(service.Folder, "Privobex.Agents.dll"), FileMode.Open, FileAccess.Read, FileShare.Read))
+                    {
+                        var data = new MemoryStream();
+                        await stream.CopyToAsync(data);
+                        Assert.Equal(File.ReadAllBytes(Path.Combine(next, "Privobex.Agents.dll")), data.ToArray());
+                    }
+                }
             }
         }
 
@@ -91,10 +104,10 @@ namespace Privobex.Tests.OtterAgents
                 Assert.Contains("The specified URL does not refer to a valid agent download (maximum length exceeded).", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages);
 
             // An agent not signed like this library is refused.
-            using (var server = new PackageServer(Package(("PrivobexAgentService.exe", Path.Combine(bin, "Privobex.Tests.dll")), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.dll")))))
+            using (var server = new PackageServer(Package(("PrivobexAgentService.exe", Path.Combine(bin, "Privobex.Tests.dll")), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.Agents.dll")))))
                 Assert.Contains("The agent executable in the downloaded file has an invalid public key.", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages);
 
-            var package = Package(("PrivobexAgentService.exe", Path.Combine(bin, AgentProcess.ExeName)), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.dll")));
+            var package = Package(("PrivobexAgentService.exe", Path.Combine(bin, AgentProcess.ExeName)), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.Agents.dll")));
             using (var server = new PackageServer(package))
                 Assert.Contains(" does not use the PrivobexAgent.", string.Join("\n", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages));
         }

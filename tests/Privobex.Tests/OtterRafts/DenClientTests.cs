@@ -40,6 +40,8 @@ namespace Privobex.Tests.OtterRafts
             var extensions = await client.GetExtensionsAsync(true);
 
             Assert.Equal(new[] { "Alpha 1.2.0", "Beta 3.1.0" }, extensions.Select(e => e.Name + " " + e.Version));
+            // The default listing holds what this product's version takes.
+            Assert.Equal(new[] { "Alpha 1.0.0" }, (await client.GetExtensionsAsync()).Select(e => e.Name + " " + e.Version));
             Assert.True(extensions[0].IsCompatible(PrivobexProduct.Otter, new Version(2, 0)));
             Assert.False(extensions[0].IsCompatible(PrivobexProduct.Otter, new Version(1, 9)));
             Assert.False(extensions[1].IsCompatible(PrivobexProduct.Otter, new Version(9, 0)));

@@ -7,13 +7,15 @@ using System.Threading.Tasks;
 namespace Privobex.Agents.Commands
 {
     /// <summary>
-    /// Sends new agent files: <see cref="Assemblies"/> (gzipped) are written beside the agent's
-    /// program and take effect when it next starts; <see cref="Extensions"/> go to its Extensions
-    /// folder, where an entry without data deletes the file.
+    /// Sends new agent files: <see cref="Assemblies"/> (gzipped) replace the agent's program files,
+    /// and the agent restarts on them once this command is answered; <see cref="Extensions"/> go
+    /// to its Extensions folder, where an entry without data deletes the file.
     /// </summary>
-    [AgentCommand(100)]
+    [AgentCommand(MessageTypeCode)]
     public sealed class UpdateAgentCommand : AgentCommand
     {
+        internal const int MessageTypeCode = 100;
+
         public AgentType AgentType { get; set; }
         public UpdateFile[] Assemblies { get; set; }
         public UpdateFile[] Extensions { get; set; }
@@ -39,14 +41,10 @@ namespace Privobex.Agents.Commands
             var agentPath = AppDomain.CurrentDomain.BaseDirectory;
             foreach (var file in this.Assemblies)
             {
-                var path = Path.Combine(agentPath, Path.GetFileName(file.Name));
                 using (var gzip = new GZipStream(file.Data, CompressionMode.Decompress))
-                using (var target = File.Create(path))
                 {
-                    await gzip.CopyToAsync(target).ConfigureAwait(false);
+                    await WriteFileAsync(Path.Combine(agentPath, Path.GetFileName(file.Name)), gzip, file.LastWriteUtc).ConfigureAwait(false);
                 }
-
-                File.SetLastWriteTimeUtc(path, file.LastWriteUtc);
             }
 
             var extensionsPath = Path.Combine(agentPath, "Extensions");
@@ -60,15 +58,29 @@ namespace Privobex.Agents.Commands
                 }
 
                 Directory.CreateDirectory(extensionsPath);
-                using (var target = File.Create(path))
-                {
-                    await file.Data.CopyToAsync(target).ConfigureAwait(false);
-                }
-
-                File.SetLastWriteTimeUtc(path, file.LastWriteUtc);
+                await WriteFileAsync(path, file.Data, file.LastWriteUtc).ConfigureAwait(false);
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Writes the file beside its target, then moves it over the target: the running agent keeps
+        /// the old file that it has mapped.
+        /// </summary>
+        private static async Task WriteFileAsync(string path, Stream data, DateTime lastWriteUtc)
+        {
+            var newPath = path + ".new";
+            using (var target = File.Create(newPath))
+            {
+                await data.CopyToAsync(target).ConfigureAwait(false);
+            }
+
+            File.SetLastWriteTimeUtc(newPath, lastWriteUtc);
+            if (File.Exists(path))
+                File.Replace(newPath, path, null);
+            else
+                File.Move(newPath, path);
         }
 
         private static void WriteFiles(BinaryWriter writer, UpdateFile[] files)

@@ -1,5 +1,10 @@
+using System;
+using System.ComponentModel;
 using System.Configuration;
+using System.IO;
+using System.Linq;
 using System.Net;
+using System.Runtime.InteropServices;
 using Privobex.WindowsServices;
 
 namespace Privobex.Agents.Service
@@ -51,5 +56,31 @@ namespace Privobex.Agents.Service
             this.server?.Dispose();
             this.server = null;
         }
+
+        /// <summary>
+        /// Restarts the agent on its files as they are now (after an update): the listener and the
+        /// clients close, then the process runs its own command line again in place (execv), so that
+        /// `run` keeps its terminal and `run -s` its process id.
+        /// </summary>
+        internal void Restart()
+        {
+            this.OnStop();
+            var args = File.ReadAllText("/proc/self/cmdline").TrimEnd('\0').Split('\0');
+
+            // mono-service refuses to start while its lock file is there; it writes it anew.
+            int host = Array.FindIndex(args, a => Path.GetFileName(a) == "mono-service.exe");
+            if (host >= 0)
+            {
+                var options = args.Skip(host + 1).TakeWhile(a => a.StartsWith("-")).ToArray();
+                var lockFile = options.FirstOrDefault(a => a.StartsWith("-l:"))?.Substring(3);
+                File.Delete(lockFile ?? $"/tmp/{Path.GetFileName(args[host + 1 + options.Length])}.lock");
+            }
+
+            execv("/proc/self/exe", args.Concat(new string[] { null }).ToArray());
+            throw new Win32Exception(Marshal.GetLastWin32Error());
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        private static extern int execv(string path, string[] argv);
     }
 }

@@ -104,12 +104,14 @@ namespace Privobex.Agents.Service
         private async Task ProcessReceivedMessageInternal(int sessionId, ClientConnection channel, AgentMessage message)
         {
             Stream responseStream = null;
+            bool updated = false;
             try
             {
                 if (message.AgentType == AgentType.Privobex)
                 {
                     AgentCommandSession.Post = (code, data) => this.PostMessage(sessionId, new OutgoingMessage(code, data));
                     responseStream = await CommandDispatcher.Value.ExecuteCommandAsync(message.MessageTypeCode, message.MessageData);
+                    updated = message.MessageTypeCode == UpdateAgentCommand.MessageTypeCode;
                 }
                 else
                 {
@@ -135,8 +137,16 @@ namespace Privobex.Agents.Service
             if (responseStream != null)
             {
                 responseStream.Position = 0;
-                this.PostMessage(sessionId, new OutgoingMessage((byte)AgentType.Privobex, responseStream));
+                var answer = new OutgoingMessage((byte)AgentType.Privobex, responseStream);
+                if (!updated)
+                    this.PostMessage(sessionId, answer);
+                else
+                    await this.outgoingMessagesBySession.GetOrAdd(sessionId, this.CreateMessageQueue).PostMessageAsync(answer).ContinueWith(t => t.Exception);
             }
+
+            // An update's files run from a restart, once its answer is out.
+            if (updated)
+                AgentService.Instance.Restart();
         }
 
         public void Dispose()
