@@ -525,6 +525,13 @@ SELECT m.LogMessage_Id, m.Message_Text, m.Message_Level, m.Category_Name, m.Deta
 -- Seed rows a first start needs: the default raft (its items live in this database).
 INSERT INTO Rafts (Raft_Name) VALUES ('Default');
 
+-- The user directories by the ids that OtterConfig.Web.UserDirectoryId names (1, the default, is
+-- the built-in one), each in its default configuration.
+INSERT INTO UserDirectories (UserDirectory_Id, UserDirectory_Name, UserDirectory_Configuration) VALUES
+    (1, 'Built-In', '<Object Type="Privobex.Otter.Security.UserDirectories.BuiltInDirectory, Privobex" />'),
+    (2, 'LDAP', '<Object Type="Privobex.Otter.Security.UserDirectories.LdapDirectory, Privobex" />'),
+    (3, 'Active Directory Multiple Domain Forest', '<Object Type="Privobex.Otter.Security.UserDirectories.MultiDomainActiveDirectory, Privobex" />');
+
 -- The secured tasks, by the ids of Privobex.Otter.Web.Security.OtterSecuredTask; the
 -- administration tasks apply to the whole product, the others can be granted per environment.
 INSERT INTO Tasks (Task_Id, Task_Name, EnvironmentScopable_Indicator) VALUES

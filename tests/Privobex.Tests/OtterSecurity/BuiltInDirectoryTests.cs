@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Privobex.Data;
+using Privobex.Otter;
 using Privobex.Otter.Data;
 using Privobex.Otter.Security.UserDirectories;
 using Privobex.Tests.Otter;
@@ -20,10 +21,12 @@ namespace Privobex.Tests.OtterSecurity
         }
 
         [Fact]
-        public void SignInChecksThePasswordHash()
+        public void SignInThroughTheSeededDefaultDirectoryChecksThePasswordHash()
         {
             this.AddUser("ann", "ann-pw", "Devs");
-            var dir = new BuiltInDirectory();
+            var dir = Assert.IsType<BuiltInDirectory>(Factory.CreateUserDirectory(OtterConfig.Web.UserDirectoryId));
+            Assert.IsType<LdapDirectory>(Factory.CreateUserDirectory(2));
+            Assert.IsType<MultiDomainActiveDirectory>(Factory.CreateUserDirectory(3));
 
             var ann = dir.TryGetAndValidateUser("ann" + s, "ann-pw");
             Assert.Equal("ann" + s, ann.Name);
