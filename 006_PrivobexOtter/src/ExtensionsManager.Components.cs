@@ -36,10 +36,7 @@ namespace Privobex.Otter
                     continue;
 
                 var ns = type.GetCustomAttribute<ScriptNamespaceAttribute>(false) ?? type.Assembly.GetCustomAttribute<ScriptNamespaceAttribute>();
-                if (ns == null)
-                    continue;
-
-                if (string.IsNullOrEmpty(@namespace) ? ns.PreferUnqualified : string.Equals(ns.Name, @namespace, StringComparison.OrdinalIgnoreCase))
+                if (string.IsNullOrEmpty(@namespace) ? ns == null || ns.PreferUnqualified : string.Equals(ns?.Name, @namespace, StringComparison.OrdinalIgnoreCase))
                     return type;
             }
 

@@ -51,6 +51,7 @@ for server web1
     {
         RaftTest::Ensure-Thing Name: ""a; b"", Exists: true;
         Collect-Things;
+        Acquire-Server Role: build;
     }
 }
 foreach role in @(web, db) { await; }");
