@@ -65,6 +65,23 @@ namespace Privobex.Tests.OtterRafts
         }
 
         [Fact]
+        public void JobTemplate_InTheOldXmlFormat_IsLoaded()
+        {
+            var name = Unique("old");
+            SignIn("carol");
+            RaftItems.WriteItem(RaftItemType.JobTemplate, name, "<Object Type=\"Privobex.Otter.Jobs.JobTemplate,OtterCoreEx\"><Description>Old</Description>"
+                + "<PlanName>deploy</PlanName><ServerNames><Item>web1</Item></ServerNames><EnvironmentNames /><RoleNames />"
+                + "<Variables><Item Key=\"Mode\">full</Item><Item Key=\"Version\" /></Variables></Object>");
+
+            var t = JobTemplate.LoadFromRaft(name).JobTemplate;
+
+            Assert.Equal("Old", t.Description);
+            Assert.Equal(JobServerTargeting.Specific, t.JobConfiguration.ServerTargeting);
+            Assert.Equal(new[] { "web1" }, t.JobConfiguration.ServerNames);
+            Assert.Equal(new[] { "Mode=full False", "Version= True" }, t.JobVariables.Select(v => $"{v.Name}={v.InitialValue} {v.Required}"));
+        }
+
+        [Fact]
         public void LoadingTemplates_ReportsMissingWrongTypeAndBrokenItems()
         {
             var missing = JobTemplate.LoadFromRaft(Unique("absent"));

@@ -59,7 +59,9 @@ namespace Inedo.Serialization
     /// <summary>
     /// Writes an object's [Persistent] properties as XML and builds the object back from it. The
     /// root element is &lt;Object Type="full type name, assembly"&gt; with one child per non-null
-    /// property.
+    /// property. A collection holds one &lt;Item&gt; per entry; an IDictionary&lt;string, string&gt;
+    /// (only read: the old job template format holds one) is read from one
+    /// &lt;Item Key="name"&gt;value&lt;/Item&gt; per entry.
     /// </summary>
     public static class Persistence
     {
@@ -239,6 +241,8 @@ namespace Inedo.Serialization
             var child = source.Element(ObjectElement);
             if (child != null)
                 return DeserializeObject(child);
+            if (type == typeof(IDictionary<string, string>))
+                return source.Elements("Item").ToDictionary(i => (string)i.Attribute("Key"), i => i.Value);
 
             var itemType = type.IsArray ? type.GetElementType() : type.GetInterfaces().Concat(new[] { type })
                 .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>))?.GetGenericArguments()[0];
