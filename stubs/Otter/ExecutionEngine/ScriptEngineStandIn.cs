@@ -52,8 +52,9 @@ namespace Inedo.ExecutionEngine.Executer
     {
         /// <summary>
         /// Runs the operation named Name or Ns::Name with the arguments given by script alias. An
-        /// [Output] argument names the variable that receives the property's value. A collecting
-        /// operation returns what it collected.
+        /// [Output] argument names the variable that receives the property's value; the property
+        /// holds that name until the operation sets it. A collecting operation returns what it
+        /// collected.
         /// </summary>
         public static async Task<PersistedConfiguration> ExecuteOperationAsync(string name, IDictionary<string, string> arguments, StandInExecutionContext context)
         {
@@ -69,7 +70,7 @@ namespace Inedo.ExecutionEngine.Executer
                 {
                     var variable = alias != null ? arguments[alias] : property.GetCustomAttribute<DefaultValueAttribute>()?.Value as string;
                     if (!string.IsNullOrEmpty(variable))
-                        outputs[property] = variable;
+                        property.SetValue(operation, outputs[property] = variable);
                 }
                 else if (alias != null)
                 {
