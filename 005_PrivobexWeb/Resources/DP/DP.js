@@ -42,6 +42,12 @@ DpContext.prototype.Request = function (headers) {
 DpContext.prototype.Post = function () {
     var self = this, vm = this.model;
     if (!this.Validate()) return;
+    // the properties whose [DpValidate] names a server validator are asked first; any message stops the save
+    var checks = $.map(this.invocation.Validators || [], function (p) { return p.Validator.Server ? self.ValidateOnServer(p.Name) : null; });
+    $.when.apply($, checks).done(function () { if (!vm.Errors().length) self.Save(); });
+};
+DpContext.prototype.Save = function () {
+    var vm = this.model;
     vm.Posting(true);
     this.Request({ 'x-inedodp-ptype': 'default' })
         .done(function (data, status, xhr) {
