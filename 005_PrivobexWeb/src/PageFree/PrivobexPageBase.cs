@@ -28,6 +28,11 @@ namespace Privobex.Web.PageFree
         {
             this.ctlClientResourceManager = new ClientResourceManager("/resources", this.MapDiskPath);
             this.ctlHeadContent.Controls.Add(new RenderDelegator(this.ctlClientResourceManager.WriteHtml));
+            if (this.IsModal())
+            {
+                this.IncludeClientResource(ValdeTorCR.inedojq_initmodal);
+                this.ctlHeadContent.Controls.Add(new RenderJQueryDocReadyDelegator(this.WriteInitModal));
+            }
             // The placeholders are the page's only children, so their controls take part in the
             // page's life cycle; Render places them in the faux master page.
             base.Controls.Add(this.ctlHeadContent);

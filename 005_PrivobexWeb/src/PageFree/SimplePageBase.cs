@@ -115,7 +115,10 @@ namespace Privobex.Web.PageFree
         protected virtual void IncludePageClientResources()
         {
             if (this.IsModal())
+            {
                 this.IncludeClientResource(ValdeTorCR.inedojq_initmodal);
+                this.ctlHeadContent.Controls.Add(new RenderJQueryDocReadyDelegator(this.WriteInitModal));
+            }
 
             this.ctlMainContent.SetClientResources(this.ctlClientResourceManager);
             this.ctlAdditionalHeadContent.SetClientResources(this.ctlClientResourceManager);

@@ -163,6 +163,13 @@ namespace Privobex.Tests.Web
         }
 
         [Fact]
+        public void ModalPage_WritesItsInitModalCallWithTheAttributeSizes()
+        {
+            var item = Body(this.Get("/items/7"));
+            Assert.Contains("$(function(){inedojq_initmodal({\"helpUrl\":null,\"minw\":null,\"minh\":null,\"w\":400,\"h\":300});});", item);
+        }
+
+        [Fact]
         public void SimplePage_BindsQueryArgumentsAndValidPost()
         {
             Assert.Contains("Greeting: hi", Body(this.Get("/form?greeting=hi")));
