@@ -1,4 +1,5 @@
 using System.Web.UI.HtmlControls;
+using System.Web.UI.WebControls;
 using Privobex.Web.ClientResources;
 using Privobex.Web.Controls;
 using Privobex.Web.Controls.ButtonLinks;
@@ -23,6 +24,7 @@ namespace WebExample.Pages
             form.Controls.Add(InfoBox.Info("Rendered by PrivobexPageBase."));
             form.Controls.Add(new StyledTable(new Tr(new Th("Control"), new Td("Rendered"))));
             form.Controls.Add(new ValidatingTextBox { ID = "city", Required = true, DefaultText = "City" });
+            form.Controls.Add(new Button { ID = "save", Text = "Save" });
             form.Controls.Add(new OpenModalButtonLink("/items/7", "Open item 7"));
             this.MainContent.Add(form);
         }

@@ -371,6 +371,8 @@ namespace Privobex.Web.Controls
             }
 
 			base.Render(writer);
+            // a text box writes no children; its validators follow the input
+            this.RenderChildren(writer);
 
             // Runs only when visible, after the input markup, so the script follows the element it
             // refers to.

@@ -267,5 +267,20 @@ namespace Privobex.Tests.Web
             foreach (var url in scripts)
                 Assert.True(this.Get(url).StatusCode == HttpStatusCode.OK, url);
         }
+
+        [Fact]
+        public void WebFormsPage_PostbackKeepsValuesAndShowsTheValidatorsMessage()
+        {
+            var html = Body(this.Get("/webforms"));
+            string Hidden(string name) => HttpUtility.HtmlDecode(Regex.Match(html, "name=\"" + name + "\" id=\"" + name + "\" value=\"([^\"]*)\"").Groups[1].Value);
+            HttpResponseMessage Post(string city) => this.PostForm("/webforms", "__VIEWSTATE", Hidden("__VIEWSTATE"), "__EVENTVALIDATION", Hidden("__EVENTVALIDATION"), "city", city, "save", "Save");
+            Assert.Contains("type=\"submit\" name=\"save\"", html);
+
+            var kept = Body(Post("Berlin"));
+            Assert.Contains("value=\"Berlin\" name=\"city\"", kept);
+            Assert.DoesNotContain("validating-textbox-error", kept);
+
+            Assert.Contains("class=\"validating-textbox-error\" style=\"color:Red;\">*</span>", Body(Post("")));
+        }
     }
 }
