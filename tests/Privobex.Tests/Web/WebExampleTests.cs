@@ -163,6 +163,13 @@ namespace Privobex.Tests.Web
         }
 
         [Fact]
+        public void ModalPage_WritesItsInitModalCallWithTheAttributeSizes()
+        {
+            var item = Body(this.Get("/items/7"));
+            Assert.Contains("$(function(){inedojq_initmodal({\"helpUrl\":null,\"minw\":null,\"minh\":null,\"w\":400,\"h\":300});});", item);
+        }
+
+        [Fact]
         public void SimplePage_BindsQueryArgumentsAndValidPost()
         {
             Assert.Contains("Greeting: hi", Body(this.Get("/form?greeting=hi")));
@@ -259,6 +266,21 @@ namespace Privobex.Tests.Web
             Assert.Contains(scripts, s => s.StartsWith("/WebResource.axd"));
             foreach (var url in scripts)
                 Assert.True(this.Get(url).StatusCode == HttpStatusCode.OK, url);
+        }
+
+        [Fact]
+        public void WebFormsPage_PostbackKeepsValuesAndShowsTheValidatorsMessage()
+        {
+            var html = Body(this.Get("/webforms"));
+            string Hidden(string name) => HttpUtility.HtmlDecode(Regex.Match(html, "name=\"" + name + "\" id=\"" + name + "\" value=\"([^\"]*)\"").Groups[1].Value);
+            HttpResponseMessage Post(string city) => this.PostForm("/webforms", "__VIEWSTATE", Hidden("__VIEWSTATE"), "__EVENTVALIDATION", Hidden("__EVENTVALIDATION"), "city", city, "save", "Save");
+            Assert.Contains("type=\"submit\" name=\"save\"", html);
+
+            var kept = Body(Post("Berlin"));
+            Assert.Contains("value=\"Berlin\" name=\"city\"", kept);
+            Assert.DoesNotContain("validating-textbox-error", kept);
+
+            Assert.Contains("class=\"validating-textbox-error\" style=\"color:Red;\">*</span>", Body(Post("")));
         }
     }
 }
