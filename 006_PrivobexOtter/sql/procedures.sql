@@ -791,6 +791,33 @@ BEGIN
      WHERE x.Execution_Id = Execution_Id;
 END$$
 
+CREATE PROCEDURE Executions_BeginExecution(IN Execution_Id INT)
+BEGIN
+    UPDATE Executions x SET x.ExecutionRunState_Code = 'X' WHERE x.Execution_Id = Execution_Id;
+END$$
+
+-- Marks the execution for cancelling; the service that runs it cancels it.
+CREATE PROCEDURE Executions_CancelExecution(IN Execution_Id INT, IN CanceledBy_User_Name VARCHAR(255))
+BEGIN
+    UPDATE Executions x SET x.CanceledBy_User_Name = CanceledBy_User_Name WHERE x.Execution_Id = Execution_Id AND x.ExecutionRunState_Code <> 'C';
+END$$
+
+-- The pending executions, and the executing ones marked for cancelling, of the node or of none.
+CREATE PROCEDURE Executions_GetExecutionsToExecuteOrCancel(IN ClusterNode_Id INT)
+BEGIN
+    SELECT x.* FROM Executions_Extended x
+     WHERE (x.ExecutionRunState_Code = 'P' OR (x.ExecutionRunState_Code = 'X' AND x.CanceledBy_User_Name IS NOT NULL))
+       AND (x.ClusterNode_Id IS NULL OR x.ClusterNode_Id = ClusterNode_Id)
+     ORDER BY x.Execution_Id;
+END$$
+
+-- At the service's start, what an earlier run left executing was cut off: it completes as failed.
+CREATE PROCEDURE Executions_ServiceStartCleanup()
+BEGIN
+    UPDATE Executions x SET x.End_Date = UTC_TIMESTAMP(3), x.ExecutionStatus_Code = 'E', x.ExecutionRunState_Code = 'C'
+     WHERE x.ExecutionRunState_Code = 'X';
+END$$
+
 -- The next scope number of the execution, unless one is given.
 CREATE PROCEDURE Executions_CreateLogScope(IN Execution_Id INT, IN Scope_Name VARBINARY(2000), IN Parent_Scope_Sequence INT, IN Start_Date DATETIME(3), INOUT Scope_Sequence INT)
 BEGIN

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Threading;
 using System.Diagnostics;
 using System.IO;
@@ -13,24 +14,29 @@ namespace Privobex.Tests.Agents
 {
     /// <summary>
     /// A copy of the agent program in a temporary folder, with its own .config (loopback, a free
-    /// port, an AES key), run with mono the way a user runs it.
+    /// port, an AES key), run with mono the way a user runs it; or a copy of another program of
+    /// the build (<c>exeName</c>) with the .config it was built with.
     /// </summary>
     internal sealed class AgentProcess : IDisposable
     {
         private Process process;
+        private readonly string exeName;
         private readonly StringBuilder output = new StringBuilder();
 
-        public AgentProcess(byte[] key = null)
+        public AgentProcess(byte[] key = null, string exeName = ExeName)
         {
             this.Key = key;
+            this.exeName = exeName;
             this.Folder = Path.Combine(Path.GetTempPath(), "privobex-agent-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(this.Folder);
 
             var binFolder = Path.GetDirectoryName(typeof(AgentProcess).Assembly.Location);
-            foreach (var file in Directory.GetFiles(binFolder, "*.dll").Append(Path.Combine(binFolder, ExeName)))
+            foreach (var file in Directory.GetFiles(binFolder, "*.dll").Append(Path.Combine(binFolder, exeName)).Append(Path.Combine(binFolder, exeName + ".config")))
                 File.Copy(file, Path.Combine(this.Folder, Path.GetFileName(file)));
 
             this.Port = TestHost.FreePort();
+            if (exeName != ExeName)
+                return;
 
             File.WriteAllText(
                 Path.Combine(this.Folder, ExeName + ".config"),
@@ -48,6 +54,8 @@ namespace Privobex.Tests.Agents
         public string Folder { get; }
         public int Port { get; }
         public byte[] Key { get; }
+        /// <summary>Environment variables the program gets beside the test's own.</summary>
+        public Dictionary<string, string> Environment { get; } = new Dictionary<string, string>();
         public string Output
         {
             get
@@ -64,7 +72,7 @@ namespace Privobex.Tests.Agents
         /// </summary>
         public int Run(string arguments, string servicesFolder = null)
         {
-            this.Start(new ProcessStartInfo("mono", ExeName + " " + arguments), servicesFolder);
+            this.Start(new ProcessStartInfo("mono", this.exeName + " " + arguments), servicesFolder);
             if (!this.process.WaitForExit(60000))
                 throw new TimeoutException("The agent program did not end: " + this.Output);
 
@@ -79,7 +87,7 @@ namespace Privobex.Tests.Agents
         {
             // A terminal has a type: Mono handles Ctrl+C only for one it knows (not TERM=dumb). The shell
             // that script(1) starts execs mono, so that Ctrl+C does not end the shell (dash) instead.
-            var startInfo = new ProcessStartInfo("script", $"-qefc \"exec mono {ExeName} run\" /dev/null") { RedirectStandardInput = true, UseShellExecute = false };
+            var startInfo = new ProcessStartInfo("script", $"-qefc \"exec mono {this.exeName} run\" /dev/null") { RedirectStandardInput = true, UseShellExecute = false };
             startInfo.EnvironmentVariables["TERM"] = "xterm";
             this.Start(startInfo, null);
         }
@@ -155,6 +163,8 @@ namespace Privobex.Tests.Agents
             startInfo.RedirectStandardError = true;
             if (servicesFolder != null)
                 startInfo.EnvironmentVariables["PRIVOBEX_SERVICES_DIR"] = servicesFolder;
+            foreach (var variable in this.Environment)
+                startInfo.EnvironmentVariables[variable.Key] = variable.Value;
 
             this.process = new Process { StartInfo = startInfo };
             this.process.OutputDataReceived += (s, e) => { lock (this.output) this.output.AppendLine(e.Data); };
