@@ -10,6 +10,7 @@ using Inedo.Documentation;
 using Privobex.Extensibility.UserDirectories;
 using Inedo.Serialization;
 using DirectoryEntry = MonoDirectoryServices.DirectoryEntry;
+using DirectorySearcher = MonoDirectoryServices.DirectorySearcher;
 using Forest = MonoDirectoryServices.Forest;
 using Domain = MonoDirectoryServices.Domain;
 using TrustRelationshipInformation = MonoDirectoryServices.TrustRelationshipInformation;
