@@ -70,24 +70,29 @@ namespace Privobex.Tests.Agents
         [Fact]
         public async Task UpdateAgent_WritesAssembliesAndExtensions()
         {
-            var extensions = Path.Combine(this.fixture.Agent.Folder, "Extensions");
-            Directory.CreateDirectory(extensions);
-            File.WriteAllText(Path.Combine(extensions, "old.upack"), "old");
-            var source = Path.Combine(this.fixture.Agent.Folder, "new.upack");
-            File.WriteAllText(source, "new extension");
-            var assembly = Path.Combine(this.fixture.Agent.Folder, "new", "Updated.dll");
-            Directory.CreateDirectory(Path.GetDirectoryName(assembly));
-            File.WriteAllText(assembly, "new assembly");
-
-            using (var client = new MetaAgentClient(this.fixture.Agent.Endpoint()))
+            // Its own agent: an update restarts the agent.
+            using (var agent = new AgentProcess())
             {
-                await this.fixture.Agent.ConnectAsync(client);
-                await client.UpdateAgentAsync(AgentType.Privobex, new[] { assembly }, new[] { source }, new[] { "old.upack" });
-            }
+                agent.StartInTerminal();
+                var extensions = Path.Combine(agent.Folder, "Extensions");
+                Directory.CreateDirectory(extensions);
+                File.WriteAllText(Path.Combine(extensions, "old.upack"), "old");
+                var source = Path.Combine(agent.Folder, "new.upack");
+                File.WriteAllText(source, "new extension");
+                var assembly = Path.Combine(agent.Folder, "new", "Updated.dll");
+                Directory.CreateDirectory(Path.GetDirectoryName(assembly));
+                File.WriteAllText(assembly, "new assembly");
 
-            Assert.Equal("new extension", File.ReadAllText(Path.Combine(extensions, "new.upack")));
-            Assert.False(File.Exists(Path.Combine(extensions, "old.upack")));
-            Assert.Equal("new assembly", File.ReadAllText(Path.Combine(this.fixture.Agent.Folder, "Updated.dll")));
+                using (var client = new MetaAgentClient(agent.Endpoint()))
+                {
+                    await agent.ConnectAsync(client);
+                    await client.UpdateAgentAsync(AgentType.Privobex, new[] { assembly }, new[] { source }, new[] { "old.upack" });
+                }
+
+                Assert.Equal("new extension", File.ReadAllText(Path.Combine(extensions, "new.upack")));
+                Assert.False(File.Exists(Path.Combine(extensions, "old.upack")));
+                Assert.Equal("new assembly", File.ReadAllText(Path.Combine(agent.Folder, "Updated.dll")));
+            }
         }
 
         [Fact]
