@@ -23,6 +23,9 @@ namespace Privobex.Tests.AgentJobs
         {
             Directory.CreateDirectory(this.TempFolder);
             this.agent = new AgentProcess();
+            // The tests' own job (EchoJob) must load on the agent too.
+            var jobs = typeof(EchoJob).Assembly.Location;
+            File.Copy(jobs, Path.Combine(this.agent.Folder, Path.GetFileName(jobs)));
             this.agent.StartInTerminal();
             this.Client = new PrivobexAgentClient(this.agent.Endpoint());
             await this.agent.ConnectAsync(this.Client);

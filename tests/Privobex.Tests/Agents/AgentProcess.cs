@@ -13,9 +13,9 @@ using Privobex.Agents;
 namespace Privobex.Tests.Agents
 {
     /// <summary>
-    /// A copy of the agent program in a temporary folder, with its own .config (loopback, a free
-    /// port, an AES key), run with mono the way a user runs it; or a copy of another program of
-    /// the build (<c>exeName</c>) with the .config it was built with.
+    /// A copy of the agent program's build output in a temporary folder, with its own .config
+    /// (loopback, a free port, an AES key), run with mono the way a user runs it; or a copy of
+    /// another program's build output (<c>exeName</c>) with the .config it was built with.
     /// </summary>
     internal sealed class AgentProcess : IDisposable
     {
@@ -30,8 +30,10 @@ namespace Privobex.Tests.Agents
             this.Folder = Path.Combine(Path.GetTempPath(), "privobex-agent-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(this.Folder);
 
-            var binFolder = Path.GetDirectoryName(typeof(AgentProcess).Assembly.Location);
-            foreach (var file in Directory.GetFiles(binFolder, "*.dll").Append(Path.Combine(binFolder, exeName)).Append(Path.Combine(binFolder, exeName + ".config")))
+            // The program's own build output: src/<program>/bin/<configuration>/<framework>, beside this test's.
+            var binFolder = new DirectoryInfo(Path.GetDirectoryName(typeof(AgentProcess).Assembly.Location));
+            var programFolder = Path.Combine(binFolder.FullName, "..", "..", "..", "..", "..", "src", Path.GetFileNameWithoutExtension(exeName), "bin", binFolder.Parent.Name, binFolder.Name);
+            foreach (var file in Directory.GetFiles(programFolder))
                 File.Copy(file, Path.Combine(this.Folder, Path.GetFileName(file)));
 
             this.Port = TestHost.FreePort();

@@ -10,6 +10,8 @@ using Privobex.Otter.Extensions.Agents;
 using Privobex.Otter.Extensions.Agents.Local;
 using Privobex.Otter.Extensions.Agents.PowerShell;
 using Privobex.Otter.Extensions.Agents.Tcp;
+using Privobex.Otter.Extensions.Configurations;
+using Privobex.Otter.Extensions.Configurations.Files;
 using Privobex.Tests.Agents;
 using Privobex.Tests.Ssh;
 using Xunit;
@@ -88,7 +90,11 @@ namespace Privobex.Tests.OtterAgents
                 using (var agent = new TcpAgent { HostName = "127.0.0.1", Port = service.Port })
                 {
                     await ReachServerAsync(agent, NewFolder());
-                    Assert.Equal("hello from the agent", await (await agent.GetServiceAsync<IRemoteMethodExecuter>()).InvokeFuncAsync<string, string>(Echo, "hello from the agent"));
+                    // Collecting runs Privobex.dll's code on the agent: it stands in the agent's own build output.
+                    var context = OtterAgentsData.NewContext();
+                    context.Agent = agent;
+                    var mounts = (MultiConfiguration<MountConfiguration>)await ScriptEngineStandIn.ExecuteOperationAsync("Files::Collect-Mounts", null, context);
+                    Assert.Contains(mounts, m => m.Name == "/" && m.Exists && m.TotalSize > 0);
                 }
 
                 // The agent service runs no isolated or impersonated sessions.
@@ -96,8 +102,6 @@ namespace Privobex.Tests.OtterAgents
                     await Assert.ThrowsAsync<NotSupportedException>(() => nested.GetServiceAsync<IFileOperationsExecuter>());
             }
         }
-
-        public static string Echo(string text) => text;
 
         [Fact]
         public async Task PowerShellAgent_ReachesOnlyThisMachine()
