@@ -32,7 +32,7 @@ namespace Privobex.Tests.Agents
 
             // The program's own build output: src/<program>/bin/<configuration>/<framework>, beside this test's.
             var binFolder = new DirectoryInfo(Path.GetDirectoryName(typeof(AgentProcess).Assembly.Location));
-            var programFolder = Path.Combine(binFolder.FullName, "..", "..", "..", "..", "..", "src", Path.GetFileNameWithoutExtension(exeName), "bin", binFolder.Parent.Name, binFolder.Name);
+            var programFolder = TestHost.FindAbove(Path.Combine("src", Path.GetFileNameWithoutExtension(exeName), "bin", binFolder.Parent.Name, binFolder.Name));
             foreach (var file in Directory.GetFiles(programFolder))
                 File.Copy(file, Path.Combine(this.Folder, Path.GetFileName(file)));
 
