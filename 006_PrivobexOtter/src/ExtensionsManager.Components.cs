@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Privobex.Extensibility;
+using Privobex.Extensibility.Operations;
 using Privobex.Extensibility.RaftRepositories;
 using Privobex.Extensibility.ScriptLanguages;
 using Privobex.Extensibility.VariableFunctions;
@@ -32,7 +33,7 @@ namespace Privobex.Otter
 
             foreach (var type in aliasedTypes.Value)
             {
-                if (!type.GetCustomAttributes<ScriptAliasAttribute>(false).Any(a => string.Equals(a.Alias, name, StringComparison.OrdinalIgnoreCase)))
+                if (!typeof(Operation).IsAssignableFrom(type) || !type.GetCustomAttributes<ScriptAliasAttribute>(false).Any(a => string.Equals(a.Alias, name, StringComparison.OrdinalIgnoreCase)))
                     continue;
 
                 var ns = type.GetCustomAttribute<ScriptNamespaceAttribute>(false) ?? type.Assembly.GetCustomAttribute<ScriptNamespaceAttribute>();

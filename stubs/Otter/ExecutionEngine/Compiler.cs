@@ -1,6 +1,7 @@
 // Stand-in for the script engine's compiler: reads a plain subset of the script language
-// (operation calls, "for"/"foreach" context blocks, "with" directives, blocks, await, templates,
-// # comments) into statements, and lets listeners validate every statement.
+// (operation calls with or without parentheses, "for"/"foreach" context blocks, "with"
+// directives, blocks, await, templates, # comments) into statements, and lets listeners
+// validate every statement.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -127,7 +128,12 @@ namespace Inedo.ExecutionEngine.Parser
                     i++;
                     tokens.Add(new Token(sb.ToString(), true, start));
                 }
-                else if ("{};,=".IndexOf(c) >= 0 || (c == ':' && !(i + 1 < text.Length && text[i + 1] == ':')))
+                else if (c == '=' && i + 1 < text.Length && text[i + 1] == '>')
+                {
+                    tokens.Add(new Token("=>", false, line));
+                    i += 2;
+                }
+                else if ("{};,=)".IndexOf(c) >= 0 || (c == ':' && !(i + 1 < text.Length && text[i + 1] == ':')))
                 {
                     tokens.Add(new Token(c.ToString(), false, line));
                     i++;
@@ -137,11 +143,14 @@ namespace Inedo.ExecutionEngine.Parser
                     int start = i;
                     int depth = 0;
                     // A word runs to the next space or symbol; parentheses keep lists such as
-                    // @(a, b) in one word.
+                    // @(a, b) and calls such as $PSEval($x) in one word. A name followed by "("
+                    // ends there, so that Name(args) reads the arguments as tokens.
                     while (i < text.Length)
                     {
                         char d = text[i];
-                        if (d == '(') depth++;
+                        if (d == '(' && depth == 0 && i > start && char.IsLetter(text[start])) break;
+                        else if (d == '(') depth++;
+                        else if (d == ')' && depth == 0) break;
                         else if (d == ')') depth--;
                         else if (depth <= 0 && (char.IsWhiteSpace(d) || "{};,=#".IndexOf(d) >= 0 || (d == ':' && !(i + 1 < text.Length && text[i + 1] == ':') && !(i > 0 && text[i - 1] == ':'))))
                             break;
@@ -150,6 +159,8 @@ namespace Inedo.ExecutionEngine.Parser
                         i++;
                     }
                     tokens.Add(new Token(text.Substring(start, i - start), false, line));
+                    if (i < text.Length && text[i] == '(')
+                        tokens.Add(new Token(text[i++].ToString(), false, line));
                 }
             }
             return tokens;
@@ -261,20 +272,25 @@ namespace Inedo.ExecutionEngine.Parser
                     }
                     return new ExecutionDirectiveStatement(flags, this.ReadBody());
                 }
-                if (t.Quoted || "{};,=:".Contains(t.Text))
+                if (t.Quoted || "{};,=:()".Contains(t.Text))
                     throw new ScriptSyntaxException(t.Line, $"Unexpected \"{t.Text}\".");
 
                 var name = QualifiedName.TryParse(t.Text) ?? throw new ScriptSyntaxException(t.Line, $"\"{t.Text}\" is not an operation name.");
                 var positional = new List<string>();
                 var named = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+                // Name(args); takes the same arguments as Name args; an output argument is
+                // written Name => $var.
+                bool parenthesized = this.Peek()?.Is("(") == true;
+                if (parenthesized)
+                    this.pos++;
                 while (true)
                 {
                     var a = this.Next();
-                    if (a.Is(";"))
+                    if (a.Is(parenthesized ? ")" : ";"))
                         break;
                     if (a.Is(","))
                         continue;
-                    if (this.Peek()?.Is(":") == true)
+                    if (this.Peek()?.Is(":") == true || this.Peek()?.Is("=>") == true)
                     {
                         this.pos++;
                         named[a.Text] = this.Next().Text;
@@ -284,6 +300,8 @@ namespace Inedo.ExecutionEngine.Parser
                         positional.Add(a.Text);
                     }
                 }
+                if (parenthesized)
+                    this.Expect(";");
                 return new ActionStatement(name, positional, named);
             }
 

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Inedo.ExecutionEngine;
 using Inedo.ExecutionEngine.Executer;
+using Inedo.ExecutionEngine.Parser;
 using Privobex.Otter.Data;
 using Privobex.Otter.Execution.ResourcePools;
 using Privobex.Tests.Otter;
@@ -19,8 +20,16 @@ namespace Privobex.Tests.OtterAgents
     [Collection(OtterDatabaseCollection.Name)]
     public class ResourcePoolTests
     {
+        public ResourcePoolTests() => Privobex.Tests.OtterRafts.PlanValidator.EnsureInitialized();
+
+        /// <summary>Compiles and validates the operation's own example form, then runs it.</summary>
         private static Task AcquireAsync(string role, StandInExecutionContext context)
-            => ScriptEngineStandIn.ExecuteOperationAsync("Acquire-Server", new Dictionary<string, string> { ["Role"] = role, ["ServerName"] = "$Acquired" }, context);
+        {
+            var output = Compiler.Compile($"Acquire-Server(\n   Role: {role},\n   ServerName => $Acquired\n);");
+            Assert.Empty(output.Errors);
+            var action = Assert.IsType<ActionStatement>(output.Script.Statements.Single());
+            return ScriptEngineStandIn.ExecuteOperationAsync(action.ActionName.FullName, action.NamedArguments.ToDictionary(a => a.Key, a => a.Value), context);
+        }
         private static Task ReleaseAsync(string role, StandInExecutionContext context)
             => ScriptEngineStandIn.ExecuteOperationAsync("Release-Server", new Dictionary<string, string> { ["Role"] = role, ["Server"] = "$Acquired" }, context);
         private static string Acquired(StandInExecutionContext context) => context.TryGetVariableValue(RuntimeVariableName.Parse("$Acquired"))?.AsString();
@@ -34,12 +43,14 @@ namespace Privobex.Tests.OtterAgents
             foreach (var name in names)
                 DB.Servers_CreateOrUpdateServer(name, "M", roleId.ToString(), null, "<Agent />");
 
-            var first = NewContext();
+            var log = new ListLog();
+            var first = NewContext(log);
             var second = NewContext();
             var third = NewContext();
             await AcquireAsync(role, first);
             await AcquireAsync(role, second);
             Assert.Equal(names, new[] { Acquired(first), Acquired(second) });
+            Assert.Contains(log.Messages, m => m.Message == "Setting $Acquired output variable...");
 
             // Acquiring again in the same execution gives the server it holds.
             await AcquireAsync(role, first);

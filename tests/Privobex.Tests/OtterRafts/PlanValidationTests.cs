@@ -1,7 +1,10 @@
 using System.Linq;
+using System.Threading.Tasks;
 using Inedo.ExecutionEngine;
 using Inedo.ExecutionEngine.Parser;
 using Privobex.Extensibility;
+using Privobex.Extensibility.Configurations;
+using Privobex.Extensibility.Operations;
 using Privobex.Otter.Plans;
 using Xunit;
 
@@ -9,14 +12,16 @@ namespace Privobex.Tests.OtterRafts
 {
     [ScriptAlias("Ensure-Thing")]
     [ScriptNamespace("RaftTest")]
-    public sealed class EnsureThingTestOperation
+    public sealed class EnsureThingTestOperation : ExecuteOperation
     {
+        public override Task ExecuteAsync(IOperationExecutionContext context) => Task.CompletedTask;
     }
 
     [ScriptAlias("Collect-Things")]
     [ScriptNamespace("RaftTest", PreferUnqualified = true)]
-    public sealed class CollectThingsTestOperation
+    public sealed class CollectThingsTestOperation : CollectOperation
     {
+        public override Task<PersistedConfiguration> CollectConfigAsync(IOperationCollectionContext context) => Task.FromResult<PersistedConfiguration>(null);
     }
 
     /// <summary>Subscribes the plan validator to the compiler once for the test run.</summary>
@@ -74,7 +79,7 @@ foreach role in @(web, db) { await; }");
         {
             var output = Compiler.Compile(@"
 for widget w1 { with executionPolicy = sometimes { RaftTest::Missing-Thing; } }
-with executionPolicy { Ensure-Thing; }
+with executionPolicy { Ensure-Thing; PSEval; }
 foreach environment in @(a) { }");
 
             Assert.Null(output.Script);
@@ -85,6 +90,7 @@ foreach environment in @(a) { }");
                 "Unknown operation \"RaftTest::Missing-Thing\".",
                 "ExecutionPolicy flag requires a value to be specified. Valid values are \"OnChange\" or \"always\"",
                 "Unknown operation \"Ensure-Thing\".",
+                "Unknown operation \"PSEval\".",
                 "Invalid context \"environment\" in \"for\" statement. Valid contexts are \"server\" or \"directory\" or \"role\""
             }, output.Errors.Select(e => e.Message));
 

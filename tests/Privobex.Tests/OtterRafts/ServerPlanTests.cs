@@ -31,7 +31,7 @@ namespace Privobex.Tests.OtterRafts
             int webId = DB.ServerRoles_CreateOrUpdateServerRole(webRole, null, null, null, baseId.ToString()).Value;
             int dbId = DB.ServerRoles_CreateOrUpdateServerRole(dbRole, null, null, null, null, "RaftTest::Collect-Things").Value;
             var serverName = Unique("srv");
-            DB.Servers_CreateOrUpdateServer(serverName, "M", $"{webId},{dbId}", null, "<Agent />", true, "Collect-Things,Nope::Unknown");
+            DB.Servers_CreateOrUpdateServer(serverName, "M", $"{webId},{dbId}", null, "<Agent />", true, "Collect-Things,Nope::Unknown,PSEval");
             SignIn("dave");
             RaftItems.WriteItem(RaftItemType.Role, baseRole, "RaftTest::Ensure-Thing Name: base;");
             RaftItems.WriteItem(RaftItemType.Role, webRole, "for server x { RaftTest::Ensure-Thing Name: web; }");
@@ -56,6 +56,7 @@ namespace Privobex.Tests.OtterRafts
             Assert.Equal("Collect-Things", Assert.IsType<ActionStatement>(((SetContextStatement)blocks[names.IndexOf(dbRole)]).Body.Statements[0]).ActionName.Name);
             Assert.Equal("Collect-Things", Assert.IsType<ActionStatement>(Assert.IsType<AnonymousBlockStatement>(blocks[3]).Body.Statements.Single()).ActionName.FullName);
             Assert.Contains(log.Messages, m => m.Message.StartsWith("Unknown collect statement \"Nope::Unknown\""));
+            Assert.Contains(log.Messages, m => m.Message.StartsWith("Unknown collect statement \"PSEval\""));
         }
 
         [Fact]
