@@ -113,18 +113,11 @@ namespace Inedo.ExecutionEngine.Executer
             return function.Evaluate(context);
         }
 
+        /// <summary>The operation that plan validation finds under the same name.</summary>
         private static Type FindOperation(string name)
         {
-            int index = name.IndexOf("::", StringComparison.Ordinal);
-            var ns = index < 0 ? null : name.Substring(0, index);
-            var shortName = index < 0 ? name : name.Substring(index + 2);
-            return Components(typeof(Operation)).FirstOrDefault(t =>
-            {
-                if (!t.GetCustomAttributes<ScriptAliasAttribute>(false).Any(a => string.Equals(a.Alias, shortName, StringComparison.OrdinalIgnoreCase)))
-                    return false;
-                var typeNs = t.GetCustomAttribute<ScriptNamespaceAttribute>(false);
-                return ns == null ? typeNs == null || typeNs.PreferUnqualified : string.Equals(typeNs?.Name, ns, StringComparison.OrdinalIgnoreCase);
-            });
+            var qualified = QualifiedName.TryParse(name);
+            return qualified == null ? null : ExtensionsManager.TryGetOperation(qualified.Namespace, qualified.Name);
         }
 
         /// <summary>A function whose first alias is the name comes before one that has it as a later alias.</summary>
