@@ -439,7 +439,7 @@ namespace Privobex.Agents.Ssh.Libssh2
                     sftpFxf3 = NativeMethods.SftpFxf.Exists;
                     break;
                 case FileMode.Append:
-                    sftpFxf3 = NativeMethods.SftpFxf.Append;
+                    sftpFxf3 = NativeMethods.SftpFxf.Append | NativeMethods.SftpFxf.Create;
                     break;
                 case FileMode.CreateNew:
                     // Exists is LIBSSH2_FXF_EXCL (0x20): with Create the open fails on an existing file.

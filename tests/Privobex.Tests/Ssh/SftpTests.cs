@@ -71,6 +71,9 @@ namespace Privobex.Tests.Ssh
                 var ops = client.GetFileOps();
                 await Assert.ThrowsAsync<SftpException>(() => ops.OpenFileAsync(dir + "/keep.txt", FileMode.CreateNew, FileAccess.Write));
                 Assert.Equal("keep", File.ReadAllText(dir + "/keep.txt"));
+                // Append creates a file that is not there yet.
+                using (await ops.OpenFileAsync(dir + "/appended.txt", FileMode.Append, FileAccess.Write)) { }
+                Assert.True(File.Exists(dir + "/appended.txt"));
 
                 var missing = await Assert.ThrowsAsync<SftpException>(() => ops.OpenFileAsync(dir + "/none.txt", FileMode.Open, FileAccess.Read));
                 Assert.Equal(2, missing.SftpErrorCode);
