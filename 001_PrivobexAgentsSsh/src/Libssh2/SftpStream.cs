@@ -278,6 +278,20 @@ namespace Privobex.Agents.Ssh.Libssh2
 
             // Only the SIZE flag is set, so the server changes the file size and leaves the other
             // attributes alone.
+            if (Config.IsLinux)
+            {
+                var attrsLinux = new NativeMethods.SFTP_ATTRIBUTES_LINUX
+                {
+                    flags = NativeMethods.LIBSSH2_SFTP_ATTR_SIZE,
+                    filesize = value
+                };
+
+                var attrsLinuxPtr = (IntPtr)(&attrsLinux);
+
+                this.Session.Invoke(() => NativeMethods.libssh2_sftp_fstat_ex(this.handle, attrsLinuxPtr, 1), this.disposer.Token, this.Sftp);
+                return;
+            }
+
             var attrs = new NativeMethods.SFTP_ATTRIBUTES
             {
                 flags = NativeMethods.LIBSSH2_SFTP_ATTR_SIZE,
