@@ -729,9 +729,9 @@ namespace Privobex.Agents.Ssh
                 throw new ArgumentNullException(nameof(targetFileName));
 
             // The glob skips dotfiles at the top level. -r recurses and -y stores symlinks as
-            // links. With ';', zip still runs in the current directory if the cd fails; a nonzero
-            // exit from zip raises IOException.
-            var command = "cd " + QuoteArgument(sourcePath) + "; zip -ry " + QuoteArgument(targetFileName) + " *";
+            // links. With '&&', zip does not run if the cd fails; a nonzero exit from either
+            // raises IOException.
+            var command = "cd " + QuoteArgument(sourcePath) + " && zip -ry " + QuoteArgument(targetFileName) + " *";
             var result = await this.session.ExecuteCommandAsync(command).ConfigureAwait(false);
             if (result.ExitCode != 0)
                 throw new IOException(string.Join(" ", result.Error));
@@ -743,9 +743,9 @@ namespace Privobex.Agents.Ssh
             if (string.IsNullOrEmpty(targetPath))
                 throw new ArgumentNullException(nameof(targetPath));
 
-            // -o is always passed, so existing files are overwritten whatever the overwrite
-            // argument says.
-            var result = await this.session.ExecuteCommandAsync($"unzip -o {QuoteArgument(sourceFileName)} -d {QuoteArgument(targetPath)}").ConfigureAwait(false);
+            // -o overwrites existing files when overwrite is true; -n leaves them in place
+            // otherwise.
+            var result = await this.session.ExecuteCommandAsync($"unzip {(overwrite ? "-o" : "-n")} {QuoteArgument(sourceFileName)} -d {QuoteArgument(targetPath)}").ConfigureAwait(false);
             if (result.ExitCode != 0)
                 throw new IOException(string.Join(" ", result.Error));
         }

@@ -36,6 +36,10 @@ namespace Privobex.Tests.Ssh
                 await ops.ExtractZipFileAsync(root + "/out.zip", root + "/unzipped", true);
                 Assert.Equal("A", File.ReadAllText(root + "/unzipped/a.txt"));
                 Assert.Equal("B", File.ReadAllText(root + "/unzipped/sub dir/b $x.txt"));
+                // Without overwrite, a file already there is kept.
+                File.WriteAllText(root + "/unzipped/a.txt", "kept");
+                await ops.ExtractZipFileAsync(root + "/out.zip", root + "/unzipped", false);
+                Assert.Equal("kept", File.ReadAllText(root + "/unzipped/a.txt"));
 
                 await ops.ClearDirectoryAsync(root + "/unzipped");
                 Assert.True(Directory.Exists(root + "/unzipped"));
