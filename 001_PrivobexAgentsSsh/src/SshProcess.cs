@@ -128,6 +128,15 @@ namespace Privobex.Agents.Ssh
         {
             if (!this.disposed)
             {
+                this.cancelSource.Cancel();
+                try
+                {
+                    this.processExited?.Wait();
+                }
+                catch
+                {
+                }
+
                 if (this.channel != IntPtr.Zero)
                 {
                     this.session.Invoke(() => NativeMethods.libssh2_channel_free(this.channel), this.session.DisposeToken, IntPtr.Zero);
@@ -209,7 +218,7 @@ namespace Privobex.Agents.Ssh
 
             if (!string.IsNullOrEmpty(startInfo.Arguments))
             {
-                sb.Append(startInfo.Arguments);
+                sb.Append(startInfo.Arguments.Replace("'", "'\\''"));
             }
 
             sb.Append('\'');

@@ -24,7 +24,7 @@ namespace Privobex.Tests.Ssh
                 var startInfo = new RemoteProcessStartInfo
                 {
                     FileName = "/bin/sh",
-                    Arguments = "-c \"echo $PRIVOBEX_VALUE; pwd; echo failed >&2; exit 3\"",
+                    Arguments = "-c \"echo $PRIVOBEX_VALUE; pwd; printf '%s\\n' failed >&2; exit 3\"",
                     WorkingDirectory = folder
                 };
                 startInfo.EnvironmentVariables["PRIVOBEX_VALUE"] = "hello world";
