@@ -109,12 +109,12 @@ namespace Privobex.Agents
             }
             catch (Exception ex)
             {
-                new AgentConnectionException(AgentConnectionError.MessageSerializationError, ex);
+                var error = new AgentConnectionException(AgentConnectionError.MessageSerializationError, ex);
 
                 if (command.Id != null)
                     this.pendingRequests.GetValueOrDefault(command.Id.Value)?.CompletionSource?.TrySetException(ex);
 
-                return Task.FromResult<object>(null);
+                throw error;
             }
             messageData.Position = 0;
 
