@@ -50,10 +50,11 @@ namespace Privobex.Agents.Service
             this.IsStarted = true;
             while (this.IsStarted)
             {
+                ClientConnection channel = null;
                 try
                 {
                     this.tcpListener.Start();
-                    var channel = await this.AcceptConnectionAsync();
+                    channel = await this.AcceptConnectionAsync();
                     int requestedSessionId = await channel.ReceiveHandshake();
                     int sessionId;
                     lock (this.clients)
@@ -73,6 +74,13 @@ namespace Privobex.Agents.Service
                 }
                 catch
                 {
+                    if (channel != null)
+                    {
+                        // a single client failed while connecting; drop it and keep accepting
+                        this.Channel_Disconnected(channel, EventArgs.Empty);
+                        continue;
+                    }
+
                     this.IsStarted = false;
                     throw;
                 }
