@@ -194,6 +194,7 @@ namespace Privobex.WindowsServices
                     {
                         // The service counts as stopped even when OnStop failed.
                         this.IsRunning = false;
+                        this.isPaused = false;
                     }
 
                     this.taskCompletionSource.TrySetResult(null);
@@ -239,8 +240,8 @@ namespace Privobex.WindowsServices
                 if (!this.CanPauseAndContinue)
                     throw new NotSupportedException("The service does not accept pause commands.");
 
-                // isPaused is not reset by Stop, so a service stopped while paused still reads as
-                // paused after a restart.
+                // isPaused is reset by Stop, so a service stopped while paused reads as
+                // unpaused after a restart.
                 OnContinue();
                 this.isPaused = false;
             }
