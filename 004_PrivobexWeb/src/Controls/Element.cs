@@ -204,6 +204,8 @@ namespace Privobex.Web.Controls
                         LiteralHtml lit = this.Controls[0] as LiteralHtml;
                         if (lit != null)
                         {
+                            if (lit.WriteEncoded)
+                                return HttpUtility.HtmlEncode(lit.Text);
                             return lit.Text;
                         }
                     }
