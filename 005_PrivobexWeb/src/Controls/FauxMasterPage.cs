@@ -217,7 +217,7 @@ namespace Privobex.Web.Controls
             {
                 // Only public instance properties are found, so only those names can fill
                 // placeholders.
-                var props = objectType.GetProperties();
+                var props = objectType.GetProperties(BindingFlags.Public | BindingFlags.Instance);
                 hash = new Dictionary<string, Action<object, HtmlTextWriter>>(props.Length);
                 foreach (var prop in props)
                 {
