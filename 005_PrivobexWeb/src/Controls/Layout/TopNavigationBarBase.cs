@@ -29,7 +29,7 @@ namespace Privobex.Web.Controls.Layout
                     Href = this.HomeUrl,
                 },
                 new SimpleHtml.Div(
-                    new SimpleHtml.A { Href = this.AdminUrl, Class = "button solid grey icon settings" },
+                    new SimpleHtml.A { Href = this.AdminUrl, Class = "button solid grey icon settings", Visible = this.IsAdminLinkVisible() },
                     new SimpleHtml.A { Href = this.LogOutUrl, Class = "button solid grey icon user", Visible = this.IsUserLinkVisible() }
                 ) { Class = "user-controls" },
                 new SimpleHtml.Ul(
