@@ -89,14 +89,14 @@ namespace Privobex.Web.DP
         }
 
         /// <summary>
-        /// Copies every public property of the runtime source type, so those properties must be
-        /// readable on the source and writable on the target.
+        /// Copies every public property of TSource that can be both read and written.
         /// </summary>
         protected static void CopyProperties<TSource, TTarget>(TSource source, TTarget target)
             where TTarget : TSource
         {
-            foreach (var prop in source.GetType().GetProperties())
-                prop.SetValue(target, prop.GetValue(source));
+            foreach (var prop in typeof(TSource).GetProperties())
+                if (prop.CanRead && prop.CanWrite)
+                    prop.SetValue(target, prop.GetValue(source));
         }
 
         protected abstract string GetBaseResourcePath();

@@ -66,8 +66,9 @@ namespace Privobex.Web.DP
         protected static void CopyProperties<TSource, TTarget>(TSource source, TTarget target)
             where TTarget : TSource
         {
-            foreach (var prop in source.GetType().GetProperties())
-                prop.SetValue(target, prop.GetValue(source));
+            foreach (var prop in typeof(TSource).GetProperties())
+                if (prop.CanRead && prop.CanWrite)
+                    prop.SetValue(target, prop.GetValue(source));
         }
     }
 }
