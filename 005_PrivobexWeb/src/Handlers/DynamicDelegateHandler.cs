@@ -133,7 +133,7 @@ namespace Privobex.Web.Handlers
             if (typeName.Contains(":"))
             {
                 var typeNames = typeName.Split(':');
-                type = assembly.GetType(typeNames[0], true).MakeGenericType(typeNames.Skip(1).Select(n => assembly.GetType(n, true)).ToArray());
+                type = assembly.GetType(typeNames[0], true).MakeGenericType(typeNames.Skip(1).Select(n => assembly.GetType(n) ?? Type.GetType(n, true)).ToArray());
             }
             else
             {
