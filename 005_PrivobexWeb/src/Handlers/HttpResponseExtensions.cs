@@ -41,7 +41,7 @@ namespace Privobex.Web.Handlers
 
             // Stream.Length needs a seekable stream, and the Content-Length header promises
             // exactly Length - Position bytes.
-            response.AppendHeader("Content-Length", stream.Length.ToString());
+            response.AppendHeader("Content-Length", (stream.Length - stream.Position).ToString());
             response.ContentType = string.IsNullOrEmpty(contentType) ? "application/octet-stream" : contentType;
             if (!string.IsNullOrEmpty(fileName))
                 response.AppendHeader("Content-Disposition", string.Format("attachment; filename=\"{0}\"", fileName));
