@@ -119,7 +119,7 @@ namespace Privobex.Web.Handlers
         private static object ConvertText(string text, Type type)
         {
             if (type == typeof(string))
-                return text;
+                return UnescapeText(text);
             if (text == null)
                 return null; // null coalesce will happen elsewhere
 
