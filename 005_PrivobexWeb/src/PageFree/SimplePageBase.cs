@@ -60,11 +60,19 @@ namespace Privobex.Web.PageFree
         public void IncludeClientResource(IClientResource script) => this.ctlClientResourceManager.IncludeClientResource(script);
         /// <summary>
         /// When the forms cookie is missing, a fixed placeholder is used. A post passes the check
-        /// only if its hidden field holds the same value as the cookie.
+        /// only if its hidden field holds the same value as the one derived from the cookie.
         /// </summary>
         private string FormAuthToken =>
-            this.Context?.Request.Cookies[System.Web.Security.FormsAuthentication.FormsCookieName]?.Value ??
+            HashToken(this.Context?.Request.Cookies[System.Web.Security.FormsAuthentication.FormsCookieName]?.Value) ??
             "uninclused";
+
+        private static string HashToken(string value)
+        {
+            if (value == null)
+                return null;
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+                return Convert.ToBase64String(sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(value)));
+        }
 
         void IHttpHandler.ProcessRequest(HttpContext context) => this.ProcessRequest(context);
 
@@ -262,13 +270,14 @@ namespace Privobex.Web.PageFree
             {
                 var c = controls[i];
 
+                var childPolicy = idPolicy;
                 if (c is IMandatoryClientIdPolicyContainer)
-                    idPolicy = ((IMandatoryClientIdPolicyContainer)c).IsIdRequired ?? idPolicy;
+                    childPolicy = ((IMandatoryClientIdPolicyContainer)c).IsIdRequired ?? idPolicy;
 
                 string generatedId = MakeName(i, "_", parentId);
                 string generatedKey = MakeName(i, "~", parentKey);
 
-                if (idPolicy == true && string.IsNullOrEmpty(c.ID))
+                if (childPolicy == true && string.IsNullOrEmpty(c.ID))
                     c.ID = generatedId;
 
                 var psc = c as ISimplePostControl;
@@ -284,7 +293,7 @@ namespace Privobex.Web.PageFree
                     this.formRequired = true;
                 }
 
-                ProcessControls(c.Controls, idPolicy, generatedId, generatedKey, postValues);
+                ProcessControls(c.Controls, childPolicy, generatedId, generatedKey, postValues);
             }
         }
         private void ProcessControlTree()
