@@ -13,10 +13,10 @@ namespace Privobex.Web
     {
         /// <summary>
         /// Static, so it is shared by every module instance and every HttpApplication in the app
-        /// domain. BeginFirstRequest therefore runs once per app domain, not once per application
-        /// instance.
+        /// domain. BeginFirstRequest runs once per derived module type in the app domain, not once
+        /// per application instance.
         /// </summary>
-        private static bool firstRequest = true;
+        private static readonly System.Collections.Generic.HashSet<System.Type> startedTypes = new System.Collections.Generic.HashSet<System.Type>();
         private static readonly object @lock = new object();
 
         /// <summary>
@@ -41,9 +41,8 @@ namespace Privobex.Web
             {
                 // The lock keeps concurrent first requests from each running BeginFirstRequest.
                 lock (@lock)
-                    if (firstRequest)
+                    if (startedTypes.Add(this.GetType()))
                     {
-                        firstRequest = false;
                         this.BeginFirstRequest((HttpApplication)s);
                     }
             };
@@ -61,6 +60,8 @@ namespace Privobex.Web
             try
             {
                 var ticket = FormsAuthentication.Decrypt(cookie.Value);
+                if (ticket.Expired)
+                    return;
                 // RenewTicketIfOld returns a new instance only when sliding renewal applies.
                 // Reference inequality therefore means the cookie must be reissued.
                 var renewedTicket = FormsAuthentication.RenewTicketIfOld(ticket);
