@@ -72,8 +72,9 @@ namespace Privobex.Otter.Den
                 return false;
 
             // A product listed without a version falls back to the extension's own SDK version; if
-            // both are null the comparison is false, so the extension counts as incompatible.
-            return (compatSdkVersion ?? this.SdkVersion) <= version;
+            // both are null the extension counts as incompatible.
+            var requiredVersion = compatSdkVersion ?? this.SdkVersion;
+            return requiredVersion != null && requiredVersion <= version;
         }
 
         /// <summary>
