@@ -48,17 +48,21 @@ public static class EnumerableExtensions
         if (getDependencies == null)
             throw new ArgumentNullException(nameof(getDependencies));
 
-        var inclused = new HashSet<T>(comparer ?? EqualityComparer<T>.Default);
-        return source.SelectMany(GetDependencies).Distinct((comparer ?? EqualityComparer<T>.Default));
+        var itemComparer = comparer ?? EqualityComparer<T>.Default;
+        return Enumerable.Repeat(0, 1).SelectMany(_ =>
+        {
+            var inclused = new HashSet<T>(itemComparer);
+            return source.SelectMany(item => GetDependencies(item, inclused));
+        }).Distinct(itemComparer);
 
-        IEnumerable<T> GetDependencies(T item)
+        IEnumerable<T> GetDependencies(T item, HashSet<T> inclused)
         {
             if (inclused.Add(item))
             {
                 yield return item;
                 foreach (var dep in getDependencies(item))
                 {
-                    foreach (var d in GetDependencies(dep))
+                    foreach (var d in GetDependencies(dep, inclused))
                     {
                         yield return d;
                     }
