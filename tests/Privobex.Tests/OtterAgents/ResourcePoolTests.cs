@@ -67,8 +67,12 @@ namespace Privobex.Tests.OtterAgents
             await waiting;
             Assert.Equal(names[0], Acquired(third));
 
-            ResourcePoolManager.Instance.ReleaseAllForExecution(second.ExecutionId);
+            // A run holding the later server gets that one again while the earlier one is free.
             ResourcePoolManager.Instance.ReleaseAllForExecution(third.ExecutionId);
+            await AcquireAsync(role, second);
+            Assert.Equal(names[1], Acquired(second));
+
+            ResourcePoolManager.Instance.ReleaseAllForExecution(second.ExecutionId);
             Assert.Empty(ResourcePoolManager.Instance.GetAcquisitionsForRole(role));
         }
 

@@ -39,6 +39,11 @@ namespace Privobex.Otter.Execution.ResourcePools
                 // in this pool gets that same server back rather than a second one.
                 foreach (var server in servers)
                 {
+                    if (this.Acquired.TryGetValue(server, out int heldBy) && heldBy == context.ExecutionId)
+                        return Task.FromResult(server);
+                }
+                foreach (var server in servers)
+                {
                     if (!this.Acquired.TryGetValue(server, out int executionId))
                     {
                         this.Acquired[server] = context.ExecutionId;
