@@ -118,17 +118,20 @@ namespace Privobex.Otter.Execution.ResourcePools
         /// </summary>
         public void LogAcquisitions(ILogSink log)
         {
-            LogSink.LogDebug(log, "Total acquisitions: " + this.Acquisitions.Count.ToString());
-            foreach (var acquisition in this.Acquisitions)
+            lock (this.Acquisitions)
             {
-                LogSink.LogDebug(log, "Role: " + AH.CoalesceString(acquisition.Key, "(global)"));
-                LogSink.LogDebug(log, "\tAcquired servers:");
-                foreach (var server in acquisition.Value.Acquired)
-                    LogSink.LogDebug(log, $"\t - Server: {server.Key.Name}; ID={server.Key.Id}; ExecId: {server.Value}");
+                LogSink.LogDebug(log, "Total acquisitions: " + this.Acquisitions.Count.ToString());
+                foreach (var acquisition in this.Acquisitions)
+                {
+                    LogSink.LogDebug(log, "Role: " + AH.CoalesceString(acquisition.Key, "(global)"));
+                    LogSink.LogDebug(log, "\tAcquired servers:");
+                    foreach (var server in acquisition.Value.Acquired)
+                        LogSink.LogDebug(log, $"\t - Server: {server.Key.Name}; ID={server.Key.Id}; ExecId: {server.Value}");
 
-                LogSink.LogDebug(log, "\tQueued count: " + acquisition.Value.Queued.Count.ToString());
-                foreach (var queued in acquisition.Value.Queued)
-                    LogSink.LogDebug(log, "\t - " + queued.ToString());
+                    LogSink.LogDebug(log, "\tQueued count: " + acquisition.Value.Queued.Count.ToString());
+                    foreach (var queued in acquisition.Value.Queued)
+                        LogSink.LogDebug(log, "\t - " + queued.ToString());
+                }
             }
         }
     }
