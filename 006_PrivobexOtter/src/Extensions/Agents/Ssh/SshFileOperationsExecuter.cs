@@ -298,9 +298,9 @@ namespace Privobex.Otter.Extensions.Agents.Ssh
             if (string.IsNullOrEmpty(targetFileName))
                 throw new ArgumentNullException(nameof(targetFileName));
 
-            // The semicolon means zip runs even when cd fails; -r recurses and -y stores symbolic
+            // The && means zip runs only when cd succeeds; -r recurses and -y stores symbolic
             // links as links rather than their targets.
-            var command = "cd \"" + EscapeQuoted(sourcePath) + "\"; zip -ry \"" + EscapeQuoted(targetFileName) + "\" *";
+            var command = "cd \"" + EscapeQuoted(sourcePath) + "\" && zip -ry \"" + EscapeQuoted(targetFileName) + "\" *";
             var result = await this.session.ExecuteCommandAsync(command, CancellationToken.None).ConfigureAwait(false);
             if (result.ExitCode != 0)
                 throw new IOException(string.Join(" ", result.Error));
@@ -312,9 +312,8 @@ namespace Privobex.Otter.Extensions.Agents.Ssh
             if (string.IsNullOrEmpty(targetPath))
                 throw new ArgumentNullException(nameof(targetPath));
 
-            // -o always overwrites existing files, so the overwrite argument has no effect on the
-            // command.
-            var result = await this.session.ExecuteCommandAsync("unzip -o \"" + EscapeQuoted(sourceFileName) + "\" -d \"" + EscapeQuoted(targetPath) + '"', CancellationToken.None).ConfigureAwait(false);
+            // -o overwrites existing files and -n keeps them, chosen by the overwrite argument.
+            var result = await this.session.ExecuteCommandAsync("unzip " + (overwrite ? "-o" : "-n") + " \"" + EscapeQuoted(sourceFileName) + "\" -d \"" + EscapeQuoted(targetPath) + '"', CancellationToken.None).ConfigureAwait(false);
             if (result.ExitCode != 0)
                 throw new IOException(string.Join(" ", result.Error));
         }
