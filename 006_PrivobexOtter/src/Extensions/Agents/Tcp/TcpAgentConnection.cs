@@ -78,9 +78,9 @@ namespace Privobex.Otter.Extensions.Agents.Tcp
         IRemoteProcess IRemoteProcessExecuter.CreateProcess(RemoteProcessStartInfo startInfo) => this.client.CreateProcess(startInfo);
 
         /// <summary>
-        /// The cancellation token is not passed to the client.
+        /// The cancellation token is passed to the client.
         /// </summary>
-        Task<object> IRemoteJobExecuter.ExecuteJobAsync(RemoteJob job, System.Threading.CancellationToken cancellationToken) => this.client.ExecuteJobAsync(job);
+        Task<object> IRemoteJobExecuter.ExecuteJobAsync(RemoteJob job, System.Threading.CancellationToken cancellationToken) => this.client.ExecuteJobAsync(job, cancellationToken);
         Task<object> IRemoteMethodExecuter.InvokeMethodAsync(MethodBase method, object instance, object[] parameters) => this.client.InvokeMethodAsync(method, instance, parameters);
 
         protected internal override async Task InitiateRestartAsync(TimeSpan gracePeriod, System.Threading.CancellationToken cancellationToken)
