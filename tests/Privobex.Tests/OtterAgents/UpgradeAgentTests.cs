@@ -107,6 +107,17 @@ namespace Privobex.Tests.OtterAgents
             using (var server = new PackageServer(Package(("PrivobexAgentService.exe", Path.Combine(bin, "Privobex.Tests.dll")), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.Agents.dll")))))
                 Assert.Contains("The agent executable in the downloaded file has an invalid public key.", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages);
 
+            // So is one changed after signing: it still names the right public key.
+            var exe = File.ReadAllBytes(Path.Combine(bin, AgentProcess.ExeName));
+            var text = System.Text.Encoding.Unicode.GetBytes("Service removed.");
+            int at = Enumerable.Range(0, exe.Length - text.Length).First(i => exe.Skip(i).Take(text.Length).SequenceEqual(text));
+            exe[at] = (byte)'s';
+            var changed = Path.Combine(Path.GetTempPath(), Unique("changed") + ".exe");
+            File.WriteAllBytes(changed, exe);
+            using (var server = new PackageServer(Package(("PrivobexAgentService.exe", changed), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.Agents.dll")))))
+                Assert.Contains("The agent executable in the downloaded file has an invalid public key.", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages);
+            File.Delete(changed);
+
             var package = Package(("PrivobexAgentService.exe", Path.Combine(bin, AgentProcess.ExeName)), ("Privobex.Agents.dll", Path.Combine(bin, "Privobex.Agents.dll")));
             using (var server = new PackageServer(package))
                 Assert.Contains(" does not use the PrivobexAgent.", string.Join("\n", (await UpgradeAsync(server.Url + "agent.zip", localServer)).Messages));

@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Privobex.Agents;
 using Inedo.Diagnostics;
+using Mono.Security;
 using Inedo.ExecutionEngine.Executer;
 using Privobex.IO;
 using Privobex.Otter.Data;
@@ -224,14 +225,18 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                                 extractEntry("Privobex.Agents.dll");
 
                                 log.LogInformation("Verifying agent public key...");
-                                // The downloaded executable must carry the same public key as the
-                                // assembly containing AgentEndpoint; an unsigned file has no key
-                                // and is rejected.
+                                // The downloaded executable and library must carry a valid strong-name
+                                // signature with the same public key as the assembly containing
+                                // AgentEndpoint; an unsigned file has no key and is rejected.
                                 var currentAssembly = typeof(AgentEndpoint).Assembly;
-                                byte[] downloadedPublicKey = AssemblyName.GetAssemblyName(Path.Combine(tempPath, "PrivobexAgentService.exe")).GetPublicKey();
-                                if (downloadedPublicKey == null || !currentAssembly.GetName().GetPublicKey().SequenceEqual(downloadedPublicKey))
+                                byte[] expectedPublicKey = currentAssembly.GetName().GetPublicKey();
+                                if (!IsSignedWith(Path.Combine(tempPath, "PrivobexAgentService.exe"), expectedPublicKey))
                                 {
                                     throw new ExecutionFailureException("The agent executable in the downloaded file has an invalid public key.");
+                                }
+                                if (!IsSignedWith(Path.Combine(tempPath, "Privobex.Agents.dll"), expectedPublicKey))
+                                {
+                                    throw new ExecutionFailureException("The agent library in the downloaded file has an invalid public key.");
                                 }
 
                                 log.LogInformation("Download and verification complete.");
@@ -264,6 +269,15 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                     return null;
                 }
             }
+        }
+
+        private static bool IsSignedWith(string path, byte[] expectedPublicKey)
+        {
+            byte[] publicKey = AssemblyName.GetAssemblyName(path).GetPublicKey();
+            if (publicKey == null || publicKey.Length == 0 || !expectedPublicKey.SequenceEqual(publicKey))
+                return false;
+
+            return new StrongName(publicKey).Verify(path);
         }
 
         /// <summary>
