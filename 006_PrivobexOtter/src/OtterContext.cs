@@ -40,6 +40,9 @@ namespace Privobex.Otter
         public int? ServerId { get; private set; }
         public int? ServerRoleId { get; private set; }
         public int? JobId { get; private set; }
+
+        public bool Equals(OtterContext other) => other is not null && (this.EnvironmentId, this.ServerId, this.ServerRoleId, this.JobId) == (other.EnvironmentId, other.ServerId, other.ServerRoleId, other.JobId);
+        public override int GetHashCode() => (this.EnvironmentId, this.ServerId, this.ServerRoleId, this.JobId).GetHashCode();
         
         /// <summary>
         /// This context never carries an execution or a raft, so both always report null.
