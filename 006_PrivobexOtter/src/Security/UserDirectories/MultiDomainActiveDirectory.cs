@@ -197,7 +197,8 @@ namespace Privobex.Otter.Security.UserDirectories
                 {
                     searcher.Filter = filter;
 
-                    foreach (SearchResult sr in searcher.FindAll())
+                    using (var results = searcher.FindAll())
+                    foreach (SearchResult sr in results)
                     {
                         var resultId = DomainId.GetFromSearchResult(sr);
                         if (resultId != null)
