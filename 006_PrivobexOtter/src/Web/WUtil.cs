@@ -108,7 +108,7 @@ namespace Privobex.Otter.Web
         /// Only root-relative paths pass. A value starting with "//" would point at another host,
         /// so it is rejected.
         /// </summary>
-        public static bool IsLocalUrl(string url) => !string.IsNullOrEmpty(url) && url.StartsWith("/") && !url.StartsWith("//");
+        public static bool IsLocalUrl(string url) => !string.IsNullOrEmpty(url) && url.StartsWith("/") && !url.StartsWith("//") && !url.StartsWith("/\\");
 
         public static class TimeSpan
         {
