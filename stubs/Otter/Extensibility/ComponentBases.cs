@@ -1,6 +1,6 @@
 // Stand-in for the SDK's persisted component bases that Factory builds from database rows
 // (Privobex.Extensibility.Agents.Agent, Privobex.Extensibility.Credentials.ResourceCredentials);
-// the members their implementations need are added in other parts.
+// with the members their implementations need.
 namespace Privobex.Extensibility.Agents
 {
     /// <summary>A server's connection to run operations through.</summary>

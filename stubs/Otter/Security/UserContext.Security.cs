@@ -1,4 +1,4 @@
-// Replaces the SDK's current-user context (Inedo.Security.UserContext), part 2: the user's directory and privilege checks.
+// Replaces the SDK's current-user context (Inedo.Security.UserContext): the user's directory and privilege checks.
 using System;
 using System.Security;
 using Privobex.Extensibility.UserDirectories;

@@ -98,7 +98,7 @@ namespace Privobex.Otter.Extensions.Agents.Tcp
         }
         protected internal override async Task<bool> IsFinishedRestartingAsync(System.Threading.CancellationToken cancellationToken)
         {
-            // #71268: Agent restart reports success but isn't actually ready to execute future calls
+            // Agent restart reports success but isn't actually ready to execute future calls
             try
             {
                 // Ready only when a fresh connection succeeds, not when the restart reports
