@@ -895,7 +895,7 @@ namespace Privobex.Agents.Ssh
 
             if (lines.Count > 0)
             {
-                int start2 = 0;
+                int firstLineIndex = 0;
 
                 // The first line found completes the text left over from earlier chunks.
                 if (this.remainder.Count > 0)
@@ -903,10 +903,10 @@ namespace Privobex.Agents.Ssh
                     this.remainder.AddRange(lines[0]);
                     this.lineDecoded(this.encoding.GetString(this.remainder.ToArray()));
                     this.remainder.Clear();
-                    start2 = 1;
+                    firstLineIndex = 1;
                 }
 
-                for (int i = start2; i < lines.Count; i++)
+                for (int i = firstLineIndex; i < lines.Count; i++)
                 {
                     var line = lines[i];
                     this.lineDecoded(this.encoding.GetString(line.Array, line.Offset, line.Count));

@@ -31,11 +31,11 @@ namespace Privobex.Agents.Ssh
         {
             if (password == null)
                 throw new System.ArgumentNullException(nameof(password));
-            var str = new SecureString();
+            var securePassword = new SecureString();
             foreach (var c in password)
-                str.AppendChar(c);
-            str.MakeReadOnly();
-            this.Password = str;
+                securePassword.AppendChar(c);
+            securePassword.MakeReadOnly();
+            this.Password = securePassword;
         }
 
         /// <summary>

@@ -229,7 +229,7 @@ namespace Privobex.Agents.Ssh
         {
             using (var combinedCancel = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken, this.session.DisposeToken))
             {
-                this.channel = await this.session.InvokeHandleAsync(() => NativeMethods.libssh2_channel_open_ex(this.session.session, "session", (uint)"session".Length, 2097152u, 32768u, IntPtr.Zero, 0u), combinedCancel.Token, IntPtr.Zero).ConfigureAwait(false);
+                this.channel = await this.session.InvokeHandleAsync(() => NativeMethods.libssh2_channel_open_ex(this.session.session, "session", (uint)"session".Length, NativeMethods.CHANNEL_WINDOW_DEFAULT, NativeMethods.CHANNEL_PACKET_DEFAULT, IntPtr.Zero, 0u), combinedCancel.Token, IntPtr.Zero).ConfigureAwait(false);
                 try
                 {
                     combinedCancel.Token.ThrowIfCancellationRequested();

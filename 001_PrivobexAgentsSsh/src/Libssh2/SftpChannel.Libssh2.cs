@@ -56,12 +56,12 @@ namespace Privobex.Agents.Ssh.Libssh2
             var flags = Libssh2SftpChannel.Convert(fileAccess, fileMode);
             // The native string has to stay pinned until the awaited open returns, so the using
             // block encloses the await.
-            using (MarshaledString fileName2 = new MarshaledString(fileName))
+            using (MarshaledString nativeFileName = new MarshaledString(fileName))
             {
                 // The final 0 asks libssh2 for a file handle rather than a directory handle;
                 // compare the 1 in ListDirectoryAsync.
-                var handle1 = await this.session.InvokeHandleAsync((Func<IntPtr>)(() => NativeMethods.libssh2_sftp_open_ex(this.sftp, fileName2.Pointer, fileName2.Length, flags, permissions.OctalValue, 0)), this.disposer.Token, this.sftp).ConfigureAwait(false);
-                var sftpStream = new SftpStream(handle1, (NativeMethods.SftpFxf)flags, this);
+                var fileHandle = await this.session.InvokeHandleAsync((Func<IntPtr>)(() => NativeMethods.libssh2_sftp_open_ex(this.sftp, nativeFileName.Pointer, nativeFileName.Length, flags, permissions.OctalValue, 0)), this.disposer.Token, this.sftp).ConfigureAwait(false);
+                var sftpStream = new SftpStream(fileHandle, (NativeMethods.SftpFxf)flags, this);
                 lock (this.streams)
                     this.streams.Add(sftpStream);
                 return (Stream)sftpStream;
@@ -82,11 +82,11 @@ namespace Privobex.Agents.Ssh.Libssh2
             List<SftpFileInfo> files = new List<SftpFileInfo>();
             try
             {
-                using (MarshaledString directoryName2 = new MarshaledString(directoryName))
+                using (MarshaledString nativeDirectoryName = new MarshaledString(directoryName))
                 {
                     // Opened as a directory: the last argument is 1, and the mode is 0 because
                     // nothing is created.
-                    var ptr = await this.session.InvokeHandleAsync((Func<IntPtr>)(() => NativeMethods.libssh2_sftp_open_ex(this.sftp, directoryName2.Pointer, directoryName2.Length, NativeMethods.SftpFxf.Read, 0, 1)), this.disposer.Token, this.sftp).ConfigureAwait(false);
+                    var directoryHandle = await this.session.InvokeHandleAsync((Func<IntPtr>)(() => NativeMethods.libssh2_sftp_open_ex(this.sftp, nativeDirectoryName.Pointer, nativeDirectoryName.Length, NativeMethods.SftpFxf.Read, 0, 1)), this.disposer.Token, this.sftp).ConfigureAwait(false);
                     try
                     {
                         // Each entry name must fit in these 1024 bytes. The value returned is the
@@ -96,14 +96,14 @@ namespace Privobex.Agents.Ssh.Libssh2
                         // The Linux attribute layout has a different size, so the buffer is sized
                         // for whichever struct will be read back and then converted to
                         // SFTP_ATTRIBUTES.
-                        int num = Config.IsLinux ? Marshal.SizeOf(typeof(NativeMethods.SFTP_ATTRIBUTES_LINUX)) : Marshal.SizeOf(typeof(NativeMethods.SFTP_ATTRIBUTES));
-                        byte[] attrsData4 = new byte[num];
+                        int attrsSize = Config.IsLinux ? Marshal.SizeOf(typeof(NativeMethods.SFTP_ATTRIBUTES_LINUX)) : Marshal.SizeOf(typeof(NativeMethods.SFTP_ATTRIBUTES));
+                        byte[] attrsData = new byte[attrsSize];
                         while (true)
                         {
                             // Native code writes through raw addresses into these three arrays, so
                             // they stay pinned across the awaited readdir call. They are released
                             // after each entry.
-                            GCHandle attrsHandle = GCHandle.Alloc(attrsData4, GCHandleType.Pinned);
+                            GCHandle attrsHandle = GCHandle.Alloc(attrsData, GCHandleType.Pinned);
                             try
                             {
                                 GCHandle bufferHandle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
@@ -112,18 +112,18 @@ namespace Privobex.Agents.Ssh.Libssh2
                                     GCHandle longentryHandle = GCHandle.Alloc(longentry, GCHandleType.Pinned);
                                     try
                                     {
-                                        int rc = await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_readdir_ex(ptr, bufferHandle.AddrOfPinnedObject(), new IntPtr(buffer.Length), longentryHandle.AddrOfPinnedObject(), new IntPtr(longentry.Length), attrsHandle.AddrOfPinnedObject())), this.disposer.Token, this.sftp).ConfigureAwait(false);
+                                        int rc = await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_readdir_ex(directoryHandle, bufferHandle.AddrOfPinnedObject(), new IntPtr(buffer.Length), longentryHandle.AddrOfPinnedObject(), new IntPtr(longentry.Length), attrsHandle.AddrOfPinnedObject())), this.disposer.Token, this.sftp).ConfigureAwait(false);
                                         // A result of zero or less ends the loop, which is how the
                                         // end of the listing is reached.
                                         if (rc > 0)
                                         {
-                                            string fn = Encoding.UTF8.GetString(buffer, 0, rc);
-                                            if (fn != "." && fn != "..")
+                                            string entryName = Encoding.UTF8.GetString(buffer, 0, rc);
+                                            if (entryName != "." && entryName != "..")
                                             {
                                                 if (Config.IsLinux)
-                                                    files.Add(new SftpFileInfo(this.CombinePath(directoryName, fn), (NativeMethods.SFTP_ATTRIBUTES)Marshal.PtrToStructure<NativeMethods.SFTP_ATTRIBUTES_LINUX>(attrsHandle.AddrOfPinnedObject())));
+                                                    files.Add(new SftpFileInfo(this.CombinePath(directoryName, entryName), (NativeMethods.SFTP_ATTRIBUTES)Marshal.PtrToStructure<NativeMethods.SFTP_ATTRIBUTES_LINUX>(attrsHandle.AddrOfPinnedObject())));
                                                 else
-                                                    files.Add(new SftpFileInfo(this.CombinePath(directoryName, fn), Marshal.PtrToStructure<NativeMethods.SFTP_ATTRIBUTES>(attrsHandle.AddrOfPinnedObject())));
+                                                    files.Add(new SftpFileInfo(this.CombinePath(directoryName, entryName), Marshal.PtrToStructure<NativeMethods.SFTP_ATTRIBUTES>(attrsHandle.AddrOfPinnedObject())));
                                             }
                                         }
                                         else
@@ -149,7 +149,7 @@ namespace Privobex.Agents.Ssh.Libssh2
                     {
                         // Runs even if reading fails part-way, so the directory handle is always
                         // closed.
-                        NativeMethods.libssh2_sftp_close_handle(ptr);
+                        NativeMethods.libssh2_sftp_close_handle(directoryHandle);
                     }
                 }
             }
@@ -169,11 +169,11 @@ namespace Privobex.Agents.Ssh.Libssh2
         {
             if (this.disposed)
                 throw new ObjectDisposedException(nameof(Libssh2SftpChannel));
-            using (MarshaledString fileName2 = new MarshaledString(fileName))
+            using (MarshaledString nativeFileName = new MarshaledString(fileName))
             {
                 try
                 {
-                    await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_unlink_ex(this.sftp, fileName2.Pointer, fileName2.Length)), this.disposer.Token, this.sftp).ConfigureAwait(false);
+                    await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_unlink_ex(this.sftp, nativeFileName.Pointer, nativeFileName.Length)), this.disposer.Token, this.sftp).ConfigureAwait(false);
                 }
                 catch (SftpException ex) when (ex.SftpErrorCode == 2)
                 {
@@ -191,11 +191,11 @@ namespace Privobex.Agents.Ssh.Libssh2
                 throw new ObjectDisposedException(nameof(Libssh2SftpChannel));
             if (string.IsNullOrEmpty(path))
                 throw new ArgumentNullException(nameof(path));
-            using (MarshaledString path2 = new MarshaledString(path))
+            using (MarshaledString nativePath = new MarshaledString(path))
             {
                 try
                 {
-                    await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_mkdir_ex(this.sftp, path2.Pointer, path2.Length, mode.OctalValue)), this.disposer.Token, this.sftp).ConfigureAwait(false);
+                    await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_mkdir_ex(this.sftp, nativePath.Pointer, nativePath.Length, mode.OctalValue)), this.disposer.Token, this.sftp).ConfigureAwait(false);
                 }
                 catch (SftpException ex) when (ex.SftpErrorCode == 2)
                 {
@@ -213,11 +213,11 @@ namespace Privobex.Agents.Ssh.Libssh2
                 throw new ObjectDisposedException(nameof(Libssh2SftpChannel));
             if (string.IsNullOrEmpty(path))
                 throw new ArgumentNullException(nameof(path));
-            using (MarshaledString path2 = new MarshaledString(path))
+            using (MarshaledString nativePath = new MarshaledString(path))
             {
                 try
                 {
-                    await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_rmdir_ex(this.sftp, path2.Pointer, path2.Length)), this.disposer.Token, this.sftp).ConfigureAwait(false);
+                    await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_rmdir_ex(this.sftp, nativePath.Pointer, nativePath.Length)), this.disposer.Token, this.sftp).ConfigureAwait(false);
                 }
                 catch (SftpException ex) when (ex.SftpErrorCode == 2)
                 {
@@ -244,10 +244,10 @@ namespace Privobex.Agents.Ssh.Libssh2
             {
                 try
                 {
-                    SftpFileInfo fileInfoAsync = await this.GetFileInfoAsync(targetFileName).ConfigureAwait(false);
-                    if (fileInfoAsync != null)
+                    SftpFileInfo targetInfo = await this.GetFileInfoAsync(targetFileName).ConfigureAwait(false);
+                    if (targetInfo != null)
                     {
-                        if (fileInfoAsync.IsDirectory)
+                        if (targetInfo.IsDirectory)
                             await this.DeleteDirectoryAsync(targetFileName).ConfigureAwait(false);
                         else
                             await this.DeleteFileAsync(targetFileName).ConfigureAwait(false);
@@ -276,14 +276,14 @@ namespace Privobex.Agents.Ssh.Libssh2
                 throw new ArgumentNullException(nameof(path));
             // Sized per platform for the same reason as in ListDirectoryAsync.
             byte[] attrsData = new byte[Config.IsLinux ? Marshal.SizeOf(typeof(NativeMethods.SFTP_ATTRIBUTES_LINUX)) : Marshal.SizeOf(typeof(NativeMethods.SFTP_ATTRIBUTES))];
-            using (MarshaledString path2 = new MarshaledString(path))
+            using (MarshaledString nativePath = new MarshaledString(path))
             {
                 GCHandle attrsHandle = GCHandle.Alloc(attrsData, GCHandleType.Pinned);
                 try
                 {
                     try
                     {
-                        await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_stat_ex(this.sftp, path2.Pointer, path2.Length, 0, attrsHandle.AddrOfPinnedObject())), this.disposer.Token, this.sftp).ConfigureAwait(false);
+                        await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_stat_ex(this.sftp, nativePath.Pointer, nativePath.Length, NativeMethods.LIBSSH2_SFTP_STAT, attrsHandle.AddrOfPinnedObject())), this.disposer.Token, this.sftp).ConfigureAwait(false);
                         unsafe
                         {
                             if (Config.IsLinux)
@@ -318,7 +318,7 @@ namespace Privobex.Agents.Ssh.Libssh2
             if (modifiedTime.HasValue || mode.HasValue)
             {
                 byte[] attrsData = new byte[Config.IsLinux ? Marshal.SizeOf(typeof(NativeMethods.SFTP_ATTRIBUTES_LINUX)) : Marshal.SizeOf(typeof(NativeMethods.SFTP_ATTRIBUTES))];
-                using (MarshaledString path2 = new MarshaledString(path))
+                using (MarshaledString nativePath = new MarshaledString(path))
                 {
                     GCHandle attrsHandle = GCHandle.Alloc(attrsData, GCHandleType.Pinned);
                     try
@@ -333,14 +333,14 @@ namespace Privobex.Agents.Ssh.Libssh2
                                 {
                                     // This bit covers both times, so atime is set to the same
                                     // value as mtime rather than left at zero.
-                                    pointer->flags |= 8U;
+                                    pointer->flags |= NativeMethods.LIBSSH2_SFTP_ATTR_ACMODTIME;
                                     pointer->mtime = pointer->atime = (uint)SftpFileInfo.ToUnixTime(modifiedTime.Value);
                                 }
                                 if (mode.HasValue)
                                 {
                                     // Paired with the permissions field. Without this bit the
                                     // server ignores the mode.
-                                    pointer->flags |= 4U;
+                                    pointer->flags |= NativeMethods.LIBSSH2_SFTP_ATTR_PERMISSIONS;
                                     pointer->permissions = (uint)mode.Value.OctalValue;
                                 }
                             }
@@ -350,12 +350,12 @@ namespace Privobex.Agents.Ssh.Libssh2
                                 NativeMethods.SFTP_ATTRIBUTES* pointer = (NativeMethods.SFTP_ATTRIBUTES*)ptr.ToPointer();
                                 if (modifiedTime.HasValue)
                                 {
-                                    pointer->flags |= 8U;
+                                    pointer->flags |= NativeMethods.LIBSSH2_SFTP_ATTR_ACMODTIME;
                                     pointer->mtime = pointer->atime = (uint)SftpFileInfo.ToUnixTime(modifiedTime.Value);
                                 }
                                 if (mode.HasValue)
                                 {
-                                    pointer->flags |= 4U;
+                                    pointer->flags |= NativeMethods.LIBSSH2_SFTP_ATTR_PERMISSIONS;
                                     pointer->permissions = (uint)mode.Value.OctalValue;
                                 }
                             }
@@ -364,7 +364,7 @@ namespace Privobex.Agents.Ssh.Libssh2
                         {
                             // Type 2 makes libssh2 send a set-stat with the prepared attributes
                             // instead of reading them.
-                            await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_stat_ex(this.sftp, path2.Pointer, path2.Length, 2, attrsHandle.AddrOfPinnedObject())), this.disposer.Token, this.sftp).ConfigureAwait(false);
+                            await this.session.InvokeAsync((Func<int>)(() => NativeMethods.libssh2_sftp_stat_ex(this.sftp, nativePath.Pointer, nativePath.Length, NativeMethods.LIBSSH2_SFTP_SETSTAT, attrsHandle.AddrOfPinnedObject())), this.disposer.Token, this.sftp).ConfigureAwait(false);
                         }
                         catch (SftpException ex) when (ex.SftpErrorCode == 2)
                         {
@@ -395,11 +395,11 @@ namespace Privobex.Agents.Ssh.Libssh2
                 return;
             if (disposing)
             {
-                SftpStream[] sftpStreamArray;
+                SftpStream[] openStreams;
                 // Copied under the lock so that the streams are disposed outside it.
                 lock (this.streams)
-                    sftpStreamArray = this.streams.ToArray();
-                foreach (SftpStream sftpStream in sftpStreamArray)
+                    openStreams = this.streams.ToArray();
+                foreach (SftpStream sftpStream in openStreams)
                 {
                     try
                     {
@@ -426,35 +426,34 @@ namespace Privobex.Agents.Ssh.Libssh2
         /// </summary>
         private static NativeMethods.SftpFxf Convert(FileAccess access, FileMode mode)
         {
-            NativeMethods.SftpFxf sftpFxf1 = NativeMethods.SftpFxf.Clear;
+            NativeMethods.SftpFxf accessFlags = NativeMethods.SftpFxf.Clear;
             if ((access & FileAccess.Read) != 0)
-                sftpFxf1 |= NativeMethods.SftpFxf.Read;
+                accessFlags |= NativeMethods.SftpFxf.Read;
             if ((access & FileAccess.Write) != 0)
-                sftpFxf1 |= NativeMethods.SftpFxf.Write;
-            NativeMethods.SftpFxf sftpFxf2 = sftpFxf1;
-            NativeMethods.SftpFxf sftpFxf3;
+                accessFlags |= NativeMethods.SftpFxf.Write;
+            NativeMethods.SftpFxf modeFlags;
             switch (mode)
             {
                 case FileMode.Open:
-                    sftpFxf3 = NativeMethods.SftpFxf.Exists;
+                    modeFlags = NativeMethods.SftpFxf.Exists;
                     break;
                 case FileMode.Append:
-                    sftpFxf3 = NativeMethods.SftpFxf.Append | NativeMethods.SftpFxf.Create;
+                    modeFlags = NativeMethods.SftpFxf.Append | NativeMethods.SftpFxf.Create;
                     break;
                 case FileMode.CreateNew:
                     // Exists is LIBSSH2_FXF_EXCL (0x20): with Create the open fails on an existing file.
-                    sftpFxf3 = NativeMethods.SftpFxf.Create | NativeMethods.SftpFxf.Exists;
+                    modeFlags = NativeMethods.SftpFxf.Create | NativeMethods.SftpFxf.Exists;
                     break;
                 case FileMode.Create:
-                    sftpFxf3 = NativeMethods.SftpFxf.Create | NativeMethods.SftpFxf.Truncate;
+                    modeFlags = NativeMethods.SftpFxf.Create | NativeMethods.SftpFxf.Truncate;
                     break;
                 case FileMode.OpenOrCreate:
-                    sftpFxf3 = NativeMethods.SftpFxf.Create;
+                    modeFlags = NativeMethods.SftpFxf.Create;
                     break;
                 default:
                     throw new ArgumentException("Invalid file mode.");
             }
-            return sftpFxf2 | sftpFxf3;
+            return accessFlags | modeFlags;
         }
     }
 }
