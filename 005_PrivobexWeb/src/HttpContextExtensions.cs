@@ -31,9 +31,9 @@ namespace Privobex.Web
             if (!string.IsNullOrEmpty(etag))
                 context.Response.Cache.SetETag(etag);
 
-            string reqif = context.Request.Headers["If-Modified-Since"];
-            if (reqif != null
-                && DateTime.TryParse(reqif, out DateTime date)
+            string ifModifiedSince = context.Request.Headers["If-Modified-Since"];
+            if (ifModifiedSince != null
+                && DateTime.TryParse(ifModifiedSince, out DateTime date)
                 && date.AddMinutes(1) >= lastModified)
             {
                 context.Response.StatusCode = 304;

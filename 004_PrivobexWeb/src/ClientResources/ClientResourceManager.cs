@@ -158,14 +158,14 @@ namespace Privobex.Web.ClientResources
             string aggregation = null;
             foreach (var resource in this.resources)
             {
-                var resaggregat = this.aggregatedResources.GetValueOrDefault(resource.Key);
-                if (resaggregat != aggregation)
+                var resourceAggregate = this.aggregatedResources.GetValueOrDefault(resource.Key);
+                if (resourceAggregate != aggregation)
                 {
                     if (aggregation != null)
                         writer.WriteLine($"<!-- End Aggregate {aggregation} -->");
-                    aggregation = resaggregat;
+                    aggregation = resourceAggregate;
                     if (aggregation != null)
-                        writer.WriteLine($"<!-- Begin Aggregate {resaggregat} -->");
+                        writer.WriteLine($"<!-- Begin Aggregate {resourceAggregate} -->");
                 }
 
                 resource.Value.Render(writer, this);

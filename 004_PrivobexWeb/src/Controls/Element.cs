@@ -17,7 +17,7 @@ namespace Privobex.Web.Controls
     /// </summary>
     public class Element : Control, IAttributeAccessor, IMandatoryClientIdPolicyContainer, ISimpleControl, ISimpleControlContainer
     {
-        private const string evtuninclused = "Events cannot be used on Elements";
+        private const string eventsUnsupported = "Events cannot be used on Elements";
 
         /// <summary>
         /// Turns an argument into child controls. Attributes are applied to attributeSource and
@@ -346,7 +346,7 @@ namespace Privobex.Web.Controls
         }
 
         // disabled inherited events
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         public new event EventHandler DataBinding
         {
@@ -354,60 +354,60 @@ namespace Privobex.Web.Controls
             add { }
             remove { }
         }
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         public new event EventHandler Disposed
         {
             add { }
             remove { }
         }
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         public new event EventHandler Init
         {
             add { }
             remove { }
         }
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         public new event EventHandler Load
         {
             add { }
             remove { }
         }
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         public new event EventHandler PreRender
         {
             add { }
             remove { }
         }
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         public new event EventHandler Unload
         {
             add { }
             remove { }
         }
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         protected sealed override void CreateChildControls()
         {
             this.Initialize();
         }
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         protected sealed override void OnInit(EventArgs e)
         {
             base.OnInit(e);
         }
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
         protected sealed override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
         }
-        [Obsolete(evtuninclused,true)]
+        [Obsolete(eventsUnsupported,true)]
         [EditorBrowsable(EditorBrowsableState.Never)]
 		protected sealed override void OnPreRender(EventArgs e)
         {

@@ -11,7 +11,7 @@ namespace Privobex.Web.ClientResources
         /// <summary>
         /// Every resource path below is relative to this assembly's embedded resources.
         /// </summary>
-        private static readonly Assembly ass = typeof(ValdeTorCR).Assembly;
+        private static readonly Assembly resourceAssembly = typeof(ValdeTorCR).Assembly;
 
         public static class FauxMasterPages
         {
@@ -19,10 +19,10 @@ namespace Privobex.Web.ClientResources
             /// Each access builds a new instance, so callers should not rely on reference equality
             /// between reads.
             /// </summary>
-            public static FauxMasterPageResource NonModalPage => new FauxMasterPageResource(ass, "FauxMasterPages/NonModalPage.html");
-            public static FauxMasterPageResource ModalPage => new FauxMasterPageResource(ass, "FauxMasterPages/ModalPage.html");
-            public static FauxMasterPageResource PopupWindowPage => new FauxMasterPageResource(ass, "FauxMasterPages/PopupWindowPage.html");
-            public static FauxMasterPageResource CloseModalPage => new FauxMasterPageResource(ass, "FauxMasterPages/CloseModalPage.html");
+            public static FauxMasterPageResource NonModalPage => new FauxMasterPageResource(resourceAssembly, "FauxMasterPages/NonModalPage.html");
+            public static FauxMasterPageResource ModalPage => new FauxMasterPageResource(resourceAssembly, "FauxMasterPages/ModalPage.html");
+            public static FauxMasterPageResource PopupWindowPage => new FauxMasterPageResource(resourceAssembly, "FauxMasterPages/PopupWindowPage.html");
+            public static FauxMasterPageResource CloseModalPage => new FauxMasterPageResource(resourceAssembly, "FauxMasterPages/CloseModalPage.html");
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace Privobex.Web.ClientResources
         public static ClientResource jqui
         {
             // The theme requires the core; the hacks sheet is listed last, after the theme.
-            get { return new AggregateResource("jqui_theme", jqui_core, new StylesheetResource(ass, "jquery-ui-1.11.4/jquery-ui.theme.min.css"), new StylesheetResource(ass, "jquery-ui-1.11.4/jquery-ui.hacks.css")); }
+            get { return new AggregateResource("jqui_theme", jqui_core, new StylesheetResource(resourceAssembly, "jquery-ui-1.11.4/jquery-ui.theme.min.css"), new StylesheetResource(resourceAssembly, "jquery-ui-1.11.4/jquery-ui.hacks.css")); }
         }
         public static AggregateResource ValdeTorSimplePage
         {
@@ -76,13 +76,13 @@ namespace Privobex.Web.ClientResources
         /// <summary>
         /// The charset is stated explicitly for this script.
         /// </summary>
-        public static ClientResource ace { get { return new JavaScriptResource(ass, "ace/ace.js") { CharSet = "utf-8" }; } }
+        public static ClientResource ace { get { return new JavaScriptResource(resourceAssembly, "ace/ace.js") { CharSet = "utf-8" }; } }
         #endregion
 
         #region AH
 
         public static AggregateResource AhAggregate { get { return new AggregateResource("AhAggregate", AH); } }
-        public static ClientResource AH { get { return new JavaScriptResource(ass, "AH/AH.js"); } }
+        public static ClientResource AH { get { return new JavaScriptResource(resourceAssembly, "AH/AH.js"); } }
         #endregion
 
         #region inedojq
@@ -95,11 +95,11 @@ namespace Privobex.Web.ClientResources
         /// Dependencies follow the path; the framed dialog needs jQuery and the jQuery UI theme
         /// aggregate.
         /// </summary>
-        public static ClientResource inedojq_frameddialog { get { return new JavaScriptResource(ass, "inedojq/inedojq_frameddialog.js", jquery, jqui); } }
-        public static ClientResource inedojq_actionhyperlink { get { return new JavaScriptResource(ass, "inedojq/inedojq_actionhyperlink.js", jquery); } }
-        public static ClientResource inedojq_simplefilter { get { return new JavaScriptResource(ass, "inedojq/inedojq_simplefilter.js", AH); } }
-        public static ClientResource inedojq_codeeditor { get { return new JavaScriptResource(ass, "inedojq/inedojq_codeeditor.js", jquery, ace); } }
-        public static ClientResource inedojq_initmodal { get { return new JavaScriptResource(ass, "inedojq/inedojq_initmodal.js", jquery); } }
+        public static ClientResource inedojq_frameddialog { get { return new JavaScriptResource(resourceAssembly, "inedojq/inedojq_frameddialog.js", jquery, jqui); } }
+        public static ClientResource inedojq_actionhyperlink { get { return new JavaScriptResource(resourceAssembly, "inedojq/inedojq_actionhyperlink.js", jquery); } }
+        public static ClientResource inedojq_simplefilter { get { return new JavaScriptResource(resourceAssembly, "inedojq/inedojq_simplefilter.js", AH); } }
+        public static ClientResource inedojq_codeeditor { get { return new JavaScriptResource(resourceAssembly, "inedojq/inedojq_codeeditor.js", jquery, ace); } }
+        public static ClientResource inedojq_initmodal { get { return new JavaScriptResource(resourceAssembly, "inedojq/inedojq_initmodal.js", jquery); } }
         #endregion
 
         #region KO
@@ -113,11 +113,11 @@ namespace Privobex.Web.ClientResources
                 return new AggregateResource("KnockoutAggregate", knockout, knockout_mapping, knockout_modal, ah_koautocomplete, ah_kodragdrop);
             }
         }
-        public static ClientResource knockout { get { return new JavaScriptResource(ass, "knockout/knockout-3.3.0.min.js"); } }
-        public static ClientResource knockout_modal { get { return new JavaScriptResource(ass, "KoExtensions/knockout-modal.js", knockout, inedojq_frameddialog); } }
-        public static ClientResource knockout_mapping { get { return new JavaScriptResource(ass, "knockout/knockout.mapping-2.4.1.js", knockout); } }
-        public static ClientResource ah_koautocomplete { get { return new JavaScriptResource(ass, "AH/ko/ahautocomplete.js", knockout); } }
-        public static ClientResource ah_kodragdrop { get { return new JavaScriptResource(ass, "AH/ko/ahdragdrop.js", knockout); } }
+        public static ClientResource knockout { get { return new JavaScriptResource(resourceAssembly, "knockout/knockout-3.3.0.min.js"); } }
+        public static ClientResource knockout_modal { get { return new JavaScriptResource(resourceAssembly, "KoExtensions/knockout-modal.js", knockout, inedojq_frameddialog); } }
+        public static ClientResource knockout_mapping { get { return new JavaScriptResource(resourceAssembly, "knockout/knockout.mapping-2.4.1.js", knockout); } }
+        public static ClientResource ah_koautocomplete { get { return new JavaScriptResource(resourceAssembly, "AH/ko/ahautocomplete.js", knockout); } }
+        public static ClientResource ah_kodragdrop { get { return new JavaScriptResource(resourceAssembly, "AH/ko/ahdragdrop.js", knockout); } }
         #endregion
 
         #region DP
@@ -130,19 +130,19 @@ namespace Privobex.Web.ClientResources
         /// DP is the root of the DP group: it pulls in jQuery UI and Knockout mapping, and every
         /// dp_* script depends on it through DP_Component.
         /// </summary>
-        public static ClientResource DP { get { return new JavaScriptResource(ass, "DP/DP.js", jqui, knockout_mapping); } }
-        public static ClientResource DP_Component { get { return new JavaScriptResource(ass, "DP/DP.Component.js", DP); } }
-        public static ClientResource dp_tagtextbox { get { return new JavaScriptResource(ass, "DP/dp-tagtextbox.js", DP_Component, select2); } }
-        public static ClientResource dp_filter { get { return new JavaScriptResource(ass, "DP/dp-filter.js", DP_Component); } }
-        public static ClientResource dp_statusimg { get { return new JavaScriptResource(ass, "DP/dp-statusimg.js", DP_Component); } }
-        public static ClientResource dp_validationsummary { get { return new JavaScriptResource(ass, "DP/dp-validationsummary.js", DP_Component); } }
-        public static ClientResource dp_timepicker { get { return new JavaScriptResource(ass, "DP/dp-timepicker.js", jquery_timepicker, DP_Component); } }
-        public static ClientResource dp_formfield { get { return new JavaScriptResource(ass, "DP/dp-formfield.js", DP_Component, inedojq_formfield); } }
-        public static ClientResource dp_content { get { return new JavaScriptResource(ass, "DP/dp-content.js", DP_Component); } }
+        public static ClientResource DP { get { return new JavaScriptResource(resourceAssembly, "DP/DP.js", jqui, knockout_mapping); } }
+        public static ClientResource DP_Component { get { return new JavaScriptResource(resourceAssembly, "DP/DP.Component.js", DP); } }
+        public static ClientResource dp_tagtextbox { get { return new JavaScriptResource(resourceAssembly, "DP/dp-tagtextbox.js", DP_Component, select2); } }
+        public static ClientResource dp_filter { get { return new JavaScriptResource(resourceAssembly, "DP/dp-filter.js", DP_Component); } }
+        public static ClientResource dp_statusimg { get { return new JavaScriptResource(resourceAssembly, "DP/dp-statusimg.js", DP_Component); } }
+        public static ClientResource dp_validationsummary { get { return new JavaScriptResource(resourceAssembly, "DP/dp-validationsummary.js", DP_Component); } }
+        public static ClientResource dp_timepicker { get { return new JavaScriptResource(resourceAssembly, "DP/dp-timepicker.js", jquery_timepicker, DP_Component); } }
+        public static ClientResource dp_formfield { get { return new JavaScriptResource(resourceAssembly, "DP/dp-formfield.js", DP_Component, inedojq_formfield); } }
+        public static ClientResource dp_content { get { return new JavaScriptResource(resourceAssembly, "DP/dp-content.js", DP_Component); } }
         /// <summary>
         /// Not in DPAggregateStandard; include it explicitly, and it brings in the ace editor.
         /// </summary>
-        public static ClientResource dp_otterscripteditor { get { return new JavaScriptResource(ass, "DP/dp-otterscripteditor.js", ace, DP_Component); } }
+        public static ClientResource dp_otterscripteditor { get { return new JavaScriptResource(resourceAssembly, "DP/dp-otterscripteditor.js", ace, DP_Component); } }
         #endregion
     }
 }

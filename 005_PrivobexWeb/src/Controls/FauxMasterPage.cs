@@ -212,29 +212,29 @@ namespace Privobex.Web.Controls
         private static readonly object lookupStateLock = new object();
         private static Dictionary<string, Action<object, HtmlTextWriter>> GetPropertyAccessors(Type objectType)
         {
-            var hash = lookup.GetValueOrDefault(objectType);
-            if (hash == null)
+            var propertyWriters = lookup.GetValueOrDefault(objectType);
+            if (propertyWriters == null)
             {
                 // Only public instance properties are found, so only those names can fill
                 // placeholders.
                 var props = objectType.GetProperties(BindingFlags.Public | BindingFlags.Instance);
-                hash = new Dictionary<string, Action<object, HtmlTextWriter>>(props.Length);
+                propertyWriters = new Dictionary<string, Action<object, HtmlTextWriter>>(props.Length);
                 foreach (var prop in props)
                 {
                     // The indexer is used so that a repeated name, such as a hiding property,
                     // overwrites instead of throwing.
-                    hash[prop.Name] = GetPropertyWriter(prop);
+                    propertyWriters[prop.Name] = GetPropertyWriter(prop);
                 }
 
                 lock (lookupStateLock)
                 {
                     lookup = new Dictionary<Type, Dictionary<string, Action<object, HtmlTextWriter>>>(lookup)
                     {
-                        [objectType] = hash
+                        [objectType] = propertyWriters
                     };
                 }
             }
-            return hash;
+            return propertyWriters;
         }
 
         private abstract class PageFragment

@@ -8,7 +8,7 @@ namespace Privobex.Web.Handlers
 {
     public sealed class ClientResourceHandler : Handler
     {
-        private Assembly ass;
+        private Assembly resourceAssembly;
         private string baseResourceUrl;
         private int trimLength;
         private bool doNotThrow404;
@@ -23,7 +23,7 @@ namespace Privobex.Web.Handlers
             if (embeddedIn == null)
                 throw new ArgumentNullException("embeddedIn");
 
-            ass = embeddedIn;
+            resourceAssembly = embeddedIn;
             if (baseResourceUrl == null)
             {
                 this.baseResourceUrl = "/";
@@ -32,7 +32,7 @@ namespace Privobex.Web.Handlers
             else
             {
                 this.baseResourceUrl = baseResourceUrl;
-                this.trimLength = string.Format("/{0}/{1}/", this.baseResourceUrl.Trim('/'), ass.GetName().Name).Length;
+                this.trimLength = string.Format("/{0}/{1}/", this.baseResourceUrl.Trim('/'), resourceAssembly.GetName().Name).Length;
             }
         }
 
@@ -40,7 +40,7 @@ namespace Privobex.Web.Handlers
         {
             var ctx = args.Context;
             var resourceUrl = ctx.Request.Url.AbsolutePath.Substring(trimLength);
-            var resource = new ClientResource(ass, resourceUrl);
+            var resource = new ClientResource(resourceAssembly, resourceUrl);
             var resourceManager = new ClientResourceManager(baseResourceUrl, ctx.Server.MapPath);
             var entry = resource.GetResourceInfo(resourceManager);
             if (!entry.Exists)
@@ -49,12 +49,12 @@ namespace Privobex.Web.Handlers
                     return null;
 
                 var err = string.Format("Resource {0} does not exist on disk {1} or in assembly {2}",
-                    resourceUrl, entry.MappedDiskPath, ass.GetName().Name);
+                    resourceUrl, entry.MappedDiskPath, resourceAssembly.GetName().Name);
                 throw new HttpException(404, err);
             }
 
             return new DelegatingHttpHandler(
-                ctx2 => ProcessRequest(ctx2, entry, resource, resourceManager),
+                requestContext => ProcessRequest(requestContext, entry, resource, resourceManager),
                 false,
                 false
             );
