@@ -51,18 +51,18 @@ public static class EnumerableExtensions
         var itemComparer = comparer ?? EqualityComparer<T>.Default;
         return Enumerable.Repeat(0, 1).SelectMany(_ =>
         {
-            var inclused = new HashSet<T>(itemComparer);
-            return source.SelectMany(item => GetDependencies(item, inclused));
+            var visited = new HashSet<T>(itemComparer);
+            return source.SelectMany(item => GetDependencies(item, visited));
         }).Distinct(itemComparer);
 
-        IEnumerable<T> GetDependencies(T item, HashSet<T> inclused)
+        IEnumerable<T> GetDependencies(T item, HashSet<T> visited)
         {
-            if (inclused.Add(item))
+            if (visited.Add(item))
             {
                 yield return item;
                 foreach (var dep in getDependencies(item))
                 {
-                    foreach (var d in GetDependencies(dep, inclused))
+                    foreach (var d in GetDependencies(dep, visited))
                     {
                         yield return d;
                     }
@@ -83,7 +83,7 @@ public static class EnumerableExtensions
             throw new ArgumentNullException(nameof(getEdges));
 
         var sorted = new List<T>();
-        var inclused = new HashSet<T>(comparer ?? EqualityComparer<T>.Default);
+        var visited = new HashSet<T>(comparer ?? EqualityComparer<T>.Default);
         var tempMarked = new HashSet<T>(comparer ?? EqualityComparer<T>.Default);
 
         foreach (var item in source)
@@ -99,12 +99,12 @@ public static class EnumerableExtensions
             if (tempMarked.Contains(node))
                 throw new InvalidOperationException("Sequence contains circular dependencies.");
 
-            if (!inclused.Contains(node))
+            if (!visited.Contains(node))
             {
                 tempMarked.Add(node);
                 foreach (var x in getEdges(node))
                     visit(x);
-                inclused.Add(node);
+                visited.Add(node);
                 tempMarked.Remove(node);
                 sorted.Add(node);
             }

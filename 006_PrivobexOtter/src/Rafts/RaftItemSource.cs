@@ -197,14 +197,14 @@ namespace Privobex.Otter.Rafts
             // Unlike GetAllItems, each raft is opened and listed here before returning, so an
             // error for a raft is raised inside the loop rather than during enumeration.
             var rafts = await DB.Rafts_GetRaftsAsync().ConfigureAwait(false);
-            foreach (var rafRecord in rafts)
+            foreach (var raftRecord in rafts)
             {
                 //Defer exceptions.
                 try
                 {
                     // An exception from a single raft is swallowed, and that raft then adds
                     // nothing to the results.
-                    var items = await this.GetItemsAsync(rafRecord.RaftId(), itemType, additionalItemTypes).ConfigureAwait(false);
+                    var items = await this.GetItemsAsync(raftRecord.RaftId(), itemType, additionalItemTypes).ConfigureAwait(false);
                     results = results.Concat(items);
                 }
                 catch (Exception)

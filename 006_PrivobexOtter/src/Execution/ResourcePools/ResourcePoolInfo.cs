@@ -87,13 +87,13 @@ namespace Privobex.Otter.Execution.ResourcePools
                     this.Acquired.Remove(server);
 
 
-                var toRemoveF = new List<QueuedExecutionInfo>();
+                var queuedToRemove = new List<QueuedExecutionInfo>();
                 foreach (var queued in this.Queued)
                 {
                     if (queued.ExecutionId == executionId)
-                        toRemoveF.Add(queued);
+                        queuedToRemove.Add(queued);
                 }
-                foreach (var queued in toRemoveF)
+                foreach (var queued in queuedToRemove)
                 {
                     this.Queued.Remove(queued);
                 }

@@ -425,23 +425,23 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
             // A missing current item, such as a newly created one, is treated as having no
             // variables, so every imported variable is logged as a create.
             var currentVars = current?.Variables ?? new Dictionary<string, VariableValueJsonModel>();
-            foreach (var imp in imported.Variables)
+            foreach (var importedVariable in imported.Variables)
             {
-                if (!currentVars.TryGetValue(imp.Key, out var currentVar) || !currentVar.Equals(imp.Value))
+                if (!currentVars.TryGetValue(importedVariable.Key, out var currentVar) || !currentVar.Equals(importedVariable.Value))
                 {
                     // When TryGetValue fails, currentVar is the struct default, which is how the
                     // create and update cases are told apart.
                     if (currentVar.Equals(default(VariableValueJsonModel)))
-                        log.LogInformation($"Creating variable {imp.Key}={(imp.Value.Sensitive ? "(sensitive)" : imp.Value.Value)}...");
+                        log.LogInformation($"Creating variable {importedVariable.Key}={(importedVariable.Value.Sensitive ? "(sensitive)" : importedVariable.Value.Value)}...");
                     else
-                        log.LogInformation($"Updating variable {imp.Key} ({(currentVar.Sensitive || imp.Value.Sensitive ? "(sensitive)" : currentVar.Value + " -> " + imp.Value.Value)})...");
+                        log.LogInformation($"Updating variable {importedVariable.Key} ({(currentVar.Sensitive || importedVariable.Value.Sensitive ? "(sensitive)" : currentVar.Value + " -> " + importedVariable.Value.Value)})...");
 
                     if (!this.DryRun)
-                        await saveVariableAsync(imported.Id, imp.Key, imp.Value).ConfigureAwait(false);
+                        await saveVariableAsync(imported.Id, importedVariable.Key, importedVariable.Value).ConfigureAwait(false);
                 }
                 else if (this.Verbose)
                 {
-                    log.LogDebug($"Variable {imp.Key} has not changed.");
+                    log.LogDebug($"Variable {importedVariable.Key} has not changed.");
                 }
             }
         }
@@ -450,20 +450,20 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
             var currentVars = current?.Variables ?? new Dictionary<string, VariableValueJsonModel>();
             // Only variables that exist in the current state are considered; a variable dropped
             // from the import is removed from its scope even when Mirror is off.
-            foreach (var var in currentVars)
+            foreach (var currentVariable in currentVars)
             {
-                if (!imported.Variables.ContainsKey(var.Key))
+                if (!imported.Variables.ContainsKey(currentVariable.Key))
                 {
-                    log.LogDebug("Deleting variable " + var.Key + "...");
+                    log.LogDebug("Deleting variable " + currentVariable.Key + "...");
                     if (!this.DryRun)
                     {
                         // The variable id is looked up by case-insensitive name within the owning
                         // scope, because the current models carry only names.
-                        var id = await getVariableIdAsync(var.Key);
+                        var id = await getVariableIdAsync(currentVariable.Key);
                         if (id != null)
                             await db.Variables_DeleteVariableAsync(id);
                         else
-                            log.LogDebug($"Variable {var.Key} was not found.");
+                            log.LogDebug($"Variable {currentVariable.Key} was not found.");
                     }
                 }
             }

@@ -90,9 +90,9 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
 
             // Only TCP agents can be upgraded; any other agent type, or a configuration that
             // yields no agent, is reported and skipped.
-            var sa = Persistence.DeserializeFromPersistedObjectXml<OtterAgent>(server.Agent_Configuration, true) as TcpAgent;
+            var tcpAgent = Persistence.DeserializeFromPersistedObjectXml<OtterAgent>(server.Agent_Configuration, true) as TcpAgent;
 
-            if (sa == null)
+            if (tcpAgent == null)
             {
                 context.Log.LogError($"Server \"{server.Server_Name}\" does not use the PrivobexAgent.");
                 return;
@@ -100,7 +100,7 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
 
             using (var log = context.Log.CreateChildScope("Upgrade " + server.Server_Name))
             {
-                var endpoint = sa.GetEndpoint();
+                var endpoint = tcpAgent.GetEndpoint();
                 log.LogDebug("Agent endpoint is " + endpoint);
 
                 // This connection is disposed before polling starts, since the agent is expected
@@ -177,16 +177,16 @@ namespace Privobex.Otter.Extensions.GeneralExecutions
                 try
                 {
                     log.LogInformation("Downloading updated agent from " + this.SourceUrl + "...");
-                    var newIopack = WebRequest.CreateHttp(this.SourceUrl);
-                    newIopack.UseDefaultCredentials = true;
+                    var request = WebRequest.CreateHttp(this.SourceUrl);
+                    request.UseDefaultCredentials = true;
                     // With no read buffering, StreamProgress sees the bytes as they arrive and can
                     // stop an oversized download early.
-                    newIopack.AllowReadStreamBuffering = false;// false because we'll eventually copy to a temp stream and there's no reason to cache twice
+                    request.AllowReadStreamBuffering = false;// false because we'll eventually copy to a temp stream and there's no reason to cache twice
 
                     // TemporaryStream is created with the size cap as its argument.
                     using (var tempStream = TemporaryStream.Create(MaxDownloadSize))
                     {
-                        using (var response = await newIopack.GetResponseAsync())
+                        using (var response = await request.GetResponseAsync())
                         using (var responseStream = response.GetResponseStream())
                         {
                             log.LogDebug("Connection established; transferring data...");

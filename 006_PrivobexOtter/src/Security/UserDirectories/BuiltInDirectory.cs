@@ -43,8 +43,8 @@ namespace Privobex.Otter.Security.UserDirectories
         {
             using (var pbkdf = new Rfc2898DeriveBytes(passwordText, saltBytes, 10000))
             {
-                var testSolt = pbkdf.GetBytes(20);
-                return AH.Equals(testSolt, passwordBytes);
+                var computedHash = pbkdf.GetBytes(20);
+                return AH.Equals(computedHash, passwordBytes);
             }
         }
 
@@ -106,10 +106,10 @@ namespace Privobex.Otter.Security.UserDirectories
                 // the one given to SetPassword.
                 using (var pbkdf = new Rfc2898DeriveBytes(password, user.Salt_Bytes, 10000))
                 {
-                    var testSalt = pbkdf.GetBytes(20);
+                    var computedHash = pbkdf.GetBytes(20);
                     // A mismatch returns null, the same result as an unknown user, so the caller
                     // cannot tell which check failed.
-                    if (!user.Password_Bytes.SequenceEqual(testSalt))
+                    if (!user.Password_Bytes.SequenceEqual(computedHash))
                         return null;
                 }
 

@@ -37,16 +37,16 @@ namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
 
             // The lookup uses the parsed type name and name; null means no stored credential
             // matches.
-            var creg = Data.DB.Credentials_GetCredentialByName(credName.TypeName, credName.Name);
-            if (creg == null)
+            var credentialRow = Data.DB.Credentials_GetCredentialByName(credName.TypeName, credName.Name);
+            if (credentialRow == null)
                 throw new ExecutionFailureException(true, $"The specified credential \"{this.Name}\" was not found.");
 
-            ResourceCredentials serCred;
+            ResourceCredentials resourceCredentials;
             // Wrapped so that a corrupt or unreadable stored credential fails with a message
             // naming it.
             try
             {
-                serCred = Factory.CreateResourceCredentials(creg);
+                resourceCredentials = Factory.CreateResourceCredentials(credentialRow);
             }
             catch (Exception ex)
             {
@@ -55,17 +55,17 @@ namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
 
             // Only persistent properties of the runtime credential type are eligible. Matching
             // ignores case, so "password" finds "Password".
-            var prop = Persistence.GetPersistentProperties(serCred.GetType(), true).FirstOrDefault(p => string.Equals(p.Name, this.PropertyName, StringComparison.OrdinalIgnoreCase));
+            var prop = Persistence.GetPersistentProperties(resourceCredentials.GetType(), true).FirstOrDefault(p => string.Equals(p.Name, this.PropertyName, StringComparison.OrdinalIgnoreCase));
             if (prop == null)
                 throw new ExecutionFailureException(true, $"The specified credential property \"{this.PropertyName}\" was not found.");
 
-            var pa = prop.GetCustomAttribute<PersistentAttribute>();
+            var persistentAttribute = prop.GetCustomAttribute<PersistentAttribute>();
             // Encrypted properties need the credential's function-access flag. Unencrypted
             // properties are returned regardless of that flag.
-            if (pa.Encrypted == true && !(bool)creg.AllowFunctionAccess_Indicator)
+            if (persistentAttribute.Encrypted == true && !(bool)credentialRow.AllowFunctionAccess_Indicator)
                 throw new ExecutionFailureException(true, $"The specified credential property \"{this.PropertyName}\" is marked as encrypted and the \"{this.Name}\" credential is not configured to allow access to encrypted values.");
 
-            var value = prop.GetValue(serCred);
+            var value = prop.GetValue(resourceCredentials);
             return ConvertValue(value);
         }
 
