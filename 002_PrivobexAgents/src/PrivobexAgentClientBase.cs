@@ -281,8 +281,7 @@ namespace Privobex.Agents
             var formatter = new BinaryFormatter { Binder = new ExceptionOnlyBinder() };
             try
             {
-                var innerException = (Exception)formatter.Deserialize(stream);
-                return innerException;
+                return (Exception)formatter.Deserialize(stream);
             }
             catch
             {

@@ -448,13 +448,13 @@ namespace Privobex.Agents.Ssh.Libssh2
             }
         }
 
-        internal Task<int> InvokeAsync(Func<int> func, CancellationToken cancellationToken, IntPtr sftp = default(IntPtr)) => this.WithSocketAsync(func, (res) => unchecked((int)res), sftp, cancellationToken);
+        internal Task<int> InvokeAsync(Func<int> func, CancellationToken cancellationToken, IntPtr sftp = default(IntPtr)) => this.WithSocketAsync(func, (res) => res, sftp, cancellationToken);
 
         internal Task<IntPtr> InvokeAsync(Func<IntPtr> func, CancellationToken cancellationToken, IntPtr sftp = default(IntPtr)) => this.WithSocketAsync(func, (res) => res.ToInt32(), sftp, cancellationToken);
 
         internal Task<IntPtr> InvokeHandleAsync(Func<IntPtr> func, CancellationToken cancellationToken, IntPtr sftp = default(IntPtr)) => this.WithSocketAsync(func, (ptr) => ptr == IntPtr.Zero ? NativeMethods.libssh2_session_last_errno(this.session) : LIBSSH2_ERROR_NONE, sftp, cancellationToken);
 
-        internal int Invoke(Func<int> func, CancellationToken cancellationToken, IntPtr sftp = default(IntPtr)) => this.WithSocket(func, (res) => unchecked((int)res), sftp, cancellationToken);
+        internal int Invoke(Func<int> func, CancellationToken cancellationToken, IntPtr sftp = default(IntPtr)) => this.WithSocket(func, (res) => res, sftp, cancellationToken);
 
         internal IntPtr Invoke(Func<IntPtr> func, CancellationToken cancellationToken, IntPtr sftp = default(IntPtr)) => this.WithSocket(func, (res) => res.ToInt32(), sftp, cancellationToken);
 
@@ -568,7 +568,7 @@ namespace Privobex.Agents.Ssh.Libssh2
                             checkRead,
                             checkWrite,
                             null,
-                            (int)LIBSSH2_SELECT_TIMEOUT // microseconds
+                            LIBSSH2_SELECT_TIMEOUT // microseconds
                         ),
                         cancellationToken
                     ).ConfigureAwait(false);
@@ -642,7 +642,7 @@ namespace Privobex.Agents.Ssh.Libssh2
                     if ((directions & LIBSSH2_SESSION_BLOCK_OUTBOUND) != 0)
                         checkWrite.Add(this.socket);
 
-                    Socket.Select(checkRead, checkWrite, null, (int)LIBSSH2_SELECT_TIMEOUT /* microseconds */);
+                    Socket.Select(checkRead, checkWrite, null, LIBSSH2_SELECT_TIMEOUT /* microseconds */);
                 }
             }
 

@@ -61,10 +61,10 @@ namespace Privobex.Agents.Ssh.Libssh2
                 // The final 0 asks libssh2 for a file handle rather than a directory handle;
                 // compare the 1 in ListDirectoryAsync.
                 var fileHandle = await this.session.InvokeHandleAsync((Func<IntPtr>)(() => NativeMethods.libssh2_sftp_open_ex(this.sftp, nativeFileName.Pointer, nativeFileName.Length, flags, permissions.OctalValue, 0)), this.disposer.Token, this.sftp).ConfigureAwait(false);
-                var sftpStream = new SftpStream(fileHandle, (NativeMethods.SftpFxf)flags, this);
+                var sftpStream = new SftpStream(fileHandle, flags, this);
                 lock (this.streams)
                     this.streams.Add(sftpStream);
-                return (Stream)sftpStream;
+                return sftpStream;
             }
         }
 
@@ -158,7 +158,7 @@ namespace Privobex.Agents.Ssh.Libssh2
                 throw new DirectoryNotFoundException(ex.Message, ex);
             }
 
-            return (IList<SftpFileInfo>)files;
+            return files;
         }
 
         /// <summary>

@@ -195,7 +195,7 @@ namespace Privobex.Agents.Ssh.Libssh2
 
             byte b;
             // Calls the native read directly rather than through the session.
-            var n = ((IntPtr)NativeMethods.libssh2_sftp_read(this.handle, (IntPtr)(&b), (IntPtr)1)).ToInt32();
+            var n = NativeMethods.libssh2_sftp_read(this.handle, (IntPtr)(&b), (IntPtr)1).ToInt32();
 
             // A result of -37 retries through the base implementation, which calls Read with a
             // one-byte array. Any other result, including 0 at end of file, returns -1.

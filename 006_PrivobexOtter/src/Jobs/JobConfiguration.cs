@@ -211,7 +211,7 @@ namespace Privobex.Otter.Jobs
                 // Total hours keeps days in the hour count: 1 day 2 hours 5 minutes gives "26h
                 // 5m". Seconds are ignored.
                 int hours = (int)t.TotalHours;
-                int minutes = (int)t.Minutes;
+                int minutes = t.Minutes;
 
                 if (hours <= 0 && minutes <= 0)
                     return string.Empty;
