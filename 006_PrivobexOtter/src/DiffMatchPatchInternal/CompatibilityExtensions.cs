@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace DiffMatchPathInternal
+namespace DiffMatchPatchInternal
 {
     internal static class CompatibilityExtensions
     {
