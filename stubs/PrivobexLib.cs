@@ -1,5 +1,5 @@
 // Stand-in for the outside SDK's library class (spelled PrivobexLib and InedoLib in the
-// files; one class serves both): the members that the agents, 006 and the web framework call.
+// files; one class serves both): the members that the agents, Otter and the web framework call.
 // It is built into Privobex.Agents.dll, which every other part references.
 using System;
 using System.IO;

@@ -1,5 +1,5 @@
-// Stand-in for the outside SDK's small extension helpers that 004/005 call (NullIf on string and
-// int, Type.GetCustomAttribute without System.Reflection); GetValueOrDefault is 002's
+// Stand-in for the outside SDK's small extension helpers that the web framework calls (NullIf on string and
+// int, Type.GetCustomAttribute without System.Reflection); GetValueOrDefault is Privobex.Agents'
 // Privobex.DictionaryExtensions.
 using System;
 using System.Reflection;

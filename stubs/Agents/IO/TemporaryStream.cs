@@ -1,5 +1,5 @@
 // Replaces the SDK's TemporaryStream and the Stream.CopyToAsync overload with a progress callback
-// (Privobex.IO): only 006's agent upgrade uses them.
+// (Privobex.IO): only Otter's agent upgrade uses them.
 using System;
 using System.IO;
 using System.Threading;

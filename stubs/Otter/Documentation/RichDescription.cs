@@ -1,4 +1,4 @@
-// Stand-in for the SDK's rich description parts used by 006's rafts and jobs (Inedo.Documentation
+// Stand-in for the SDK's rich description parts used by Otter's rafts and jobs (Inedo.Documentation
 // RichDescription.AppendContent, Hilite, ListHilite): highlighted text within a description.
 using System.Collections.Generic;
 using System.Linq;

@@ -11,7 +11,7 @@ using Xunit;
 namespace Privobex.Tests.Otter
 {
     /// <summary>
-    /// The base of 006 through the database: settings, the log sink, the service-message key and
+    /// The base of Otter through the database: settings, the log sink, the service-message key and
     /// cluster node registration.
     /// </summary>
     [Collection(OtterDatabaseCollection.Name)]

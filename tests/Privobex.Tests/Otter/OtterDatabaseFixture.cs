@@ -9,7 +9,7 @@ namespace Privobex.Tests.Otter
 {
     /// <summary>
     /// A throwaway MariaDB server (Debian mariadb-server) in a temp folder, on a free loopback
-    /// port, holding a database made by 006_PrivobexOtter/sql/create-database.sh. The product's
+    /// port, holding a database made by src/Privobex/Otter/sql/create-database.sh. The product's
     /// code reaches it through OTTER_SQL_CONNECTION_STRING and SharedConfig.
     /// </summary>
     public sealed class OtterDatabaseFixture : IDisposable
@@ -42,7 +42,7 @@ namespace Privobex.Tests.Otter
                 Thread.Sleep(100);
             }
 
-            TestHost.Run("sh", $"{TestHost.FindAbove(Path.Combine("006_PrivobexOtter", "sql", "create-database.sh"))} {Database} {client}");
+            TestHost.Run("sh", $"{TestHost.FindAbove(Path.Combine("src", "Privobex", "Otter", "sql", "create-database.sh"))} {Database} {client}");
             var password = Guid.NewGuid().ToString("N");
             TestHost.Run("mariadb", client + $" -e \"CREATE USER 'otter'@'127.0.0.1' IDENTIFIED BY '{password}'; GRANT ALL ON {Database}.* TO 'otter'@'127.0.0.1';\"");
 

@@ -7,7 +7,7 @@ using Xunit;
 namespace Privobex.Tests.OtterAgents
 {
     /// <summary>
-    /// A server reached through the SSH agent: credentials from the database, session from 001.
+    /// A server reached through the SSH agent: credentials from the database, session from Privobex.Agents.Ssh.
     /// </summary>
     [Collection(OtterDatabaseCollection.Name)]
     public class SshAgentTests : IClassFixture<SshServerFixture>
