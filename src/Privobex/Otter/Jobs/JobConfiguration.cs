@@ -170,40 +170,40 @@ namespace Privobex.Otter.Jobs
             }
             public RichDescription GetDescription()
             {
-                var rdesc = new RichDescription();
+                var description = new RichDescription();
 
                 var displayTOD = DateTime.Today + TimeOfDay;
-                rdesc.AppendContent(new Hilite(displayTOD.ToShortTimeString()));
+                description.AppendContent(new Hilite(displayTOD.ToShortTimeString()));
 
                 var displayDays = EnumerateScheduleDays(DaysOfWeek).ToList();
                 // An empty list comes only from None; a full mask lists all seven days.
                 if (displayDays.Count == 0)
                 {
-                    rdesc.AppendContent(" every day ");
+                    description.AppendContent(" every day ");
                 }
                 else
                 {
-                    rdesc.AppendContent(" on ", new ListHilite(displayDays), " ");
+                    description.AppendContent(" on ", new ListHilite(displayDays), " ");
                 }
 
                 if (this.Duration != null)
                 {
                     var displayEndTime = displayTOD + this.Duration.Value;
-                    rdesc.AppendContent("until ");
-                    rdesc.AppendContent(new Hilite(displayEndTime.ToShortTimeString()));
+                    description.AppendContent("until ");
+                    description.AppendContent(new Hilite(displayEndTime.ToShortTimeString()));
 
                     // An end time earlier in the day than the start means the duration crossed
                     // midnight.
                     if (displayEndTime.TimeOfDay < displayTOD.TimeOfDay)
-                        rdesc.AppendContent(" the following day ");
+                        description.AppendContent(" the following day ");
                 }
 
                 if (this.Interval != null)
                 {
-                    rdesc.AppendContent(" every ", new Hilite(FormatInterval(this.Interval.Value)));
+                    description.AppendContent(" every ", new Hilite(FormatInterval(this.Interval.Value)));
                 }
 
-                return rdesc;
+                return description;
             }
 
             public static string FormatInterval(TimeSpan t)

@@ -60,8 +60,8 @@ namespace Privobex.Otter.Rafts
             {
                 // On failure, the message lists every registered extension so the caller can see
                 // which ones are valid.
-                var list = string.Join(", ", ExtensionsManager.GetScriptLanguages().Select(p => p.FileExtension));
-                return new ScriptInfo(new ArgumentException("Script " + item.ItemName + " has an unknown extension (expected one of: " + list + ")."));
+                var knownExtensions = string.Join(", ", ExtensionsManager.GetScriptLanguages().Select(p => p.FileExtension));
+                return new ScriptInfo(new ArgumentException("Script " + item.ItemName + " has an unknown extension (expected one of: " + knownExtensions + ")."));
             }
 
             return language.GetScriptInfo(item);

@@ -39,11 +39,11 @@ namespace Privobex.Web.ClientResources
         }
         public override bool Equals(object obj)
         {
-            var cfr = obj as ClientResource;
-            if (cfr == null)
+            var otherResource = obj as ClientResource;
+            if (otherResource == null)
                 return false;
 
-            return this.ResourcePath == cfr.ResourcePath && this.assemblyName == cfr.assemblyName;
+            return this.ResourcePath == otherResource.ResourcePath && this.assemblyName == otherResource.assemblyName;
         }
 
         string IClientResource.GetKey(IClientResourceManager resourceManager)

@@ -214,9 +214,9 @@ namespace Privobex.Web.Controls
                     // markup rather than text.
                     using (var inner = new StringWriter())
                     {
-                        using (var text = new HtmlTextWriter(inner))
+                        using (var htmlWriter = new HtmlTextWriter(inner))
                         {
-                            this.WriteInnerHtml(text);
+                            this.WriteInnerHtml(htmlWriter);
 
                             return inner.ToString();
                         }
@@ -323,13 +323,13 @@ namespace Privobex.Web.Controls
             if (!this.Visible)
                 return string.Empty;
 
-            using (var str = new StringWriter())
+            using (var stringWriter = new StringWriter())
             {
-                using (var text = new HtmlTextWriter(str))
+                using (var htmlWriter = new HtmlTextWriter(stringWriter))
                 {
-                    this.WriteHtml(text);
+                    this.WriteHtml(htmlWriter);
 
-                    return str.ToString();
+                    return stringWriter.ToString();
                 }
             }
         }

@@ -33,7 +33,7 @@ namespace Privobex.Otter.Extensions.ListVariableSources
             // unchanged.
             var servers = (await DB.Servers_SearchServersAsync(In_Environment_NamesCsv: environment)).Servers_Extended;
 
-            return servers.Select(es => es.Server_Name);
+            return servers.Select(server => server.Server_Name);
         }
 
         public override RichDescription GetDescription()

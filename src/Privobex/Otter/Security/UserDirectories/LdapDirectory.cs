@@ -221,12 +221,12 @@ namespace Privobex.Otter.Security.UserDirectories
 
                         // new group, recursively find users
                         foundGroups.Add(g);
-                        foreach (var gm in result.Properties["member"])
+                        foreach (var memberDn in result.Properties["member"])
                         {
                             // Each member value is a distinguished name, bound directly to read
                             // its account name, which is pushed back on the stack to be classified
                             // on its turn.
-                            using (var entry = new DirectoryEntry("LDAP://" + gm.ToString()))
+                            using (var entry = new DirectoryEntry("LDAP://" + memberDn.ToString()))
                             {
                                 if(entry.Properties.Contains("samaccountname"))
                                 {

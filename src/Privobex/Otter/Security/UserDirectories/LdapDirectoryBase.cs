@@ -67,26 +67,26 @@ namespace Privobex.Otter.Security.UserDirectories
             if (result == null || result.Properties.Contains("memberof") == false)
                 return new HashSet<string>(new string[0], StringComparer.OrdinalIgnoreCase);
 
-            var groupList = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            var groupNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             foreach (var member in result.Properties["memberof"])
             {
                 string value = member.ToString();
 
                 // Each memberof value is a full DN, and only its CN parts are kept as group names,
                 // unescaped; the OU and DC parts are dropped.
-                foreach (var list in LdapSplitRegex.Split(value))
+                foreach (var rdn in LdapSplitRegex.Split(value))
                 {
-                    // If a part has no '=', item[1] does not exist; the check on item[0] only
+                    // If a part has no '=', rdnParts[1] does not exist; the check on rdnParts[0] only
                     // passes for parts that do contain one.
-                    var item = list.Split('=');
-                    if (item[0] == "CN")
+                    var rdnParts = rdn.Split('=');
+                    if (rdnParts[0] == "CN")
                     {
-                        string groupName = Unescape(item[1]);
-                        groupList.Add(groupName);
+                        string groupName = Unescape(rdnParts[1]);
+                        groupNames.Add(groupName);
                     }
                 }
             }
-            return groupList;
+            return groupNames;
         }
 
         internal static string GetSearchResultPropertyValue(SearchResult sr, string propertyName)
