@@ -212,7 +212,7 @@ namespace Privobex.Agents
                 {
                     try
                     {
-                        if (messageData.ReadByte() == 0)
+                        if (messageData.ReadByte() == (byte)MessageType.Response)
                         {
                             var commandWithResponse = pending.RequestCommand as IAgentCommandWithResponse;
                             object response = null;
