@@ -44,13 +44,9 @@ namespace Privobex.Otter.Execution.ResourcePools
                 }
                 foreach (var server in servers)
                 {
-                    if (!this.Acquired.TryGetValue(server, out int executionId))
+                    if (!this.Acquired.ContainsKey(server))
                     {
                         this.Acquired[server] = context.ExecutionId;
-                        return Task.FromResult(server);
-                    }
-                    else if (executionId == context.ExecutionId)
-                    {
                         return Task.FromResult(server);
                     }
                 }
