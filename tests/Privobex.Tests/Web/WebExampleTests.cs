@@ -222,6 +222,7 @@ namespace Privobex.Tests.Web
 
             var echo = DynamicHttpHandling.GetJavascriptDataUrl((Action<HttpContext>)ExampleCalls.Echo);
             Assert.Equal("echo hi", Body(this.Get(echo + "?text=hi")));
+            Assert.Equal(HttpStatusCode.InternalServerError, this.Get("/0x44/WebExample/WebExample.ExampleModule/NotFound").StatusCode);
         }
 
         [Fact]

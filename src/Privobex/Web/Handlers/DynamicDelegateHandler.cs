@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -13,6 +14,7 @@ namespace Privobex.Web.Handlers
     internal sealed class DynamicDelegateHandler : Handler
     {
         internal static DynamicDelegateHandler Instance = new DynamicDelegateHandler();
+        private static readonly ConcurrentDictionary<MethodInfo, bool> processRequestMethods = new ConcurrentDictionary<MethodInfo, bool>();
 
         static class PathEncoding
         {
@@ -68,7 +70,9 @@ namespace Privobex.Web.Handlers
                 throw new ArgumentException(del.Method.Name + " is not a static method.");
             if (!(del is ProcessRequestDelegate) && del.Method.GetCustomAttribute<AjaxMethodAttribute>() == null)
                 throw new ArgumentException(del.Method.Name + " is not a ProcessRequestDelegate and does not have an AjaxMethod attribute.");
-            
+            if (del is ProcessRequestDelegate)
+                processRequestMethods[del.Method] = true;
+
             return GetDelegateUrlStatic(del);
         }
 
@@ -141,7 +145,7 @@ namespace Privobex.Web.Handlers
             }
 
             var method = type.GetMethod(methodName, BindingFlags.Static | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            if (method == null || !IsActuallyStaticMethod(method))
+            if (method == null || !IsActuallyStaticMethod(method) || (method.GetCustomAttribute<AjaxMethodAttribute>() == null && !processRequestMethods.ContainsKey(method)))
                 throw new InvalidOperationException("Cannot find specified method.");
 
             var parameters = method.GetParameters();
