@@ -53,6 +53,7 @@ namespace Privobex.Tests.OtterAgents
             var name = StoreCredentials("legacy", "x", false);
             Assert.Equal("legacy", await EvaluateAsync("GetCredentials", "UsernamePassword::" + name, "UserName"));
             Assert.Equal("", await EvaluateAsync("GetCredentials", "UsernamePassword::" + name, "Nothing"));
+            Assert.Equal("", await EvaluateAsync("GetCredentials", "UsernamePassword::" + name, "Password"));
             Assert.Equal("", await EvaluateAsync("GetCredentials", "UsernamePassword::missing-" + Guid.NewGuid(), "UserName"));
         }
 

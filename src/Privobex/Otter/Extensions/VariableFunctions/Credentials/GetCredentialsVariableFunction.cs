@@ -1,6 +1,9 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
+using System.Reflection;
+using Inedo.Serialization;
+using Privobex.Data;
 using Inedo.Documentation;
 using Privobex.Otter.Data;
 using Privobex.Extensibility;
@@ -11,7 +14,8 @@ namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
 {
     /// <summary>
     /// Evaluates to the named credential property as a string, or null when the credential or the
-    /// property cannot be found.
+    /// property cannot be found, or the property is encrypted and the credential does not allow
+    /// function access.
     /// </summary>
     [ScriptAlias("GetCredentials")]
     [Description("Returns the value of a specified credential property.")]
@@ -32,20 +36,21 @@ namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
         {
             var credentialFullName = CredentialName.TryParse(this.Name);
 
-            var credential = TryGetCredential(credentialFullName);
+            var credential = TryGetCredential(credentialFullName, out bool allowFunctionAccess);
             if (credential == null)
                 return null;
 
-            return TryGetPropertyValue(credential, this.PropertyName);
+            return TryGetPropertyValue(credential, this.PropertyName, allowFunctionAccess);
         }
 
-        private static string TryGetPropertyValue(ResourceCredentials credential, string propertyName)
+        private static string TryGetPropertyValue(ResourceCredentials credential, string propertyName, bool allowFunctionAccess)
         {
             // Only persistent properties are searched, and the name match ignores case, so
             // "username" finds UserName.
             var property = Inedo.Serialization.Persistence.GetPersistentProperties(credential.GetType(), true)
                 .FirstOrDefault(p => string.Equals(p.Name, propertyName, StringComparison.OrdinalIgnoreCase));
-            if (property == null)
+            // An encrypted property is read only when the credential allows function access.
+            if (property == null || (property.GetCustomAttribute<PersistentAttribute>().Encrypted && !allowFunctionAccess))
                 return null;
 
             // A property that is present but unset also yields null, which callers cannot tell
@@ -53,13 +58,15 @@ namespace Privobex.Otter.Extensions.VariableFunctions.Credentials
             return property.GetValue(credential)?.ToString();
         }
 
-        private static ResourceCredentials TryGetCredential(CredentialName name)
+        private static ResourceCredentials TryGetCredential(CredentialName name, out bool allowFunctionAccess)
         {
+            allowFunctionAccess = false;
             try
             {
                 // TypeName may be absent when no "::" prefix was given, so lookup may rest on the
                 // name alone.
                 var creds = DB.Credentials_GetCredentialByName(name.TypeName, name.Name);
+                allowFunctionAccess = creds?.AllowFunctionAccess_Indicator == YNIndicator.Yes;
                 return Factory.CreateResourceCredentials(creds);
             }
             catch
