@@ -5,6 +5,7 @@ namespace Privobex.Agents
     using System.Collections.Generic;
     using System.IO;
     using System.Net.Sockets;
+    using System.Reflection;
     using System.Runtime.Serialization;
     using System.Runtime.Serialization.Formatters.Binary;
     using System.Text;
@@ -358,11 +359,18 @@ namespace Privobex.Agents
             this.pendingRequests.Clear();
         }
 
+        /// <summary>
+        /// Binds exceptions, primitives and strings from the framework's own assemblies only, so a
+        /// message names no other assembly to load.
+        /// </summary>
         private sealed class ExceptionOnlyBinder : SerializationBinder
         {
+            private static readonly Assembly[] FrameworkAssemblies = { typeof(Exception).Assembly, typeof(System.ComponentModel.Win32Exception).Assembly };
+
             public override Type BindToType(string assemblyName, string typeName)
             {
-                var type = Type.GetType(typeName + ", " + assemblyName, false);
+                var assembly = Array.Find(FrameworkAssemblies, a => a.GetName().Name == new AssemblyName(assemblyName).Name);
+                var type = assembly?.GetType(typeName, false);
                 if (type != null && (typeof(Exception).IsAssignableFrom(type) || type.IsPrimitive || type == typeof(string)))
                     return type;
 
