@@ -78,6 +78,7 @@ namespace Privobex.Tests.OtterRafts
             Assert.Equal("Old", t.Description);
             Assert.Equal(JobServerTargeting.Specific, t.JobConfiguration.ServerTargeting);
             Assert.Equal(new[] { "web1" }, t.JobConfiguration.ServerNames);
+            Assert.Equal("Default::OtterScript::deploy", t.JobConfiguration.ScriptId.ToString());
             Assert.Equal(new[] { "Mode=full False", "Version= True" }, t.JobVariables.Select(v => $"{v.Name}={v.InitialValue} {v.Required}"));
         }
 

@@ -238,7 +238,7 @@ namespace Privobex.Otter.Jobs
                         ServerNames = this.ServerNames.ToList(),
                         ServerRoleNames = this.RoleNames.ToList(),
                         ServerTargeting = this.ServerNames.Count > 0 ? JobServerTargeting.Specific : this.RoleNames.Count > 0 ? JobServerTargeting.RolesAndEnvironment : this.EnvironmentNames.Count > 0 ? JobServerTargeting.AllInEnvironment : JobServerTargeting.None,
-                        ScriptId = RaftItemId.TryParse(RaftItemType.JobTemplate, this.PlanName)
+                        ScriptId = RaftItemId.TryParse(RaftItemType.OtterScript, this.PlanName)
                     },
                     JobVariables = this.Variables.Select(v => new TemplateVariable
                     {
