@@ -233,8 +233,8 @@ namespace Privobex.Agents
         }
 
         /// <summary>
-        /// Both the flush and the close run even if one of them fails. Errors from either are
-        /// swallowed, so data that fails to flush during Dispose is lost silently.
+        /// The close runs even if the flush fails. A failed flush is then thrown, so data lost
+        /// during Dispose is reported; errors from the close are swallowed.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
@@ -245,12 +245,14 @@ namespace Privobex.Agents
                 {
                     this.FlushBufferAsync().WaitAndUnwrapExceptions();
                 }
-                catch { }
-                try
+                finally
                 {
-                    this.agent.ExecuteCommandAsync(new FileCloseCommand { FileId = this.fileId }).WaitAndUnwrapExceptions();
+                    try
+                    {
+                        this.agent.ExecuteCommandAsync(new FileCloseCommand { FileId = this.fileId }).WaitAndUnwrapExceptions();
+                    }
+                    catch { }
                 }
-                catch { }
             }
 
             base.Dispose (disposing);

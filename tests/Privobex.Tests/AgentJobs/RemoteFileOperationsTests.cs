@@ -153,6 +153,11 @@ namespace Privobex.Tests.AgentJobs
                 await stream.CopyToAsync(copy);
                 Assert.Equal(expected, copy.ToArray());
             }
+
+            // A write that the agent refuses at the last flush is reported by Dispose.
+            var readOnly = await this.fileOps.OpenFileAsync(path, FileMode.Open, FileAccess.Read);
+            readOnly.WriteByte(0);
+            Assert.Throws<NotSupportedException>(() => readOnly.Dispose());
         }
 
         [Fact]
