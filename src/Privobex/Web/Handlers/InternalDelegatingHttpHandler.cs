@@ -6,12 +6,12 @@ namespace Privobex.Web.Handlers
     /// <summary>
     /// Adapts a delegate to IHttpHandler; all callers shown pass isReusable false.
     /// </summary>
-    internal sealed class DelegatingHttpHandler : IHttpHandler
+    internal sealed class InternalDelegatingHttpHandler : IHttpHandler
     {
         private Action<HttpContext> handler;
         private bool isReusable;
 
-        public DelegatingHttpHandler(Action<HttpContext> handler, bool isReusable)
+        public InternalDelegatingHttpHandler(Action<HttpContext> handler, bool isReusable)
         {
             if (handler == null)
                 throw new ArgumentNullException("handler");
